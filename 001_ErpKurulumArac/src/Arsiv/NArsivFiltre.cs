@@ -1,0 +1,90 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Windows.Forms;
+
+namespace ErpKurulumArac.Arsiv
+{
+    public partial class NArsivFiltre : Form
+    {
+        public NArsivFiltre(DataGridViewColumn column, ref ToolStripStatusLabel tsl)
+        {
+            TableName = column.HeaderText;
+            InitializeComponent();
+            
+            // The grid's DataSource must be a DataView, or this cast throws. DBNull cells become
+            // "" through ToString.
+            var distinctValues = ((System.Data.DataView)column.DataGridView.DataSource).Table
+                .AsEnumerable()
+                .Select(x => x[column.Name].ToString())
+                .Distinct()
+                .ToList();
+
+            ChkValues.Items.Clear();
+            ChkValues.Items.AddRange(distinctValues.ToArray());
+
+            Tag = tsl;
+            label1.Text = column.HeaderText;
+            ColType = column.ValueType.Name;
+        }
+
+        string TableName;
+        string ColType;
+
+        private void btKapat_Click(object sender, EventArgs e)
+        {
+            var imageLabel = (ToolStripStatusLabel)Tag;
+            // With nothing ticked, the dialog stays open and the label is left unchanged.
+            if (ChkValues.CheckedIndices.Count > 0)
+            {
+                imageLabel.Name = TableName;
+                List<string> whereValues = new List<string>();
+                foreach (var item in ChkValues.CheckedItems)
+                {
+                    var splitedItem = GetValue(item);
+                    whereValues.Add(splitedItem);
+                }
+
+                if (ColType != "DateTime")
+                {
+                    // The expression uses the header text as the column name. For example, 'A' and
+                    // 'B' give "X IN ('A','B')".
+                    imageLabel.Tag = TableName + " IN (" + string.Join(",", whereValues.ToArray()) + ")";
+                }
+                else
+                {
+                    // DateTime values are chained as equality terms, e.g. two values give "X=#a#
+                    // OR X=#b#".
+                    imageLabel.Tag = TableName + "=" + string.Join(" OR " + TableName + "=", whereValues.ToArray());
+                }
+
+                imageLabel.ToolTipText = string.Join(",", whereValues.ToArray());
+                imageLabel.Text = TableName;
+                Close();
+            }
+        }
+
+        private string GetValue(object item)
+        {
+            if (ColType == "String")
+            {
+                // Single quotes are doubled, so it's becomes 'it''s'.
+                return "'" + item.ToString().Replace("'", "''") + "'";
+            }
+            if (ColType == "DateTime")
+            {
+                return "#" + DateTime.Parse(item.ToString()).ToString("yyyy-MM-dd HH:mm:ss") + "#";
+            }
+            if (ColType.StartsWith("Int"))
+            {
+                // An empty Int value comes from a null cell, so it becomes the null literal.
+                if (item.ToString() == "")
+                {
+                    return "null";
+                }
+            }
+            return item.ToString();
+        }
+    }
+}
