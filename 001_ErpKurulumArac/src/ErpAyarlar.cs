@@ -144,6 +144,7 @@ namespace ErpKurulumArac
             DI.Text = ND.Attributes["name"].Value.ToString();
             DI.ConnectionString = ND.Attributes["connectionString"].Value.ToString();
             DBList.Add(DI);
+            if (!ListedeServerVarmi(DI.Host)) { LsServer.Add(new DataServer() { ServerName = DI.Host }); }
         }
         /// <summary>
         /// Server Var ise True yoksa False Döndürür

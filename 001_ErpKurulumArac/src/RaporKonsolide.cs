@@ -32,7 +32,7 @@ namespace ErpKurulumArac
         /// </summary>
         /// <param name="SContainer"></param>
         /// <param name="TBL">RAPOR_LISTE tablosu</param>
-        private void RaporExportObjeCreate(SplitContainer SContainer, DataTable TBL)
+        internal void RaporExportObjeCreate(SplitContainer SContainer, DataTable TBL)
         {
             Label lb1 = new Label();
             ComboBox cmbRapor = new ComboBox();

@@ -1,4 +1,3 @@
-using ErpKurulumArac.Tumu;
 using System.Collections.Generic;
 using System.Windows.Forms;
 

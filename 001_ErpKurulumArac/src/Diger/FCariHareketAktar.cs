@@ -1,6 +1,4 @@
-using ErpKurulumArac.Musteri;
 using Microsoft.VisualBasic;
-using Null.Sistem;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,11 +1,9 @@
-using ErpKurulumArac.Tumu;
 using System;
 using System.Data;
 using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using ErpKurulumArac.Luca;
 namespace ErpKurulumArac.Diger
 {
     /// <summary>

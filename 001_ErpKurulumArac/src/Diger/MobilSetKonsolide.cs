@@ -4,7 +4,6 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Drawing;
 using System.Windows.Forms;
-using ErpKurulumArac.Tumu;
 
 namespace ErpKurulumArac.Diger
 {

@@ -1,0 +1,18 @@
+using System.Windows.Forms;
+
+namespace ErpKurulumArac
+{
+    /// <summary>
+    /// Panellerin ortak yardımcıları; nesneBul Utility.nesneBul ile aynıdır.
+    /// </summary>
+    public static class AppModul
+    {
+        /// <summary>Resim panelinde gösterilen satırın sırası</summary>
+        public static int tempIndex;
+
+        public static Control nesneBul(Control Parent, string Name)
+        {
+            return Utility.nesneBul(Parent, Name);
+        }
+    }
+}
