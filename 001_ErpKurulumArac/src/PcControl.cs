@@ -69,7 +69,7 @@ namespace ErpKurulumArac
             // and the change log.
             ID =DataLayer.SQLSequences("PC_AD", dbi);
             DataLayer.SQLCalistir("INSERT INTO PC_AD (ID,KOD,AD) VALUES (" + ID.ToString() + ",'" + PC_KOD.Replace("'", "''") + "','" + PC_AD.Replace("'", "''") + "')", dbi, 30);
-            DataLayer.SQLCalistir("INSERT INTO SEQUNCES (ID,TABLO,PC_KOD) VALUES (" + ID.ToString() + ",'PC_AD',0)", dbi, 30);
+            DataLayer.SQLCalistir("INSERT INTO SEQUNCES (ID,TABLO,KOD_PC) VALUES (" + ID.ToString() + ",'PC_AD',0)", dbi, 30);
             DataLayer.SQLCalistir("INSERT INTO SEQUNCES_DEGISIKLIK (KOD_PC,SEQUNCES,KULLANICI,ISLEM,TARIH,TABLO) VALUES (0," + ID.ToString() + ",0,1,GETDATE(),'PC_AD')", dbi, 30);
             return true;
         }
