@@ -33,11 +33,9 @@ namespace ErpKurulumArac
 
         public EsZamanlama(string csLocal, string csServer, ListBox lb)
         {
-            // Ls keeps the passed reference, so a null lb makes the Items calls below throw, and
-            // the new ListBox created here is never used.
             Ls = lb;
             if (lb == null)
-                lb = new ListBox();
+                Ls = new ListBox();
 
             EzLocal.ConnectionString = csLocal;
             EzServer.ConnectionString = csServer;
