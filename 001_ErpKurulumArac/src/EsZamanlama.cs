@@ -106,11 +106,12 @@ namespace ErpKurulumArac
             {
                 // For FIS only, the VIO_MUHENTYAPILDI column and its default constraint are
                 // removed from the local table. The constraint goes first because SQL Server will
-                // not drop a column that still has a default bound to it. The column list was
-                // already built above, so the column is still named in it.
+                // not drop a column that still has a default bound to it. The column is then
+                // taken out of the column list built above.
                 tbLocal.Reset();
                 DataLayer.SQLCalistir(@"ALTER TABLE FIS DROP CONSTRAINT DF__FIS__VIO_MUHENTY__720D4CF3", EzLocal);
                 DataLayer.SQLCalistir(@"ALTER TABLE " + TabloAd + " DROP COLUMN VIO_MUHENTYAPILDI", EzLocal);
+                columns = string.Join(",", list2.Where(c => c != "VIO_MUHENTYAPILDI"));
             }
             tbServer.Dispose();
             tbLocal.Dispose();
