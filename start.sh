@@ -1,0 +1,21 @@
+#!/usr/bin/env bash
+# Starts the program under Mono (in Xvfb when there is no display) with the stand-ins from stubs/:
+# the SQL Server stand-in on 127.0.0.1:14330 with its data in run/data, and the ERP and POS config
+# files of stubs/seed beside the exe.
+set -euo pipefail
+cd "$(dirname "$0")"
+dotnet build -c Release stubs/SqlServerStub/SqlServerStub.csproj -v q -nologo >/dev/null
+dotnet build 001_ErpKurulumArac/ErpKurulumArac.csproj -v q -nologo >/dev/null
+B=001_ErpKurulumArac/bin/Debug/net48
+mkdir -p run/data
+LC_ALL=C bash -c 'cat stubs/seed/*.sql' > run/seed.sql
+cp stubs/seed/ERP12.exe.config stubs/seed/P_POS.exe.Config "$B/"
+dotnet stubs/SqlServerStub/bin/Release/net10.0/SqlServerStub.dll --port 14330 --data run/data --seed run/seed.sql &
+STUB=$!
+trap 'kill $STUB 2>/dev/null' EXIT
+cd "$B"
+if [ -n "${DISPLAY:-}" ]; then
+  MONO_IOMAP=all mono ErpKurulumArac.exe
+else
+  MONO_IOMAP=all xvfb-run -a -s "-screen 0 1280x1024x24" mono ErpKurulumArac.exe
+fi
