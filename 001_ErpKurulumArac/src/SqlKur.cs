@@ -16,11 +16,9 @@ namespace ErpKurulumArac
         public SqlKur(string AppPath)
         {
             Path = AppPath;
-            // Windows paths ignore case, so Data\SQL here is the same folder as data\sql used
-            // below.
-            if (Directory.Exists(Path + "\\Data\\SQL") == false)
+            if (Directory.Exists(Path + "\\data\\sql") == false)
             {
-                Directory.CreateDirectory(Path + "\\Data\\SQL");
+                Directory.CreateDirectory(Path + "\\data\\sql");
             }
         }
 
@@ -44,14 +42,12 @@ namespace ErpKurulumArac
             if (Environment.Is64BitOperatingSystem == true)
             {
                 URI = "https://download.microsoft.com/download/E/A/E/EAE6F7FC-767A-4038-A954-49B8B05D04EB/Express%2064BIT/SQLEXPR_x64_ENU.exe";
-                DosyaIndir(URI, Path+ "\\data\\sql\\SQL2014Kur.exe");
-                Sonuc = true;
+                Sonuc = DosyaIndir(URI, Path+ "\\data\\sql\\SQL2014Kur.exe");
             }
             else
             {
                 URI = "https://download.microsoft.com/download/E/A/E/EAE6F7FC-767A-4038-A954-49B8B05D04EB/Express%2032BIT/SQLEXPR_x86_ENU.exe";
-                DosyaIndir(URI, Path + "\\data\\sql\\SQL2014Kur.exe");
-                Sonuc = true;
+                Sonuc = DosyaIndir(URI, Path + "\\data\\sql\\SQL2014Kur.exe");
             }
 
             return Sonuc;
@@ -70,12 +66,12 @@ namespace ErpKurulumArac
                     client.Proxy = null;
                     client.Credentials = new System.Net.NetworkCredential();
                     //Bağlantının kurulacağı yer
-                    client.DownloadFile(Link, Dosya);
+                    client.DownloadFile(ToolUpdate.Utility.Adres(Link), Dosya);
                     Sonuc = true;
                 }
                 catch (Exception ex)
                 {
-                    // Failures are kept in Hata rather than thrown; the caller only sees false.
+                    // Failures are kept in Hata rather than thrown; the caller sees false.
                     Hata = ex;
                     Sonuc = false;
                 }

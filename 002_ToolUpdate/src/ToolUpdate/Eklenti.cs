@@ -114,7 +114,7 @@ namespace ToolUpdate
                     wc.Proxy = null;
                     wc.Credentials = new NetworkCredential();
 
-                    wc.DownloadFile(LinkUrl, fileName);
+                    wc.DownloadFile(Utility.Adres(LinkUrl), fileName);
                     downloadSonuc = true;
 
                     Durumu = "Yükleniyor";
@@ -147,7 +147,7 @@ namespace ToolUpdate
                     wc.Proxy = null;
                     wc.Credentials = new NetworkCredential();
 
-                    return wc.DownloadString(serviceMethod).TrimStart('"').TrimEnd('"');
+                    return wc.DownloadString(Utility.Adres(serviceMethod)).TrimStart('"').TrimEnd('"');
                 }
             }
             catch (Exception ex)
@@ -183,6 +183,8 @@ namespace ToolUpdate
             }
             try
             {
+                // SharpCompress 0.34 ve sonrası hedef klasörü kendisi açmaz.
+                Directory.CreateDirectory(ExtractPath);
                 using (Stream stream = File.OpenRead(FileName))
                 {
                     IReader reader = ReaderFactory.Open(stream, null);

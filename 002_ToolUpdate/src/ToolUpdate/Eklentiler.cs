@@ -185,7 +185,7 @@ namespace ToolUpdate
                     wc.BaseAddress = "https://api.updates.example/api/ApiMobil/GetAppList";
                     wc.Proxy = null;
                     wc.Credentials = new NetworkCredential();
-                    string jsonStr = wc.DownloadString("https://api.updates.example/api/ApiMobil/GetAppList");
+                    string jsonStr = wc.DownloadString(Utility.Adres("https://api.updates.example/api/ApiMobil/GetAppList"));
                     if (EFile == null) { EFile = new List<ErpFile>(); } EFile = JsonConvert.DeserializeObject<List<ErpFile>>(jsonStr);
                 }
                 catch (Exception ex)

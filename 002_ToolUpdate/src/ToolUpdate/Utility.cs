@@ -18,6 +18,17 @@ namespace ToolUpdate
             return null;
         }
         public static string AppPath { get; set; }
+
+        /// <summary>
+        /// Config'te (appSettings) GuncellemeSunucusu varsa adresin sunucu kısmını onunla değiştirir.
+        /// </summary>
+        public static string Adres(string url)
+        {
+            string sunucu = System.Configuration.ConfigurationManager.AppSettings["GuncellemeSunucusu"];
+            if (string.IsNullOrEmpty(sunucu))
+                return url;
+            return sunucu.TrimEnd('/') + new Uri(url).PathAndQuery;
+        }
        
         public static string FileNameClear(string v)
         {
