@@ -31,7 +31,8 @@ namespace ErpKurulumArac
 
         public static void GunlukYedekGorevOlustur(string host, string dataCatalog)
         {
-            string komut = "\"\\\"" + BatchFile + "\\\" " + host + " " + dataCatalog + " \\\"" + bacPath + "\\\"\"";
+            // "sunucu,port" batch'te virgülden bölünmesin diye sunucu tırnaklı verilir.
+            string komut = "\"\\\"" + BatchFile + "\\\" \\\"" + host + "\\\" " + dataCatalog + " \\\"" + bacPath + "\\\"\"";
             ProcessStartInfo psi = new ProcessStartInfo("schtasks",
                 "/Create /F /SC DAILY /TN \"ERP12 Yedek " + dataCatalog + "\" /ST " + zaman.ToString("HH:mm") + " /TR " + komut);
             psi.UseShellExecute = false;

@@ -373,6 +373,8 @@ namespace ErpKurulumArac
             }
             splitMain.Panel2.Controls.Add(grdEklenti);
             splitMain.Panel2.Controls.Add(panIs);
+            // Load listeye ekler; panel her açılışta listeyi yeniden kurar.
+            Eklentiler.EList = null;
             Eklentiler.Load(grdEklenti);
         }
     }
