@@ -190,6 +190,55 @@ namespace ErpKurulumArac.Tests
             }
         }
 
+        /// <summary>Klasör seçme penceresinde (Mono) klasörü seçer ve onaylar.</summary>
+        public static Action<Form> KlasorSec(string yol)
+        {
+            return f =>
+            {
+                ((FolderBrowserDialog)f.GetType().GetField("owner", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(f)).SelectedPath = yol;
+                Tamam(f);
+            };
+        }
+
+        static Process guncelleme;
+
+        /// <summary>
+        /// Güncelleme sunucusu stand-in'ini (stubs/UpdateServer) bir kez boş bir portta başlatıp bu
+        /// sürecin config'ine GuncellemeSunucusu olarak yazar; schtasks stand-in'ini (stubs/schtasks)
+        /// PATH'e koyar, kaydettiği görevleri SCHTASKS_KAYIT dosyasına yönlendirir.
+        /// </summary>
+        public static void Araclar()
+        {
+            if (guncelleme != null)
+                return;
+            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            guncelleme = Process.Start(new ProcessStartInfo("python3", "\"" + Path.Combine(Kok, "stubs/UpdateServer/sunucu.py") + "\" --port " + port) { UseShellExecute = false });
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { guncelleme.Kill(); } catch { } };
+            for (int i = 0; i < 300; i++)
+            {
+                try { using (new TcpClient("127.0.0.1", port)) break; }
+                catch (SocketException) { Thread.Sleep(100); }
+            }
+            Ayar("GuncellemeSunucusu", "http://127.0.0.1:" + port + "/");
+            Environment.SetEnvironmentVariable("PATH", Path.Combine(Kok, "stubs/schtasks") + ":" + Environment.GetEnvironmentVariable("PATH"));
+            Environment.SetEnvironmentVariable("SCHTASKS_KAYIT", Path.Combine(Path.GetTempPath(), "schtasks-" + port + ".txt"));
+        }
+
+        /// <summary>Bu sürecin config'inde (appSettings) bir ayarı yazar.</summary>
+        public static void Ayar(string ad, string deger)
+        {
+            System.Configuration.Configuration c = System.Configuration.ConfigurationManager.OpenExeConfiguration(System.Configuration.ConfigurationUserLevel.None);
+            c.AppSettings.Settings.Remove(ad);
+            c.AppSettings.Settings.Add(ad, deger);
+            c.Save();
+            // Mono'nun RefreshSection'ı bir kez okunmuş config'i yenilemez: önbellekteki config bırakılır.
+            object cs = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+            cs.GetType().GetField("cfg", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(cs, null);
+        }
+
         /// <summary>InputBox'a değer yazar ve Tamam'a basar.</summary>
         public static Action<Form> Gir(string deger)
         {
