@@ -1,7 +1,9 @@
 #!/usr/bin/env bash
 # Starts the program under Mono (in Xvfb when there is no display) with the stand-ins from stubs/:
-# the SQL Server stand-in on 127.0.0.1:14330 with its data in run/data, and the ERP and POS config
-# files of stubs/seed beside the exe.
+# the SQL Server stand-in on 127.0.0.1:14330 with its data in run/data, the ERP and POS config
+# files of stubs/seed beside the exe, the update-server stand-in on 127.0.0.1:14331 (the port of
+# the GuncellemeSunucusu setting in App.config) and the schtasks stand-in first on PATH, recording
+# its tasks in run/gorevler.txt.
 set -euo pipefail
 cd "$(dirname "$0")"
 dotnet build -c Release stubs/SqlServerStub/SqlServerStub.csproj -v q -nologo >/dev/null
@@ -12,7 +14,10 @@ LC_ALL=C bash -c 'cat stubs/seed/*.sql' > run/seed.sql
 cp stubs/seed/ERP12.exe.config stubs/seed/P_POS.exe.Config "$B/"
 dotnet stubs/SqlServerStub/bin/Release/net10.0/SqlServerStub.dll --port 14330 --data run/data --seed run/seed.sql &
 STUB=$!
-trap 'kill $STUB 2>/dev/null' EXIT
+python3 stubs/UpdateServer/sunucu.py --port 14331 &
+GUNCELLEME=$!
+trap 'kill $STUB $GUNCELLEME 2>/dev/null' EXIT
+export PATH="$PWD/stubs/schtasks:$PATH" SCHTASKS_KAYIT="$PWD/run/gorevler.txt"
 cd "$B"
 if [ -n "${DISPLAY:-}" ]; then
   MONO_IOMAP=all mono ErpKurulumArac.exe
