@@ -69,7 +69,7 @@ namespace ErpKurulumArac
                 // The column is removed first, then inserted before FROM dbo.STOK written with
                 // one, two or wider spacing.
                 DataLayer.SQLCalistir(Sql.Replace("CREATE", "ALTER").Replace(L1, "").Replace(L2, "")
-                    .Replace("FROM dbo.STOK",L1 + "FROM  dbo.STOK")
+                    .Replace("FROM dbo.STOK",L1 + "FROM dbo.STOK")
                     .Replace("FROM  dbo.STOK", L1 + "FROM  dbo.STOK")
                     .Replace("FROM            dbo.STOK", L1 + "FROM  dbo.STOK")
 
