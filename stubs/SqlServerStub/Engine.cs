@@ -356,6 +356,22 @@ CREATE TEMP TABLE IF NOT EXISTS sys_types(name TEXT, system_type_id INT, user_ty
 		string tbl = Sql.Emit(f.GetRange(0, 1)); string alias = null;
 		if (p < f.Count && !IsJoinKw(f[p]) && !f[p].Is("ON")) { alias = Sql.Emit(f.GetRange(p, 1)); p++; }
 		bool isTarget = string.Equals(target, alias ?? tbl, StringComparison.OrdinalIgnoreCase) || string.Equals(target, tbl, StringComparison.OrdinalIgnoreCase);
+		// target INNER JOINed later (FROM x INNER JOIN target t ON c): put it first and give c to x's join
+		for (int i = p; !isTarget && i < f.Count; i++)
+		{
+			if (!f[i - 1].Is("JOIN")) continue;
+			int js = i; while (js > p && IsJoinKw(f[js - 1])) js--;
+			int on = f.FindIndex(i, n => n.Is("ON")), e = f.FindIndex(i, n => IsJoinKw(n)); if (e < 0) e = f.Count;
+			if (on < 0 || on > e || f.Skip(js).Take(i - js).Any(n => n.Is("LEFT", "RIGHT", "FULL", "CROSS"))) continue;
+			var names = f.GetRange(i, on - i).Where(n => !n.Is("AS")).Select(n => Sql.Emit(new List<Node> { n }));
+			if (!names.Any(x => string.Equals(x, target, StringComparison.OrdinalIgnoreCase))) continue;
+			var nf = f.GetRange(i, on - i); nf.Add(Node.L(new Tok('w', "JOIN"))); nf.AddRange(f.GetRange(0, p)); nf.AddRange(f.GetRange(on, e - on));
+			nf.AddRange(f.GetRange(p, js - p)); nf.AddRange(f.GetRange(e, f.Count - e));
+			f = nf; p = 1; if (p < f.Count && f[p].Is("AS")) p++;
+			tbl = Sql.Emit(f.GetRange(0, 1)); alias = null;
+			if (p < f.Count && !IsJoinKw(f[p]) && !f[p].Is("ON")) { alias = Sql.Emit(f.GetRange(p, 1)); p++; }
+			isTarget = true;
+		}
 		if (!isTarget) throw new SqlErr("UPDATE ... FROM: the stand-in needs the updated table to be the first table in FROM.");
 		string head = $"UPDATE {tbl}" + (alias != null ? $" AS {alias}" : "") + $" SET {setSql}";
 		var rest = f.GetRange(p, f.Count - p);
