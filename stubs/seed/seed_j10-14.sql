@@ -1,0 +1,24 @@
+-- Test stand-in data for the SQL Server stand-in (stubs/SqlServerStub), not the real ERP database.
+-- J10-J14: reports, mobile settings and grid layouts to transfer between catalogs.
+GO
+ALTER TABLE RAPOR_LISTE ADD ACIKLAMA NVARCHAR(400)
+INSERT INTO RAPOR_LISTE (ID, RAPOR_ADI, RAPOR, ACIKLAMA) VALUES
+    (50, N'Stok Listesi', N'<Rapor><Sorgu>SELECT KOD,AD FROM STOK</Sorgu></Rapor>', N'Stok kartları ve son alış fiyatları'),
+    (51, N'Cari Bakiye', N'<Rapor><Sorgu>SELECT KOD,AD FROM CARI</Sorgu></Rapor>', N'Carilerin bakiyeleri')
+
+CREATE TABLE AS_MOBIL_AYARLAR (ID BIGINT NOT NULL PRIMARY KEY, AD NVARCHAR(100), DEGER NVARCHAR(200))
+INSERT INTO AS_MOBIL_AYARLAR (ID, AD, DEGER) VALUES (1, 'MOBIL_SATIS', '1'), (2, 'MOBIL_IADE', '0'), (9, 'CIHAZ_KODU', 'EL-01')
+CREATE TABLE AS_BELGE_DIZAYN (ID BIGINT NOT NULL PRIMARY KEY, BELGE_TURU NVARCHAR(50), DIZAYN NVARCHAR(MAX))
+INSERT INTO AS_BELGE_DIZAYN (ID, BELGE_TURU, DIZAYN) VALUES (1, N'SATIS_FATURASI', N'<Dizayn Satir="40"/>')
+
+INSERT INTO GORUNUMLER (ID, KULLANICI, GRID, GORUNUM) VALUES
+    (60, 10, 'grdStok', N'<Gorunum Kolon="KOD,AD"/>'), (61, 10, 'grdCari', N'<Gorunum Kolon=''KOD''/>')
+GO
+
+-- Plain body: copies the source user's layouts to the target, first deleting the target's when @SIL=1.
+CREATE PROCEDURE GORUNUM_KOPYALA @KAYNAK BIGINT, @HEDEF BIGINT, @SIL INT
+AS
+IF @SIL = 1
+    DELETE FROM GORUNUMLER WHERE KULLANICI = @HEDEF
+INSERT INTO GORUNUMLER (ID, KULLANICI, GRID, GORUNUM) SELECT NEXT VALUE FOR ID, @HEDEF, GRID, GORUNUM FROM GORUNUMLER WHERE KULLANICI = @KAYNAK
+GO
