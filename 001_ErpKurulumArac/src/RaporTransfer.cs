@@ -1,4 +1,5 @@
 using System.Data;
+using System.Data.SqlClient;
 using System.Windows.Forms;
 using System.Xml;
 
@@ -12,9 +13,12 @@ namespace ErpKurulumArac
     {
         public void RaporExport(long id, string connectionString, string path)
         {
-            DatabaseInfo dbi = new DatabaseInfo() { ConnectionString = connectionString };
             DataTable tbl = new DataTable("RAPOR_LISTE");
-            DataLayer.TabloDoldur(ref tbl, "SELECT * FROM RAPOR_LISTE WHERE ID=" + id.ToString(), dbi);
+            using (SqlDataAdapter da = new SqlDataAdapter("SELECT * FROM RAPOR_LISTE WHERE ID=@ID", connectionString))
+            {
+                da.SelectCommand.Parameters.AddWithValue("@ID", id);
+                da.Fill(tbl);
+            }
             DataSet ds = new DataSet();
             ds.Tables.Add(tbl);
             ds.WriteXml(path, XmlWriteMode.WriteSchema);
