@@ -88,6 +88,15 @@ namespace ErpKurulumArac.Tests
             return m;
         }
 
+        /// <summary>Açık NMain'de listeye bir veritabanı daha ekler ve onu seçer.</summary>
+        public static DatabaseInfo Sec(NMain m, string katalog)
+        {
+            DatabaseInfo db = Db(katalog);
+            m.lstDatabase.Items.Add(db);
+            m.lstDatabase.SelectedItem = db;
+            return db;
+        }
+
         /// <summary>Menü işini adıyla çalıştırır.</summary>
         public static void Menu(NMain m, string ad)
         {
