@@ -77,14 +77,18 @@ namespace ErpKurulumArac
 
         public static bool SQLCalistir(string sql, SqlParameter prm, DatabaseInfo dbi, int timeout)
         {
+            return prm == null ? Calistir(sql, dbi, timeout) : Calistir(sql, dbi, timeout, prm);
+        }
+
+        static bool Calistir(string sql, DatabaseInfo dbi, int timeout, params SqlParameter[] prms)
+        {
             try
             {
                 using (SqlConnection cn = new SqlConnection(dbi.ConnectionString))
                 using (SqlCommand cmd = new SqlCommand(sql, cn))
                 {
                     cmd.CommandTimeout = timeout;
-                    if (prm != null)
-                        cmd.Parameters.Add(prm);
+                    cmd.Parameters.AddRange(prms);
                     cn.Open();
                     cmd.ExecuteNonQuery();
                     cmd.Parameters.Clear();
@@ -147,8 +151,8 @@ namespace ErpKurulumArac
         public static int SQLSequences(string tablo, DatabaseInfo dbi)
         {
             int id = SQLInt32("SELECT NEXT VALUE FOR ID", 0, dbi);
-            SqlParameter p = new SqlParameter("@TABLO", tablo);
-            SQLCalistir("INSERT INTO SEQUNCES (ID,TABLO,KOD_PC) VALUES (" + id.ToString() + ",@TABLO," + Math.Max(dbi.ErpKodPc, 1).ToString() + ")", p, dbi, 30);
+            Calistir("INSERT INTO SEQUNCES (ID,TABLO,KOD_PC) VALUES (@ID,@TABLO,@KOD_PC)", dbi, 30,
+                new SqlParameter("@ID", id), new SqlParameter("@TABLO", tablo), new SqlParameter("@KOD_PC", Math.Max(dbi.ErpKodPc, 1)));
             return id;
         }
 
@@ -157,8 +161,8 @@ namespace ErpKurulumArac
         /// </summary>
         public static bool SQLSequencesDegisiklikAdd(string tablo, long id, DatabaseInfo dbi)
         {
-            SqlParameter p = new SqlParameter("@TABLO", tablo);
-            return SQLCalistir("INSERT INTO SEQUNCES_DEGISIKLIK (KOD_PC,SEQUNCES,KULLANICI,ISLEM,TARIH,TABLO) VALUES (" + Math.Max(dbi.ErpKodPc, 1).ToString() + "," + id.ToString() + "," + Math.Max(dbi.ErpUserId, 1).ToString() + ",1,GETDATE(),@TABLO)", p, dbi, 30);
+            return Calistir("INSERT INTO SEQUNCES_DEGISIKLIK (KOD_PC,SEQUNCES,KULLANICI,ISLEM,TARIH,TABLO) VALUES (@KOD_PC,@ID,@KULLANICI,1,GETDATE(),@TABLO)", dbi, 30,
+                new SqlParameter("@KOD_PC", Math.Max(dbi.ErpKodPc, 1)), new SqlParameter("@ID", id), new SqlParameter("@KULLANICI", Math.Max(dbi.ErpUserId, 1)), new SqlParameter("@TABLO", tablo));
         }
 
         /// <summary>
