@@ -193,7 +193,18 @@ CREATE TEMP TABLE IF NOT EXISTS sys_types(name TEXT, system_type_id INT, user_ty
 
 	Sql.Ctx Cx()
 	{
-		cx.SysVar = SysVar; cx.Catalog = CatalogSchema; return cx;
+		cx.SysVar = SysVar; cx.Catalog = CatalogSchema; cx.TableFunc = TableFunc; return cx;
+	}
+	/// <summary>An inline table-valued function (RETURNS TABLE AS RETURN SELECT ...) is inlined as a subquery, its parameters replaced by the call's arguments.</summary>
+	Node TableFunc(string name, List<List<Node>> args)
+	{
+		if (Scalar($"SELECT definition FROM __objects WHERE type='TF' AND name={Sql.Literal(name)}") is not string def) return null;
+		var m = ParseModule(def); var body = Sql.Tree(Sql.Lex(m.Body));
+		if (body.Count > 0 && body[0].Is("RETURN")) body.RemoveAt(0);
+		if (body.Count == 1 && body[0].Paren) body = body[0].Kids;
+		List<Node> Subst(List<Node> l) => l.Select(n => n.IsGroup ? new Node { Open = n.Open, Close = n.Close, Kids = Subst(n.Kids) }
+			: n.Tk.K == 'v' && m.Params.FindIndex(p => p.Name.Equals(n.Tk.T, StringComparison.OrdinalIgnoreCase)) is int i && i >= 0 && i < args.Count ? Node.Group(args[i]) : n).ToList();
+		return Node.Group(Sql.RewriteNodes(Subst(body), Cx()));
 	}
 	object SysVar(string n) => n switch
 	{
@@ -327,8 +338,14 @@ CREATE TEMP TABLE IF NOT EXISTS sys_types(name TEXT, system_type_id INT, user_ty
 			Done(Query($"INSERT INTO {tname} {sel}").Changes);
 			return;
 		}
-		RunSql(Sql.Emit(Sql.RewriteNodes(l, Cx(), true)), true, "SELECT");
+		// A top-level CAST(x AS type) item keeps its type, as SQLite only types plain columns: CAST(NULL AS DATE) is a date column.
+		var its = Sql.SplitComma(l.GetRange(k, end - k));
+		castHints = its.Any(it => it.Any(n => n.Op("*"))) ? null : its.Select(it => it.Count > 1 && it[0].Is("CAST") && it[1].Paren && it[1].Kids.FindLastIndex(x => x.Is("AS")) is int a && a > 0
+			? Sql.Emit(it[1].Kids.GetRange(a + 1, it[1].Kids.Count - a - 1)) : null).ToArray();
+		try { RunSql(Sql.Emit(Sql.RewriteNodes(l, Cx(), true)), true, "SELECT"); }
+		finally { castHints = null; }
 	}
+	string[] castHints;
 
 	void Insert(List<Tok> t)
 	{

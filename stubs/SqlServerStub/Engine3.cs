@@ -235,7 +235,7 @@ public partial class Engine
 		{
 			var rc = q.Cols[i];
 			string name = rc.Table == null && !Ident.IsMatch(rc.Name) ? "" : rc.Name;
-			var c = FromDecl(name, rc.Decl);
+			var c = FromDecl(name, string.IsNullOrEmpty(rc.Decl) && i < (castHints?.Length ?? 0) ? castHints[i] : rc.Decl);
 			if (c == null || q.Rows.Any(r => !Conv(c, r[i], out _))) c = Infer(name, q.Rows, i);
 			foreach (var r in q.Rows)
 				if (Conv(c, r[i], out var v)) r[i] = v;

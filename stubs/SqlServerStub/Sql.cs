@@ -240,6 +240,7 @@ public static class Sql
 		public Func<string, object> SysVar;          // @@NAME -> value
 		public Func<string, string> Catalog;         // catalog prefix -> schema name to use (null = same database)
 		public HashSet<string> TableVars = new(StringComparer.OrdinalIgnoreCase);
+		public Func<string, List<List<Node>>, Node> TableFunc;  // inline table-valued function call -> (its SELECT)
 	}
 	static readonly HashSet<string> Hints = new(StringComparer.OrdinalIgnoreCase) { "NOLOCK", "READUNCOMMITTED", "UPDLOCK", "ROWLOCK", "HOLDLOCK", "TABLOCK", "TABLOCKX", "PAGLOCK", "READPAST", "XLOCK", "NOWAIT", "INDEX", "READCOMMITTED", "SERIALIZABLE", "REPEATABLEREAD", "FORCESEEK" };
 	static readonly HashSet<string> Kw = new(StringComparer.OrdinalIgnoreCase) {
@@ -297,6 +298,7 @@ public static class Sql
 			if (t.Is("WITH") && At(j + 1)?.Paren == true && At(j + 1).Kids.Count > 0 && At(j + 1).Kids[0].Tk is Tok h && Hints.Contains(h.T))
 			{ l.RemoveRange(j, 2); j--; continue; }
 			var g = At(j + 1);
+			if (t.Name && g != null && g.Paren && cx.TableFunc?.Invoke(t.T, SplitComma(g.Kids)) is Node tf) { l[j] = tf; l.RemoveAt(j + 1); continue; }
 			if (t.K == 'w' && g != null && g.Paren)
 			{
 				switch (t.U)
