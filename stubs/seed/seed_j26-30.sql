@@ -1,6 +1,7 @@
 -- Test stand-in data for the SQL Server stand-in (stubs/SqlServerStub), not the real ERP database.
 -- J27 account moves, J28 opening-balance due dates, J29 pictures, J30 archives. Tables that other seed files
 -- may create too are created only when missing, and their columns are added only when missing.
+GO
 
 IF OBJECT_ID('FIS') IS NULL CREATE TABLE FIS (ID BIGINT NOT NULL PRIMARY KEY, FIS_TURU BIGINT, FIS_TARIHI DATETIME)
 IF NOT EXISTS (SELECT * FROM sys.columns WHERE object_id = OBJECT_ID('FIS') AND name = 'CARI') ALTER TABLE FIS ADD CARI BIGINT, CARI_ADRES BIGINT, GONDERIM_ADRESI BIGINT
@@ -59,4 +60,14 @@ CREATE FUNCTION dbo.BUL_DOVIZ_KUR(@DOVIZ_AD BIGINT, @TARIH DATETIME) RETURNS DEC
 BEGIN
     RETURN 1
 END
+GO
+CREATE FUNCTION dbo.fn_Split(@METIN NVARCHAR(MAX), @AYRAC NVARCHAR(5)) RETURNS TABLE AS RETURN (
+    WITH P (BAS, SON) AS (
+        SELECT 1, CHARINDEX(@AYRAC, @METIN + @AYRAC)
+        UNION ALL
+        SELECT SON + LEN(@AYRAC), CHARINDEX(@AYRAC, @METIN + @AYRAC, SON + LEN(@AYRAC)) FROM P WHERE SON < LEN(@METIN + @AYRAC))
+    SELECT SUBSTRING(@METIN, BAS, SON - BAS) AS value FROM P)
+GO
+CREATE FUNCTION dbo.fn_Split_bigint(@METIN NVARCHAR(MAX), @AYRAC NVARCHAR(5)) RETURNS TABLE AS RETURN (
+    SELECT CAST(value AS BIGINT) AS deger FROM dbo.fn_Split(@METIN, @AYRAC) WHERE value <> '')
 GO
