@@ -193,7 +193,7 @@ namespace ErpKurulumArac
         /// </summary>
         public void Yedekle()
         {
-            string YDosyaAdi = ErpDosyaAdi.Trim().ToLower().Replace(".config", ".config." + DateTime.Now.ToString("yyMMddHHmm"));
+            string YDosyaAdi = ErpDosyaAdi.Trim() + "." + DateTime.Now.ToString("yyMMddHHmm");
             Icerik.Save(YDosyaAdi);
         }
         /// <summary>
@@ -201,7 +201,7 @@ namespace ErpKurulumArac
         /// </summary>
         public void PosYedekle(XmlDocument PosIcerik)
         {
-            string YDosyaAdi = PosDosyaAdi.Trim().ToLower().Replace(".config",".config." + DateTime.Now.ToString("yyMMddHHmm"));
+            string YDosyaAdi = PosDosyaAdi.Trim() + "." + DateTime.Now.ToString("yyMMddHHmm");
             PosIcerik.Save(YDosyaAdi);
         }
 
