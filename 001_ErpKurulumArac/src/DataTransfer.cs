@@ -173,10 +173,10 @@ namespace ErpKurulumArac
 
                 if (Error.Length > 0)
                 {
-                    // The error file sits beside the data file. Its path is upper-cased, .DATA
-                    // becomes .HATA, and it is opened in Notepad.
-                    File.WriteAllText(ofd.FileName.ToUpper().Replace(".DATA", ".HATA"), Error.ToString());
-                    Process.Start("Notepad.Exe", ofd.FileName.ToUpper().Replace(".DATA", ".HATA"));
+                    // The error file sits beside the data file. Its extension becomes .HATA, and
+                    // it is opened in Notepad.
+                    File.WriteAllText(Path.ChangeExtension(ofd.FileName, ".HATA"), Error.ToString());
+                    Process.Start("Notepad.Exe", Path.ChangeExtension(ofd.FileName, ".HATA"));
                 }
             }
             return response;
