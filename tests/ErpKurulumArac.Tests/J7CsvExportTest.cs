@@ -29,11 +29,12 @@ namespace ErpKurulumArac.Tests
             // 1254 ile okunan Türkçe harfler doğruysa dosya 1254 ile yazılmıştır; ';' içeren değer tırnaklanır.
             Assert.Equal("CARI;KOD;AD;CARI_GRUP;VERGI_DAIRESI;VERGI_NUMARASI;KIMLIK_NO;ADRES_ADI;ADRES;ULKE;SEHIR;ILCE;EMAIL;TELEFON;BAKIYE;DOVIZ_AD", csv[0][0]);
             Assert.Equal(3, csv[0].Length);
-            Assert.StartsWith("200;TDR001;Tedarikçi Ltd.;;Kızılay;2222222222;;MERKEZ;\"Kızılay Mah.; No:5\";TÜRKİYE;ANKARA;ÇANKAYA;tedarik@ornek.com.tr;", csv[0][2]);
+            Assert.StartsWith("200;TDR001;Tedarikçi Ltd.;;Kızılay;2222222222;;MERKEZ;\"Kızılay Mah.; No:5\";TÜRKİYE;;;tedarik@ornek.com.tr;", csv[0][2]);
             // Tüm hareketler bu yıldan önce: yıl başı listesi aynıdır.
             Assert.Equal(csv[0], csv[1]);
-            Assert.Equal(new[] { "KOD", "STK001", "STK003" }, csv[2].Select(l => l.Split(';')[0]));
-            Assert.EndsWith(";TEMİZLİK", csv[2][2]);
+            Assert.Equal("KOD;BARKOD;AD;SON_DOVIZ_FIYAT;SON_DOVIZ;BIRIM;CARPAN;KDV;FIYAT_AD;FIYAT;DOVIZ_AD;KDV_DAHILMI;GRUPLAR", csv[2][0]);
+            Assert.Equal(new[] { "STK001", "STK002", "STK003", "STK004" }, csv[2].Skip(1).Select(l => l.Split(';')[0]).OrderBy(k => k));
+            Assert.Contains(csv[2], l => l.StartsWith("STK003;8691693000013;Çamaşır Suyu 2 L;") && l.EndsWith(";TEMİZLİK"));
             Assert.Equal(2, csv[3].Length);
             Assert.StartsWith("350;ALIŞ;200;", csv[3][1]);
         }
