@@ -12,6 +12,10 @@ B=001_ErpKurulumArac/bin/Debug/net48
 mkdir -p run/data
 LC_ALL=C bash -c 'cat stubs/seed/*.sql' > run/seed.sql
 cp stubs/seed/ERP12.exe.config stubs/seed/P_POS.exe.Config "$B/"
+# Model files for a new database (Bağlantı > Yeni Veritabanı): the stand-in's attach makes a catalog
+# from the seed when the model is not an SQLite file, so empty files serve.
+mkdir -p "$B/data/bos"
+touch "$B/data/bos/ERP12.mdf" "$B/data/bos/ERP12_0.ldf"
 dotnet stubs/SqlServerStub/bin/Release/net10.0/SqlServerStub.dll --port 14330 --data run/data --seed run/seed.sql &
 STUB=$!
 python3 stubs/UpdateServer/sunucu.py --port 14331 &
