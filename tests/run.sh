@@ -8,7 +8,7 @@ T=tests/ErpKurulumArac.Tests/bin/Debug/net48
 cp "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/* "$T/"
 rm -f "$T/sonuc.xml"
 # The runner sits beside the tests, so Application.StartupPath is the tests' folder.
-(cd "$T" && MONO_IOMAP=all xvfb-run -a -s "-screen 0 1280x1024x24" mono xunit.console.exe ErpKurulumArac.Tests.dll -noappdomain -xml sonuc.xml "$@") || true
+(cd "$T" && MONO_IOMAP=all timeout 1800 xvfb-run -a -s "-screen 0 1280x1024x24" mono xunit.console.exe ErpKurulumArac.Tests.dll -noappdomain -xml sonuc.xml "$@") || true
 python3 - "$T/sonuc.xml" <<'PY'
 import sys, xml.etree.ElementTree as ET
 a = ET.parse(sys.argv[1]).getroot().find("assembly")
