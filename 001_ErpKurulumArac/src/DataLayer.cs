@@ -56,12 +56,12 @@ namespace ErpKurulumArac
 
         public static bool SQLCalistir(string sql, DatabaseInfo dbi)
         {
-            return SQLCalistir(sql, null, dbi, 30);
+            return Calistir(sql, dbi, 30);
         }
 
         public static bool SQLCalistir(string sql, DatabaseInfo dbi, int timeout)
         {
-            return SQLCalistir(sql, null, dbi, timeout);
+            return Calistir(sql, dbi, timeout);
         }
 
         /// <summary>
@@ -71,13 +71,13 @@ namespace ErpKurulumArac
         {
             bool sonuc = true;
             foreach (string sql in sqlList)
-                sonuc &= SQLCalistir(sql, null, dbi, 30);
+                sonuc &= Calistir(sql, dbi, 30);
             return sonuc;
         }
 
         public static bool SQLCalistir(string sql, SqlParameter prm, DatabaseInfo dbi, int timeout)
         {
-            return prm == null ? Calistir(sql, dbi, timeout) : Calistir(sql, dbi, timeout, prm);
+            return Calistir(sql, dbi, timeout, prm);
         }
 
         static bool Calistir(string sql, DatabaseInfo dbi, int timeout, params SqlParameter[] prms)
