@@ -157,13 +157,14 @@ public partial class Engine
 			else if (n.Is("WITH") && i + 1 < l.Count && l[i + 1].Paren) { l.RemoveRange(i, 2); i--; }
 			else if ((n.Is("ON") || n.Is("TEXTIMAGE_ON")) && i + 1 < l.Count && l[i + 1].Name() && !l[i + 1].Is("DELETE", "UPDATE", "CONFLICT")) { l.RemoveRange(i, 2); i--; }
 			else if (n.Is("GETDATE") && i + 1 < l.Count && l[i + 1].Paren) { l[i] = Node.Raw("datetime('now','localtime')"); l.RemoveAt(i + 1); }
+			else if (n.Is("DECIMAL", "NUMERIC", "MONEY", "SMALLMONEY") && i > 0 && l[i - 1].Name() && (i == 1 || l[i - 2].Op(","))) l[i] = Node.Raw(n.Tk.T + " REAL");   // REAL affinity: 10 stays 10.0, so (x+100)/100 is 1.1
 		}
 		return Sql.RewriteNodes(l, Cx());
 	}
 
 	/// <summary>
 	/// Keeps stored values in one form, as SQL Server's typed columns do: datetime as 'yyyy-MM-dd HH:mm:ss.fff',
-	/// decimal rounded to its scale (so SqlCommandBuilder's WHERE col = @original matches). Done by two SQLite triggers.
+	/// decimal rounded to its scale (so SqlCommandBuilder's WHERE col = @original matches), bit 'True'/'False' as 1/0. Done by two SQLite triggers.
 	/// </summary>
 	void Normalize(string table, bool temp, bool dropOnly = false)
 	{
@@ -177,6 +178,7 @@ public partial class Engine
 			string f = b is "datetime" or "datetime2" or "smalldatetime" ? "'%Y-%m-%d %H:%M:%f'" : b == "date" ? "'%Y-%m-%d'" : null;
 			if (f != null) sets.Add($"{c} = CASE WHEN typeof({c}) = 'text' AND strftime({f}, {c}) IS NOT NULL THEN strftime({f}, {c}) ELSE {c} END");
 			else if (b is "decimal" or "numeric" or "money") sets.Add($"{c} = CASE WHEN typeof({c}) = 'real' THEN round({c}, {(b == "money" ? 4 : sc)}) ELSE {c} END");
+			else if (b == "bit") sets.Add($"{c} = CASE WHEN typeof({c}) = 'text' AND lower(trim({c})) IN ('true', 'false') THEN lower(trim({c})) = 'true' ELSE {c} END");
 		}
 		if (sets.Count == 0) return;
 		string upd = $"UPDATE {q} SET {string.Join(", ", sets)} WHERE rowid = new.rowid;";

@@ -117,7 +117,7 @@ public partial class Engine
 	};
 	static (string b, int n, int s) ParseDecl(string decl)
 	{
-		var m = Regex.Match(decl ?? "", @"^\s*([A-Za-z_][A-Za-z_0-9 ]*?)\s*(?:\(\s*([A-Za-z0-9]+)\s*(?:,\s*(\d+)\s*)?\))?\s*$");
+		var m = Regex.Match(decl ?? "", @"^\s*([A-Za-z_][A-Za-z_0-9 ]*?)(?:\s+REAL)?\s*(?:\(\s*([A-Za-z0-9]+)\s*(?:,\s*(\d+)\s*)?\))?\s*$");
 		string a = m.Groups[2].Value;
 		return (m.Groups[1].Value.Trim().ToLowerInvariant(), a.Equals("max", StringComparison.OrdinalIgnoreCase) ? -1 : int.TryParse(a, out var n) ? n : 0, int.TryParse(m.Groups[3].Value, out var s) ? s : 0);
 	}
