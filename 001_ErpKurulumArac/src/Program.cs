@@ -16,6 +16,8 @@ namespace ErpKurulumArac
 
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+            // An error in a panel's or form's own button is shown as the menu items show theirs.
+            Application.ThreadException += (s, e) => MessageBox.Show(e.Exception.Message, "Hata", MessageBoxButtons.OK, MessageBoxIcon.Error);
 
             Application.Run(new NMain());
         }

@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -16,6 +18,53 @@ namespace ErpKurulumArac.Tests
                 Assert.Equal(new[] { "127.0.0.1," + Ortam.Port }, m.lstServer.Items.Cast<string>());
                 Assert.Same(m.lstDatabase.SelectedItem, DataLayer.AktifDB);
             }
+        }
+
+        /// <summary>Düğmeye gerçek bir fare tıklaması: mesajlar Mono'nun kuyruğundan gelir (Mono'nun iç XplatUI'si).</summary>
+        static void FareTikla(Control c)
+        {
+            Assembly a = typeof(Control).Assembly;
+            MethodInfo post = a.GetType("System.Windows.Forms.XplatUI").GetMethods(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)
+                .First(x => x.Name == "PostMessage" && x.GetParameters()[0].ParameterType == typeof(IntPtr));
+            foreach (int mesaj in new[] { 0x201, 0x202 })
+                post.Invoke(null, new object[] { c.Handle, Enum.ToObject(a.GetType("System.Windows.Forms.Msg"), mesaj), (IntPtr)1, (IntPtr)((5 << 16) | 5) });
+        }
+
+        [Fact]
+        public void Main_PanelDugmesindekiHatayiGosterirVeProgramSurer()
+        {
+            Ortam.Hazirla();
+            Ortam.Cevaplayici c = null;
+            bool surdu = false;
+            Timer t = new Timer() { Interval = 200 };
+            t.Tick += (s, e) =>
+            {
+                NMain m = Application.OpenForms.OfType<NMain>().FirstOrDefault();
+                if (m == null || Application.OpenForms.Cast<Form>().Any(f => f.Modal))
+                    return;
+                if (c == null)
+                {
+                    // Yetki Grup Export, grup seçilmeden: düğmenin kendi olayında hata.
+                    Ortam.Menu(m, "mnuYetkiExport");
+                    c = new Ortam.Cevaplayici(Ortam.Tamam);
+                    FareTikla(Ortam.Bul(m.splitMain.Panel2, "btExport"));
+                }
+                else if (c.Gorulen.Count > 0)
+                {
+                    t.Stop();
+                    surdu = true;
+                    m.Close();
+                }
+            };
+            t.Start();
+            typeof(NMain).Assembly.EntryPoint.Invoke(null, null);
+            t.Dispose();
+            c.Dispose();
+            foreach (NMain m in Application.OpenForms.OfType<NMain>().ToList())
+                m.Dispose();
+            Assert.True(surdu);
+            Assert.StartsWith("Hata\n", c.Gorulen.Single());
+            Assert.Contains("Object reference not set", c.Gorulen.Single());
         }
     }
 }
