@@ -240,7 +240,10 @@ namespace ErpKurulumArac
                 XmlNode PosLocal = PosIcerik.CreateElement("add");
                 XmlNode PosServer = PosIcerik.CreateElement("add");
                 XmlNode PosZaman = PosIcerik["configuration"]["appSettings"];
-                XmlNode PosZamanRemove = PosIcerik.CreateElement("key");
+                XmlNode PosZamanRemove = PosIcerik.CreateElement("add");
+                XmlAttribute PosKey = PosIcerik.CreateAttribute("key"); PosKey.Value = "ESZAMANLAMA";
+                XmlAttribute PosValue = PosIcerik.CreateAttribute("value"); PosValue.Value = EszamanlamaEvet ? "EVET" : "HAYIR";
+                PosZamanRemove.Attributes.Append(PosKey); PosZamanRemove.Attributes.Append(PosValue);
                 bool LocalVarMi = false;
                 bool ServerVarMi = false;
                 foreach (XmlNode PosND in PosRoot.ChildNodes)

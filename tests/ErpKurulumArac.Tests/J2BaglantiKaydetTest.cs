@@ -1,3 +1,4 @@
+using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -39,6 +40,18 @@ namespace ErpKurulumArac.Tests
             Assert.Equal(sunucu, a.DBPcPosServer.ConnectionString);
             Assert.Equal("ERP12", a.DBPcPosLocal.DataCatalog);
             Assert.False(a.EszamanlamaEvet);
+
+            // P_POS'ta ESZAMANLAMA anahtarı yoksa kaydetme onu appSettings'e <add key value> olarak ekler.
+            string pos = Path.Combine(Ortam.Klasor, "P_POS.exe.Config");
+            File.WriteAllText(pos, Regex.Replace(File.ReadAllText(pos), "<add key=\"ESZAMANLAMA\"[^>]*>", ""));
+            using (NMain m = new NMain())
+            {
+                m.Show();
+                m.chkEszamanlama.Checked = true;
+                Ortam.Menu(m, "mnuKaydet");
+            }
+            Configuration c = ConfigurationManager.OpenMappedExeConfiguration(new ExeConfigurationFileMap() { ExeConfigFilename = pos }, ConfigurationUserLevel.None);
+            Assert.Equal("EVET", c.AppSettings.Settings["ESZAMANLAMA"].Value);
         }
     }
 }
