@@ -176,7 +176,7 @@ namespace ErpKurulumArac
             Nconfiguration.AppendChild(NodeSysDiag);
 
             XmlNode NodeSysWebExt;
-            NodeSysWebExt = Icerik.CreateElement("sys.web");
+            NodeSysWebExt = Icerik.CreateElement("system.web");
             XmlNode NodeScrMemb;
             NodeScrMemb = Icerik.CreateElement("membership");
             XmlAttribute defaultProvider;

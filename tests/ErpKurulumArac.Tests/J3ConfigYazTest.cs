@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Xml;
@@ -28,6 +29,9 @@ namespace ErpKurulumArac.Tests
                 .Select(e => e.GetAttribute("name") + "|" + e.GetAttribute("connectionString") + "|" + e.GetAttribute("providerName"));
             Assert.Equal(new[] { "ERP12", "ERP12_MERKEZ" }.Select(k => k + "|Data Source=127.0.0.1," + Ortam.Port + ";Initial Catalog=" + k + ";User ID=sa;Password=erp|System.Data.SqlClient"), baglantilar);
             Assert.Equal("tr-TR", x.SelectSingleNode("/configuration/appSettings/add[@key='Language']/@value").Value);
+            // Config okuyucusu dosyayı tanıdığı bölümlerle açar.
+            Configuration c = ConfigurationManager.OpenMappedExeConfiguration(new ExeConfigurationFileMap() { ExeConfigFilename = Path.Combine(klasor, "erp12.exe.config") }, ConfigurationUserLevel.None);
+            Assert.Equal("tr-TR", c.AppSettings.Settings["Language"].Value);
         }
     }
 }
