@@ -623,6 +623,7 @@ WHERE G.KAPANDI=1 AND G.ANA_DATAYA_ISLENDI=0";
                     int id = yeniBirimSunucu(stoKbirim_Ad);
                     yeniBirimLocal(id, stoKbirim_Ad);
                     DataLayer.SQLCalistir("UPDATE POS_GECICI_DETAY SET STOK_BIRIM=" + id.ToString() + " WHERE STOK_BIRIM=" + stoKbirim_Id.ToString(), this.EzLocal);
+                    stoKbirim_Id = id;
                 }
 
                 int barkod_id = DataLayer.SQLInt32("SELECT TOP 1 ID FROM STOK_BARKOD WHERE BARKOD='" + SqlMetin(barkod) + "'", -1, this.EzServer);

@@ -13,7 +13,7 @@ namespace ErpKurulumArac.Tests
             {
                 DatabaseInfo merkez = Ortam.Db("ERP12_MERKEZ");
                 // Fişin carisi, garsonu, masası ve stoğu (birimi, barkoduyla) merkezde henüz yok.
-                Assert.True(DataLayer.SQLCalistir("DELETE FROM CARI WHERE ID IN (15023, 15024) DELETE FROM POS_MASA WHERE ID=15022 DELETE FROM STOK WHERE ID=15025 DELETE FROM STOK_STOK_BIRIM WHERE ID=15027 DELETE FROM STOK_BARKOD WHERE ID=15028", merkez));
+                Assert.True(DataLayer.SQLCalistir("DELETE FROM CARI WHERE ID IN (15023, 15024) DELETE FROM POS_MASA WHERE ID=15022 DELETE FROM STOK WHERE ID=15025 DELETE FROM STOK_STOK_BIRIM WHERE ID=15027 DELETE FROM STOK_BARKOD WHERE ID=15028 DELETE FROM STOK_BIRIM WHERE ID=15026", merkez));
                 Ortam.Menu(m, "mnuProblemliEvrak");
                 DataGridView grd = (DataGridView)Ortam.Bul(m, "grdEvrak");
                 Assert.Equal(new object[] { 15030L }, grd.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["ID"].Value));
@@ -23,7 +23,10 @@ namespace ErpKurulumArac.Tests
                 Assert.Equal(new[] { "15023 XCari-15023 Ayşe Yılmaz 1", "15024 XCari-15024 Garson Mehmet 2" }, DataLayer.stringList(
                     "SELECT CAST(ID AS NVARCHAR(20)) + ' ' + KOD + ' ' + AD + ' ' + CAST(CARI_TUR AS NVARCHAR(2)) FROM CARI WHERE ID IN (15023, 15024) ORDER BY ID", merkez));
                 Assert.Equal("Bahçe 3", DataLayer.SQLString("SELECT AD FROM POS_MASA WHERE ID=15022", "", merkez));
-                Assert.Equal("STKX-15025 Kars Kaşarı 500 g", DataLayer.SQLString("SELECT S.KOD + ' ' + S.AD FROM STOK_BARKOD B INNER JOIN STOK_STOK_BIRIM SSB ON SSB.ID=B.STOK_STOK_BIRIM INNER JOIN STOK S ON S.ID=SSB.STOK WHERE B.BARKOD='8690000150256' AND SSB.STOK_BIRIM=15026", "", merkez));
+                // Merkezde yeni ID'yle açılan birim, stok birimine ve barkoduna bağlanır.
+                long birim = DataLayer.SQLInt64("SELECT ID FROM STOK_BIRIM WHERE AD=N'Paket'", -1, merkez);
+                Assert.NotEqual(15026, birim);
+                Assert.Equal("STKX-15025 Kars Kaşarı 500 g", DataLayer.SQLString("SELECT S.KOD + ' ' + S.AD FROM STOK_BARKOD B INNER JOIN STOK_STOK_BIRIM SSB ON SSB.ID=B.STOK_STOK_BIRIM INNER JOIN STOK S ON S.ID=SSB.STOK WHERE B.BARKOD='8690000150256' AND SSB.STOK_BIRIM=" + birim, "", merkez));
             }
         }
     }
