@@ -149,16 +149,19 @@ ORDER BY F.FIS_TARIHI,F.ID,D.ID
 
                 }
 
-                // The last group is closed after the loop; it is skipped if its total is 0. Here
-                // the slip totals are recomputed before the price is written, and the stock's last
-                // purchase price is not updated.
+                // The last group is closed after the loop as the others are: price, slip totals,
+                // then the stock's last purchase price; it is skipped if its total is 0.
                 if (topMaliyet > 0 && sql_topMaliyet != "")
                 {
+                    DataLayer.SQLCalistir(sql_topMaliyet.Replace("{0}", sqlDecimal(topMaliyet / fisMiktar)), db, 30);
                     if (fisMiktarId > 0)
                     {
                         DataLayer.SQLCalistir("UPDATE FIS_DETAY SET DAHIL_FIYAT=FIYAT*((KDV_TOPTAN+100)/100) ,TUTAR=FIYAT*MIKTAR_FIS ,DAHIL_TUTAR=MIKTAR_FIS*(FIYAT*((KDV_TOPTAN+100)/100)) ,TOPLAM_KDV_MATRAHI=FIYAT*MIKTAR_FIS ,TOPLAM_KDV=(FIYAT*MIKTAR_FIS)/100*KDV_TOPTAN WHERE FIS=" + fisMiktarId.ToString(), db, 30);
                     }
-                    DataLayer.SQLCalistir(sql_topMaliyet.Replace("{0}", sqlDecimal(topMaliyet / fisMiktar)), db, 30);
+                    if (stokIdFisMiktar > 0)
+                    {
+                        DataLayer.SQLCalistir("UPDATE STOK SET SON_ALIS_FIYAT=" + sqlDecimal(topMaliyet / fisMiktar) + " WHERE ID=" + stokIdFisMiktar.ToString(), db, 30);
+                    }
                 }
             }
         }

@@ -31,8 +31,12 @@ namespace ErpKurulumArac.Tests
                 Assert.Equal(201.8m, Deger("SELECT TUTAR FROM FIS_DETAY WHERE ID=861"));
                 Assert.Equal(20.18m, Deger("SELECT TOPLAM_KDV FROM FIS_DETAY WHERE ID=861"));
                 Assert.Equal(20.18m, Deger("SELECT SON_ALIS_FIYAT FROM STOK WHERE ID=102"));
-                // Fiş 852 (son grup): 2 x 20,18 (fiş 851'in yeni fiyatı) / 5 üretilen.
+                // Fiş 852 (son grup, döngüden sonra kapanır): 2 x 20,18 (fiş 851'in yeni fiyatı) / 5 üretilen;
+                // toplamlar bu fiyattan hesaplanır, stoğun son alış fiyatı olur.
                 Assert.Equal(8.072m, Deger("SELECT FIYAT FROM FIS_DETAY WHERE ID=864"));
+                Assert.Equal(40.36m, Deger("SELECT TUTAR FROM FIS_DETAY WHERE ID=864"));
+                Assert.Equal(8.8792m, Deger("SELECT DAHIL_FIYAT FROM FIS_DETAY WHERE ID=864"));
+                Assert.Equal(8.072m, Deger("SELECT SON_ALIS_FIYAT FROM STOK WHERE ID=101"));
             }
         }
     }
