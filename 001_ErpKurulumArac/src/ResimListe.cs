@@ -336,6 +336,7 @@ namespace ErpKurulumArac
                     {
                         if (dr.Cells["ID"].Value.ToString().Equals(txBul.Text))
                         {
+                            dataGrid.CurrentCell = dr.Cells["ID"];
                             dr.Selected = true;
                             dataGrid.FirstDisplayedScrollingRowIndex = dr.Index;
                             dataGrid.Update();
@@ -358,7 +359,7 @@ namespace ErpKurulumArac
             PictureBox pBox =(PictureBox) AppModul.nesneBul(btnResimDondur.Parent.Parent, "pBox");
             DataGridView dataGrid = (DataGridView)AppModul.nesneBul(btnResimDondur.Parent.Parent, "gridResim");
             
-            Image i = pBox.Image;
+            Image i = new Bitmap(pBox.Image);
             // The row to update comes from AppModul.tempIndex, not from the grid selection. The
             // previous and next handlers keep tempIndex pointing at the picture on screen.
             i.RotateFlip(RotateFlipType.Rotate90FlipNone);
@@ -368,8 +369,8 @@ namespace ErpKurulumArac
             string IDX = dataGrid.Rows[AppModul.tempIndex].Cells["IDX"].Value.ToString();
             if (DataLayer.SQLCalistir("Update RESIM SET RESIM=@RESIM,SON_GONDERME=NULL WHERE IDX=" + IDX.ToString(), p, dbi, 30))
             {
-                // ImageByte disposes the image it encodes, and that image is pBox.Image. The box
-                // is cleared before reloading so it does not keep painting a disposed image.
+                // ImageByte disposes the rotated copy it encodes; the box is cleared and reloaded
+                // from the row just written.
                 pBox.Image = null;
                 ShowPictureBox(dbi, pBox, long.Parse(IDX));
             }
@@ -526,7 +527,7 @@ namespace ErpKurulumArac
 
                 // An existing file with the same name is overwritten. Two stocks sharing a barcode
                 // would leave only the last one.
-                string fileName = selectedPath + "\\" + row["BARKOD"].ToString() + "." + row["UZANTI"].ToString();
+                string fileName = Path.Combine(selectedPath, row["BARKOD"].ToString() + "." + row["UZANTI"].ToString());
                 img.Save(fileName);
                 return true;
             }

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -23,10 +24,9 @@ INSERT INTO STOK_BARKOD (ID, STOK_STOK_BIRIM, BARKOD) VALUES (2921, 2911, '29000
                 foreach (string k in new[] { barkod, stokKod, disari })
                     Directory.CreateDirectory(k);
                 using (Bitmap b = new Bitmap(40, 20))
-                {
                     b.Save(Path.Combine(barkod, "2900000000011.jpg"), ImageFormat.Jpeg);
+                using (Bitmap b = new Bitmap(30, 20))
                     b.Save(Path.Combine(stokKod, "J29-2.png"), ImageFormat.Png);
-                }
 
                 Ortam.Menu(m, "mnuResimler");
                 Control panel = m.splitMain.Panel2;
@@ -47,6 +47,10 @@ INSERT INTO STOK_BARKOD (ID, STOK_STOK_BIRIM, BARKOD) VALUES (2921, 2911, '29000
                 Ortam.Bul(panel, "txBul").Text = "2902";
                 Tikla("btnBul");
                 Assert.Equal(new long[] { 2902 }, grid.SelectedRows.Cast<DataGridViewRow>().Select(r => (long)r.Cells["ID"].Value));
+                // Bulunan satır geçerli satırdır: Resim Göster onun resmini açar; resme tıklamak görüntüyü kapatır.
+                Tikla("btnResimGoster");
+                Assert.Equal(new Size(30, 20), resim.Image.Size);
+                typeof(Control).GetMethod("OnMouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(resim, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
                 Tikla("btnResimSil");
                 Assert.Equal(new long[] { 2901 }, grid.Rows.Cast<DataGridViewRow>().Select(r => (long)r.Cells["ID"].Value));
 
@@ -54,15 +58,16 @@ INSERT INTO STOK_BARKOD (ID, STOK_STOK_BIRIM, BARKOD) VALUES (2921, 2911, '29000
                 Tikla("btnResimGoster");
                 Assert.True(resim.Visible);
                 Assert.Equal(new Size(40, 20), resim.Image.Size);
+                resim.Refresh();
                 Tikla("btnResimDondur");
                 Assert.Equal(new Size(20, 40), resim.Image.Size);
                 using (MemoryStream ms = new MemoryStream((byte[])DataLayer.GetDict(db, "SELECT RESIM FROM RESIM WHERE ID=2901")["RESIM"]))
                 using (Image kayitli = Image.FromStream(ms))
                     Assert.Equal(new Size(20, 40), kayitli.Size);
 
-                // Dosya adı klasör + "\" + barkod + uzantıdır; Mono'da GDI+ bu yolu MONO_IOMAP'siz, olduğu gibi yazar ve okur.
+                // Dosya adı seçilen klasörde barkod + uzantıdır.
                 Tikla("btnBarkodtanResimVer", Ortam.KlasorSec(disari));
-                using (Image verilen = new Bitmap(disari + "\\2900000000011.jpg"))
+                using (Image verilen = new Bitmap(Path.Combine(disari, "2900000000011.jpg")))
                     Assert.Equal(new Size(20, 40), verilen.Size);
                 Assert.Equal(1, m.tsProgress.Maximum);
                 Directory.Delete(kok, true);
