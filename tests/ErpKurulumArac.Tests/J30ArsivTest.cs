@@ -1,5 +1,7 @@
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using ErpKurulumArac.Arsiv;
 using Xunit;
@@ -13,6 +15,7 @@ namespace ErpKurulumArac.Tests
         {
             using (NMain m = Ortam.Ac("J30"))
             {
+                Assert.True(DataLayer.SQLCalistir("ALTER TABLE FIS_ARSIV ADD TUTAR DECIMAL(18,8) UPDATE FIS_ARSIV SET TUTAR=CASE ID WHEN 2602 THEN 7 ELSE 12.5 END", Ortam.Db("J30")));
                 Ortam.Menu(m, "mnuArsiv");
                 NArsiv arsiv = m.splitMain.Panel2.Controls.OfType<NArsiv>().Single();
                 ListBox liste = (ListBox)Ortam.Bul(arsiv, "lstArsiv");
@@ -23,15 +26,21 @@ namespace ErpKurulumArac.Tests
                 liste.SelectedItem = "FIS";
                 Assert.Equal(new long[] { 2601, 2602, 2603 }, grid.Rows.Cast<DataGridViewRow>().Select(r => (long)r.Cells["ID"].Value));
 
-                // CARI sütununun başlığına tıklanır; NArsivFiltre'de 100 işaretlenip listelenir.
-                using (new Ortam.Cevaplayici(f =>
+                // Türkçe kültürde TUTAR sütununun başlığına tıklanır; NArsivFiltre'de 12,5 işaretlenip listelenir.
+                CultureInfo kultur = Thread.CurrentThread.CurrentCulture;
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("tr-TR");
+                try
                 {
-                    CheckedListBox degerler = Ortam.Bul<CheckedListBox>(f);
-                    degerler.SetItemChecked(degerler.Items.IndexOf("100"), true);
-                    ((Button)Ortam.Bul(f, "btKapat")).PerformClick();
-                }))
-                    typeof(DataGridView).GetMethod("OnColumnHeaderMouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid,
-                        new object[] { new DataGridViewCellMouseEventArgs(grid.Columns["CARI"].Index, -1, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)) });
+                    using (new Ortam.Cevaplayici(f =>
+                    {
+                        CheckedListBox degerler = Ortam.Bul<CheckedListBox>(f);
+                        degerler.SetItemChecked(degerler.Items.IndexOf(12.5m.ToString("F8")), true);
+                        ((Button)Ortam.Bul(f, "btKapat")).PerformClick();
+                    }))
+                        typeof(DataGridView).GetMethod("OnColumnHeaderMouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid,
+                            new object[] { new DataGridViewCellMouseEventArgs(grid.Columns["TUTAR"].Index, -1, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)) });
+                }
+                finally { Thread.CurrentThread.CurrentCulture = kultur; }
                 Assert.Equal(new long[] { 2601, 2603 }, grid.Rows.Cast<DataGridViewRow>().Select(r => (long)r.Cells["ID"].Value));
 
                 // Panel2'yi temizleyen bir sonraki iş arşiv formunu kapatır.

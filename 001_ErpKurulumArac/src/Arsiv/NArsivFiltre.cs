@@ -76,6 +76,11 @@ namespace ErpKurulumArac.Arsiv
             {
                 return "#" + DateTime.Parse(item.ToString()).ToString("yyyy-MM-dd HH:mm:ss") + "#";
             }
+            if (ColType == "Decimal")
+            {
+                // Written in the invariant culture, so 12,5 under tr-TR becomes 12.5.
+                return decimal.Parse(item.ToString()).ToString(System.Globalization.CultureInfo.InvariantCulture);
+            }
             if (ColType.StartsWith("Int"))
             {
                 // An empty Int value comes from a null cell, so it becomes the null literal.
