@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using ToolUpdate;
@@ -55,6 +57,8 @@ namespace ErpKurulumArac.Tests
                 // COM (WScript.Shell) yok: kısayollar mesajla biter.
                 Assert.Contains("not supported", Bas(m, "btMasaustu").Single());
                 Assert.Contains("not supported", Bas(m, "btUygulama").Single());
+                // Windows'ta kısayol üyeleri DispId'leriyle çağrılır; arayüz atladığı üyelerin vtable yerlerini tutmaz.
+                Assert.Equal(ComInterfaceType.InterfaceIsIDispatch, typeof(Eklenti).Assembly.GetType("IWshRuntimeLibrary.IWshShortcut").GetCustomAttribute<InterfaceTypeAttribute>().Value);
                 Assert.Empty(Bas(m, "btKapat"));
 
                 // Yeniden açılan liste çoğalmaz; güncellenen araç güncel görünür.

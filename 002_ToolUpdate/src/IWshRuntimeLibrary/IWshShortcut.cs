@@ -7,7 +7,7 @@ using System.Runtime.InteropServices;
 namespace IWshRuntimeLibrary
 {
     [TypeIdentifier, DefaultMember("FullName"), Guid("F935DC23-1CF0-11D0-ADB9-00C04FD58A0B")]
-    [ComImport]
+    [ComImport, InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface IWshShortcut
     {
         [DispId(0)]
