@@ -24,9 +24,7 @@ namespace ErpKurulumArac.Tests
                     "SELECT CAST(ID AS NVARCHAR(20)) + ' ' + KOD + ' ' + AD + ' ' + CAST(CARI_TUR AS NVARCHAR(2)) FROM CARI WHERE ID IN (15023, 15024) ORDER BY ID", merkez));
                 Assert.Equal("Bahçe 3", DataLayer.SQLString("SELECT AD FROM POS_MASA WHERE ID=15022", "", merkez));
                 // Merkezde yeni ID'yle açılan birim, stok birimine ve barkoduna bağlanır.
-                long birim = DataLayer.SQLInt64("SELECT ID FROM STOK_BIRIM WHERE AD=N'Paket'", -1, merkez);
-                Assert.NotEqual(15026, birim);
-                Assert.Equal("STKX-15025 Kars Kaşarı 500 g", DataLayer.SQLString("SELECT S.KOD + ' ' + S.AD FROM STOK_BARKOD B INNER JOIN STOK_STOK_BIRIM SSB ON SSB.ID=B.STOK_STOK_BIRIM INNER JOIN STOK S ON S.ID=SSB.STOK WHERE B.BARKOD='8690000150256' AND SSB.STOK_BIRIM=" + birim, "", merkez));
+                Assert.Equal("STKX-15025 Kars Kaşarı 500 g Paket", DataLayer.SQLString("SELECT S.KOD + ' ' + S.AD + ' ' + U.AD FROM STOK_BARKOD B INNER JOIN STOK_STOK_BIRIM SSB ON SSB.ID=B.STOK_STOK_BIRIM INNER JOIN STOK S ON S.ID=SSB.STOK INNER JOIN STOK_BIRIM U ON U.ID=SSB.STOK_BIRIM WHERE B.BARKOD='8690000150256' AND U.ID<>15026", "", merkez));
             }
         }
     }
