@@ -98,6 +98,24 @@ ORDER BY F.FIS_TARIHI,F.ID,D.ID
                 decimal fisMiktar = 0;
                 long fisMiktarId = 0;
                 long stokIdFisMiktar = 0;
+                // Closes the open group: its product line's price, then the slip totals, then the
+                // stock's SON_ALIS_FIYAT.
+                void grupKapat()
+                {
+                    DataLayer.SQLCalistir(sql_topMaliyet.Replace("{0}", sqlDecimal(topMaliyet / fisMiktar)), db, 30);
+
+                    if (fisMiktarId > 0)
+                    {
+                        // Recomputes totals from the price just written. Example: price
+                        // 30, quantity 10 and tax rate 18 give TUTAR 300, DAHIL_FIYAT 35.4
+                        // and TOPLAM_KDV 54.
+                        DataLayer.SQLCalistir("UPDATE FIS_DETAY SET DAHIL_FIYAT=FIYAT*((KDV_TOPTAN+100)/100) ,TUTAR=FIYAT*MIKTAR_FIS ,DAHIL_TUTAR=MIKTAR_FIS*(FIYAT*((KDV_TOPTAN+100)/100)) ,TOPLAM_KDV_MATRAHI=FIYAT*MIKTAR_FIS ,TOPLAM_KDV=(FIYAT*MIKTAR_FIS)/100*KDV_TOPTAN WHERE FIS=" + fisMiktarId.ToString(), db, 30);
+                    }
+                    if (stokIdFisMiktar > 0)
+                    {
+                        DataLayer.SQLCalistir("UPDATE STOK SET SON_ALIS_FIYAT=" + sqlDecimal(topMaliyet / fisMiktar) + " WHERE ID=" + stokIdFisMiktar.ToString(), db, 30);
+                    }
+                }
                 foreach (DataRow dr in dt.Rows)
                 {
                     long DetayId = long.Parse(dr["ID"].ToString());
@@ -121,21 +139,7 @@ ORDER BY F.FIS_TARIHI,F.ID,D.ID
                         // 10 give that line a unit price of 30, and the same 30 becomes its
                         // stock's SON_ALIS_FIYAT.
                         if (sql_topMaliyet != "")
-                        {
-                            DataLayer.SQLCalistir(sql_topMaliyet.Replace("{0}", sqlDecimal(topMaliyet / fisMiktar)), db, 30);
-
-                            if (fisMiktarId > 0)
-                            {
-                                // Recomputes totals from the price just written. Example: price
-                                // 30, quantity 10 and tax rate 18 give TUTAR 300, DAHIL_FIYAT 35.4
-                                // and TOPLAM_KDV 54.
-                                DataLayer.SQLCalistir("UPDATE FIS_DETAY SET DAHIL_FIYAT=FIYAT*((KDV_TOPTAN+100)/100) ,TUTAR=FIYAT*MIKTAR_FIS ,DAHIL_TUTAR=MIKTAR_FIS*(FIYAT*((KDV_TOPTAN+100)/100)) ,TOPLAM_KDV_MATRAHI=FIYAT*MIKTAR_FIS ,TOPLAM_KDV=(FIYAT*MIKTAR_FIS)/100*KDV_TOPTAN WHERE FIS=" + fisMiktarId.ToString(), db, 30);
-                            }
-                            if (stokIdFisMiktar > 0)
-                            {
-                                DataLayer.SQLCalistir("UPDATE STOK SET SON_ALIS_FIYAT=" + sqlDecimal(topMaliyet / fisMiktar) + " WHERE ID=" + stokIdFisMiktar.ToString(), db, 30);
-                            }
-                        }
+                            grupKapat();
 
                         // Starts the next group: the issue lines after this incoming line are
                         // costed into it.
@@ -149,20 +153,10 @@ ORDER BY F.FIS_TARIHI,F.ID,D.ID
 
                 }
 
-                // The last group is closed after the loop as the others are: price, slip totals,
-                // then the stock's last purchase price; it is skipped if its total is 0.
+                // The last group is closed after the loop as the others are; it is skipped if its
+                // total is 0.
                 if (topMaliyet > 0 && sql_topMaliyet != "")
-                {
-                    DataLayer.SQLCalistir(sql_topMaliyet.Replace("{0}", sqlDecimal(topMaliyet / fisMiktar)), db, 30);
-                    if (fisMiktarId > 0)
-                    {
-                        DataLayer.SQLCalistir("UPDATE FIS_DETAY SET DAHIL_FIYAT=FIYAT*((KDV_TOPTAN+100)/100) ,TUTAR=FIYAT*MIKTAR_FIS ,DAHIL_TUTAR=MIKTAR_FIS*(FIYAT*((KDV_TOPTAN+100)/100)) ,TOPLAM_KDV_MATRAHI=FIYAT*MIKTAR_FIS ,TOPLAM_KDV=(FIYAT*MIKTAR_FIS)/100*KDV_TOPTAN WHERE FIS=" + fisMiktarId.ToString(), db, 30);
-                    }
-                    if (stokIdFisMiktar > 0)
-                    {
-                        DataLayer.SQLCalistir("UPDATE STOK SET SON_ALIS_FIYAT=" + sqlDecimal(topMaliyet / fisMiktar) + " WHERE ID=" + stokIdFisMiktar.ToString(), db, 30);
-                    }
-                }
+                    grupKapat();
             }
         }
         /// <summary>
