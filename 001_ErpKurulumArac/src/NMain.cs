@@ -200,7 +200,7 @@ namespace ErpKurulumArac
                 dbi.UserId = txUser.Text.Trim();
                 dbi.Password = txPassword.Text;
             }
-            if (txPosLocal.Text != ErpAyar.DBPcPosLocal.ConnectionString || txPosServer.Text != ErpAyar.DBPcPosServer.ConnectionString || chkEszamanlama.Checked != ErpAyar.EszamanlamaEvet)
+            if (ErpAyar.DBPcPosLocal != null && ErpAyar.DBPcPosServer != null && (txPosLocal.Text != ErpAyar.DBPcPosLocal.ConnectionString || txPosServer.Text != ErpAyar.DBPcPosServer.ConnectionString || chkEszamanlama.Checked != ErpAyar.EszamanlamaEvet))
             {
                 ErpAyar.DBPcPosLocal.ConnectionString = txPosLocal.Text;
                 ErpAyar.DBPcPosServer.ConnectionString = txPosServer.Text;

@@ -52,6 +52,19 @@ namespace ErpKurulumArac.Tests
             }
             Configuration c = ConfigurationManager.OpenMappedExeConfiguration(new ExeConfigurationFileMap() { ExeConfigFilename = pos }, ConfigurationUserLevel.None);
             Assert.Equal("EVET", c.AppSettings.Settings["ESZAMANLAMA"].Value);
+
+            // P_POS dosyası yoksa açılışta bildirilir; kaydetme POS kısmını atlar, ERP bağlantılarını yazar.
+            File.Delete(pos);
+            using (Ortam.Cevaplayici cevap = new Ortam.Cevaplayici())
+            using (NMain m = new NMain())
+            {
+                m.Show();
+                Assert.Contains("P_POS.exe.Config Bulunamadı", cevap.Gorulen.Single());
+                m.txPassword.Text = "posyok";
+                Ortam.Menu(m, "mnuKaydet");
+                Assert.Equal("Ayarlar Kaydedildi", m.tsDurum.Text);
+            }
+            Assert.Contains("Password=posyok", File.ReadAllText(Path.Combine(Ortam.Klasor, "ERP12.exe.config")));
         }
     }
 }
