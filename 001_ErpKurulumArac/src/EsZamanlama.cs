@@ -645,7 +645,7 @@ WHERE G.KAPANDI=1 AND G.ANA_DATAYA_ISLENDI=0";
                         {
                             int Seqid = DataLayer.SQLSequences("STOK_STOK_BIRIM", this.EzServer);
                             string Command = "INSERT INTO STOK_STOK_BIRIM (ID,STOK,STOK_BIRIM,CARPAN,VARSAYILAN,AGIRLIK,HACIM,EN,BOY,YUKSEKLIK) VALUES (";
-                            Command = Command + Seqid.ToString() + "," + stok_id.ToString() + "," + stoKbirim_Id.ToString() + ",1,1,0,0,0,0,0)";
+                            Command = Command + Seqid.ToString() + "," + stok_id.ToString() + "," + stoKbirim_Id.ToString() + "," + carpan.ToString("#0.#00000").Replace(",", ".") + ",1,0,0,0,0,0)";
                             if (DataLayer.SQLCalistir(Command, this.EzServer, 0x1e))
                             {
                                 stokStokbirim_id = Seqid;

@@ -14,6 +14,8 @@ namespace ErpKurulumArac.Tests
                 DatabaseInfo merkez = Ortam.Db("ERP12_MERKEZ");
                 // Fişin carisi, garsonu, masası ve stoğu (birimi, barkoduyla) merkezde henüz yok.
                 Assert.True(DataLayer.SQLCalistir("DELETE FROM CARI WHERE ID IN (15023, 15024) DELETE FROM POS_MASA WHERE ID=15022 DELETE FROM STOK WHERE ID=15025 DELETE FROM STOK_STOK_BIRIM WHERE ID=15027 DELETE FROM STOK_BARKOD WHERE ID=15028 DELETE FROM STOK_BIRIM WHERE ID=15026", merkez));
+                // Fişin ikinci satırı merkezde olan bir stoğu, merkezde olmayan 24'lük bir birimle satar.
+                Assert.True(DataLayer.SQLCalistir("INSERT INTO STOK_BIRIM (ID, AD) VALUES (15034, N'Koli-24') INSERT INTO POS_GECICI_DETAY (ID, POS_GECICI, STOK, BARKOD, STOK_BIRIM, CARPAN, GARSON) VALUES (15035, 15030, 101, '8690000150349', 15034, 24, 15024)", Ortam.Db("ERP12")));
                 Ortam.Menu(m, "mnuProblemliEvrak");
                 DataGridView grd = (DataGridView)Ortam.Bul(m, "grdEvrak");
                 Assert.Equal(new object[] { 15030L }, grd.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["ID"].Value));
@@ -25,6 +27,7 @@ namespace ErpKurulumArac.Tests
                 Assert.Equal("Bahçe 3", DataLayer.SQLString("SELECT AD FROM POS_MASA WHERE ID=15022", "", merkez));
                 // Merkezde yeni ID'yle açılan birim, stok birimine ve barkoduna bağlanır.
                 Assert.Equal("STKX-15025 Kars Kaşarı 500 g Paket", DataLayer.SQLString("SELECT S.KOD + ' ' + S.AD + ' ' + U.AD FROM STOK_BARKOD B INNER JOIN STOK_STOK_BIRIM SSB ON SSB.ID=B.STOK_STOK_BIRIM INNER JOIN STOK S ON S.ID=SSB.STOK INNER JOIN STOK_BIRIM U ON U.ID=SSB.STOK_BIRIM WHERE B.BARKOD='8690000150256' AND U.ID<>15026", "", merkez));
+                Assert.Equal(24, DataLayer.SQLInt32("SELECT CAST(SSB.CARPAN AS INT) FROM STOK_BARKOD B INNER JOIN STOK_STOK_BIRIM SSB ON SSB.ID=B.STOK_STOK_BIRIM INNER JOIN STOK_BIRIM U ON U.ID=SSB.STOK_BIRIM WHERE B.BARKOD='8690000150349' AND SSB.STOK=101 AND U.AD='Koli-24'", -1, merkez));
             }
         }
     }
