@@ -15,7 +15,7 @@ namespace ErpKurulumArac.Tests
         {
             using (NMain m = Ortam.Ac("J30"))
             {
-                Assert.True(DataLayer.SQLCalistir("ALTER TABLE FIS_ARSIV ADD TUTAR DECIMAL(18,8) UPDATE FIS_ARSIV SET TUTAR=CASE ID WHEN 2602 THEN 7 ELSE 12.5 END", Ortam.Db("J30")));
+                Assert.True(DataLayer.SQLCalistir("ALTER TABLE FIS_ARSIV ADD TUTAR DECIMAL(18,8) ALTER TABLE FIS_ARSIV ADD ORAN FLOAT UPDATE FIS_ARSIV SET TUTAR=CASE ID WHEN 2602 THEN 7 ELSE 12.5 END, ORAN=CASE ID WHEN 2601 THEN 3 ELSE 1.25 END", Ortam.Db("J30")));
                 Ortam.Menu(m, "mnuArsiv");
                 NArsiv arsiv = m.splitMain.Panel2.Controls.OfType<NArsiv>().Single();
                 ListBox liste = (ListBox)Ortam.Bul(arsiv, "lstArsiv");
@@ -26,22 +26,28 @@ namespace ErpKurulumArac.Tests
                 liste.SelectedItem = "FIS";
                 Assert.Equal(new long[] { 2601, 2602, 2603 }, grid.Rows.Cast<DataGridViewRow>().Select(r => (long)r.Cells["ID"].Value));
 
-                // Türkçe kültürde TUTAR sütununun başlığına tıklanır; NArsivFiltre'de 12,5 işaretlenip listelenir.
-                CultureInfo kultur = Thread.CurrentThread.CurrentCulture;
-                Thread.CurrentThread.CurrentCulture = new CultureInfo("tr-TR");
-                try
+                // Türkçe kültürde TUTAR (DECIMAL) ve ORAN (FLOAT) başlıklarına tıklanır; NArsivFiltre'de 12,5 ve 1,25 işaretlenip listelenir.
+                void Suz(string sutun, string deger)
                 {
-                    using (new Ortam.Cevaplayici(f =>
+                    CultureInfo kultur = Thread.CurrentThread.CurrentCulture;
+                    Thread.CurrentThread.CurrentCulture = new CultureInfo("tr-TR");
+                    try
                     {
-                        CheckedListBox degerler = Ortam.Bul<CheckedListBox>(f);
-                        degerler.SetItemChecked(degerler.Items.IndexOf(12.5m.ToString("F8")), true);
-                        ((Button)Ortam.Bul(f, "btKapat")).PerformClick();
-                    }))
-                        typeof(DataGridView).GetMethod("OnColumnHeaderMouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid,
-                            new object[] { new DataGridViewCellMouseEventArgs(grid.Columns["TUTAR"].Index, -1, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)) });
+                        using (new Ortam.Cevaplayici(f =>
+                        {
+                            CheckedListBox degerler = Ortam.Bul<CheckedListBox>(f);
+                            degerler.SetItemChecked(degerler.Items.IndexOf(deger), true);
+                            ((Button)Ortam.Bul(f, "btKapat")).PerformClick();
+                        }))
+                            typeof(DataGridView).GetMethod("OnColumnHeaderMouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid,
+                                new object[] { new DataGridViewCellMouseEventArgs(grid.Columns[sutun].Index, -1, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)) });
+                    }
+                    finally { Thread.CurrentThread.CurrentCulture = kultur; }
                 }
-                finally { Thread.CurrentThread.CurrentCulture = kultur; }
+                Suz("TUTAR", "12,50000000");
                 Assert.Equal(new long[] { 2601, 2603 }, grid.Rows.Cast<DataGridViewRow>().Select(r => (long)r.Cells["ID"].Value));
+                Suz("ORAN", "1,25");
+                Assert.Equal(new long[] { 2602, 2603 }, grid.Rows.Cast<DataGridViewRow>().Select(r => (long)r.Cells["ID"].Value));
 
                 // Panel2'yi temizleyen bir sonraki iş arşiv formunu kapatır.
                 Ortam.Menu(m, "mnuResimler");

@@ -76,9 +76,9 @@ namespace ErpKurulumArac.Arsiv
             {
                 return "#" + DateTime.Parse(item.ToString()).ToString("yyyy-MM-dd HH:mm:ss") + "#";
             }
-            if (ColType == "Decimal")
+            if (ColType == "Decimal" || ColType == "Double" || ColType == "Single")
             {
-                // Written in the invariant culture, so 12,5 under tr-TR becomes 12.5.
+                // Decimal, FLOAT and REAL values are written in the invariant culture, so 12,5 under tr-TR becomes 12.5.
                 return decimal.Parse(item.ToString()).ToString(System.Globalization.CultureInfo.InvariantCulture);
             }
             if (ColType.StartsWith("Int"))
