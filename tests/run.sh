@@ -8,7 +8,11 @@ T=tests/ErpKurulumArac.Tests/bin/Debug/net48
 cp "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/* "$T/"
 rm -f "$T/sonuc.xml"
 # The runner sits beside the tests, so Application.StartupPath is the tests' folder.
-(cd "$T" && MONO_IOMAP=all timeout 1800 xvfb-run -a -s "-screen 0 1280x1024x24" mono xunit.console.exe ErpKurulumArac.Tests.dll -noappdomain -xml sonuc.xml "$@") || true
+# Now and then Mono's first XOpenDisplay fails ("Could not open display") though Xvfb is up; the run is then repeated.
+for deneme in 1 2 3; do
+  (cd "$T" && MONO_IOMAP=all timeout 1800 xvfb-run -a -s "-screen 0 1280x1024x24" mono xunit.console.exe ErpKurulumArac.Tests.dll -noappdomain -xml sonuc.xml "$@") 2>&1 | tee "$T/cikti.txt" || true
+  grep -q "Could not open display" "$T/cikti.txt" || break
+done
 python3 - "$T/sonuc.xml" <<'PY'
 import sys, xml.etree.ElementTree as ET
 a = ET.parse(sys.argv[1]).getroot().find("assembly")
