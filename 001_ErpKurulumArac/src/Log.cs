@@ -29,9 +29,9 @@ namespace ErpKurulumArac
         {
             lock (logFileObje)
             {
-                // Add rebuilds the name on every call, with a different prefix than the static
-                // constructor, so entries follow the current date past midnight.
-                logFileName = AppDomain.CurrentDomain.BaseDirectory.ToString() + @"\Erp12Servis" + DateTime.Now.Date.ToString("yyyy-MM-dd") + ".txt";
+                // Add rebuilds the name on every call, with the static constructor's prefix, so
+                // entries follow the current date past midnight.
+                logFileName = AppDomain.CurrentDomain.BaseDirectory.ToString() + @"\KurulumArac" + DateTime.Now.Date.ToString("yyyy-MM-dd") + ".txt";
                 string p = Environment.NewLine + DateTime.Now.ToString() + " | " + Baslik + " | ";
                 // Empty parts are left out instead of writing empty columns.
                 if (messageString != "")

@@ -49,6 +49,15 @@ namespace ErpKurulumArac.Tests
                 string exe = Path.Combine(tools, "ErpDataImport", "ErpImport.exe");
                 Assert.True(File.Exists(exe));
 
+                // Arşiv olmayan bir dosya gelirse araç yüklenmiş sayılmaz; hata durum çubuğundadır.
+                Eklenti fis = l.Single(e => e.ExeName == "ErpFisImport.exe");
+                fis.LinkUrl = "http://mirror.updates.example/download/bozuk.exe?file=ErpFisImport.rar";
+                g.CurrentCell = g.Rows[l.IndexOf(fis)].Cells[0];
+                Assert.Empty(Bas(m, "btGuncelle"));
+                Assert.Equal("Yüklenemedi", fis.Durumu);
+                Assert.StartsWith("Erp Fiş Import: ", m.tsDurum.Text);
+                g.CurrentCell = g.Rows[l.IndexOf(imp)].Cells[0];
+
                 Assert.Empty(Bas(m, "btCalistir"));
                 for (int i = 0; i < 100 && !File.Exists(exe + ".calisti"); i++)
                     Thread.Sleep(100);

@@ -114,16 +114,16 @@ namespace ToolUpdate
                     wc.Proxy = null;
                     wc.Credentials = new NetworkCredential();
 
-                    wc.DownloadFile(Utility.Adres(LinkUrl), fileName);
+                    wc.DownloadFile(Utility.Adres(wc.BaseAddress), fileName);
                     downloadSonuc = true;
 
                     Durumu = "Yükleniyor";
 
                     GridUpdate();
 
-                    FileExtract(fileName, this.ExePath);
+                    downloadSonuc = FileExtract(fileName, this.ExePath);
 
-                    Durumu = "Yüklendi";
+                    Durumu = downloadSonuc ? "Yüklendi" : "Yüklenemedi";
 
                     GridUpdate();
                 }
@@ -203,7 +203,7 @@ namespace ToolUpdate
             }
             catch (Exception ex)
             {
-                ex.Message.ToString();
+                EklentiException = ex;
                 return false;
             }
         }

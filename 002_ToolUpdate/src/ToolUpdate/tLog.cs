@@ -19,7 +19,7 @@ namespace ToolUpdate
             lock (logFileObje)
             {
                 string currentDirectory = AppDomain.CurrentDomain.BaseDirectory.ToString();
-                string fileName = @"\Erp12Servis";
+                string fileName = @"\KurulumArac";
                 logFileName = currentDirectory + fileName + DateTime.Now.Date.ToString("yyyy-MM-dd") + ".txt";
 
                 string fileString = Environment.NewLine + DateTime.Now.ToString() + " | " + Baslik + " | ";
