@@ -171,6 +171,7 @@ namespace ErpKurulumArac
 
                 }
 
+                response.Result = Error.Length == 0;
                 if (Error.Length > 0)
                 {
                     // The error file sits beside the data file. Its extension becomes .HATA, and

@@ -41,6 +41,13 @@ namespace ErpKurulumArac.Tests
             string hata = File.ReadAllText(Path.Combine(klasor, "Aktar.HATA"));
             Assert.StartsWith("Tablo : CARI,  Hata : ", hata);
             Assert.DoesNotContain("STOK", hata);
+
+            // Tüm tabloları kaydedilen bir import başarılı döner.
+            ds.Tables.Remove("CARI");
+            ds.WriteXml(dosya, XmlWriteMode.WriteSchema);
+            System.Windows.Forms.ToolStripStatusLabel durum = new System.Windows.Forms.ToolStripStatusLabel();
+            using (new Ortam.Cevaplayici(Ortam.Dosya(dosya)))
+                Assert.True(new DataTranfer(db).DataBaseImport(ref durum).Result);
         }
     }
 }
