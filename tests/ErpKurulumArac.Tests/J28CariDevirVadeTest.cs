@@ -36,6 +36,8 @@ INSERT INTO FINANS_DETAY (ID, FINANS, FINANS_ISLEM_TURU, KART_BORCLU, KART_ALACA
                     ((Button)Ortam.Bul(f, "btnListele")).PerformClick();
                     onerilen = ((DataTable)((DataGridView)Ortam.Bul(f, "grdListe")).DataSource).Rows.Cast<DataRow>()
                         .Select(r => r["ID"] + ":" + (r["VADEYENI"] == DBNull.Value ? "-" : ((DateTime)r["VADEYENI"]).ToString("yyyy-MM-dd"))).ToArray();
+                    // Listeden sonra başka veritabanı seçilse de vadeler listelenen veritabanına yazılır.
+                    ((ComboBox)Ortam.Bul(f, "cmbDbYeni")).SelectedItem = eski;
                     ((Button)Ortam.Bul(f, "btnUygula")).PerformClick();
                     f.Close();
                 }))))

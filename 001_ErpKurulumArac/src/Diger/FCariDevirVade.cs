@@ -57,6 +57,9 @@ WHERE D.FINANS_ISLEM_TURU IN (62,63) AND F.BELGENO LIKE 'DEVIR%'";
             if (dtList != null && dtList.Rows.Count > 0)
             {
                 grdListe.DataSource = dtList;
+                // Uygula writes to the database the rows were listed from, whatever cmbDbYeni
+                // shows by then.
+                grdListe.Tag = cmbDbYeni.SelectedItem;
 
                 tsAciklama.Text = "Vadeler Okunuyor";
                 // Lets the status text repaint before the slower old-database reads start.
@@ -293,7 +296,7 @@ End", (DatabaseInfo)cmbDbEski.SelectedItem,30);
                         DateTime vade = Convert.ToDateTime(row["VADEYENI"]);
                         // The yyyy-MM-dd format gives SQL Server a date string that does not
                         // depend on the culture settings.
-                        DataLayer.SQLCalistir("UPDATE FINANS_DETAY SET VADE_TARIHI='" + vade.ToString("yyyy-MM-dd") + "' WHERE ID=" + ID.ToString(), (DatabaseInfo)cmbDbYeni.SelectedItem,30);
+                        DataLayer.SQLCalistir("UPDATE FINANS_DETAY SET VADE_TARIHI='" + vade.ToString("yyyy-MM-dd") + "' WHERE ID=" + ID.ToString(), (DatabaseInfo)grdListe.Tag,30);
                     }
                 }
                 tsAciklama.Text = "Tamamlandı... " + DateTime.Now.ToLongTimeString();
