@@ -15,22 +15,35 @@ namespace ErpKurulumArac.Tests
                 // Franchisee'nin fiyat kartı şubede henüz yok.
                 Assert.True(DataLayer.SQLCalistir("DELETE FROM STOK_FIYAT_AD WHERE ID=15002", sube));
                 string notlar = null;
+                bool olusturAcik = true;
                 using (new Ortam.Cevaplayici(f =>
                 {
-                    foreach (var s in new[] { new { Kutu = "cmbDbMerkez", Db = "ERP12_MERKEZ" }, new { Kutu = "cmbDbSube", Db = "ERP12" } })
+                    void Sec(string kutu, string db)
                     {
-                        ComboBox cb = (ComboBox)Ortam.Bul(f, s.Kutu);
-                        cb.SelectedItem = cb.Items.Cast<DatabaseInfo>().First(d => d.Text == s.Db);
+                        ComboBox cb = (ComboBox)Ortam.Bul(f, kutu);
+                        cb.SelectedItem = cb.Items.Cast<DatabaseInfo>().First(d => d.Text == db);
                     }
-                    ((Button)Ortam.Bul(f, "button1")).PerformClick();
-                    ComboBox cari = (ComboBox)Ortam.Bul(f, "cmbCariSec");
-                    cari.SelectedIndex = cari.FindStringExact("Kars Franchise Gıda Ltd.");
-                    ((Button)Ortam.Bul(f, "btSec")).PerformClick();
+                    void Baglan()
+                    {
+                        ((Button)Ortam.Bul(f, "button1")).PerformClick();
+                        ComboBox cari = (ComboBox)Ortam.Bul(f, "cmbCariSec");
+                        cari.SelectedIndex = cari.FindStringExact("Kars Franchise Gıda Ltd.");
+                        ((Button)Ortam.Bul(f, "btSec")).PerformClick();
+                    }
+                    Sec("cmbDbMerkez", "ERP12_MERKEZ");
+                    Sec("cmbDbSube", "ERP12");
+                    Baglan();
+                    // Kart seçildikten sonra şube değişirse çift yeniden denetlenmeden oluşturulamaz.
+                    Sec("cmbDbSube", "ERP12_MERKEZ");
+                    olusturAcik = ((Button)Ortam.Bul(f, "btOlustur")).Enabled;
+                    Sec("cmbDbSube", "ERP12");
+                    Baglan();
                     ((Button)Ortam.Bul(f, "btOlustur")).PerformClick();
                     notlar = Ortam.Bul(f, "txNotlar").Text;
                     f.Close();
                 }))
                     Ortam.Menu(m, "mnuFranchisee");
+                Assert.False(olusturAcik);
                 Assert.Contains("Şubeye Merkez Cari Kart Oluştu", notlar);
                 Assert.Equal("FRANCHISEE PERAKENDE", DataLayer.SQLString("SELECT AD FROM STOK_FIYAT_AD WHERE ID=15002", "", sube));
                 Assert.Equal("Kars Franchise Gıda Ltd.|Faikbey Cad. No:12 Kars|5550001112|FR-KARS-01|15002", DataLayer.SQLString(

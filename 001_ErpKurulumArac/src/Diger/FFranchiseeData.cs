@@ -84,6 +84,10 @@ namespace ErpKurulumArac.Diger
 			this.InitializeComponent();
 			this.cmbDbMerkez.Items.AddRange(EAyar.DBList.ToArray());
 			this.cmbDbSube.Items.AddRange(EAyar.DBList.ToArray());
+			// Another database pair has to be checked again by button1 before a card is chosen.
+			EventHandler dbDegisti = (s, e) => { this.CariGorunum(false); this.btSec.Enabled = false; this.btOlustur.Enabled = false; };
+			this.cmbDbMerkez.SelectedIndexChanged += dbDegisti;
+			this.cmbDbSube.SelectedIndexChanged += dbDegisti;
 		}
 
 		private void button1_Click(object sender, EventArgs e)
@@ -737,8 +741,12 @@ namespace ErpKurulumArac.Diger
 			// Ekle_CariKart is expected to return the new card's ID in a CariId column of type
 			// bigint.
 			long item1 = (long)dataTable1.Rows[0]["CariId"];
-			// The return value is not checked, and the success note is written either way.
-			DataLayer.SQLCalistir("UPDATE CARI SET FRANCHISEE_MERKEZ=1 WHERE ID=" + item1.ToString(), (DatabaseInfo)this.cmbDbSube.SelectedItem, 30);
+			if (!DataLayer.SQLCalistir("UPDATE CARI SET FRANCHISEE_MERKEZ=1 WHERE ID=" + item1.ToString(), (DatabaseInfo)this.cmbDbSube.SelectedItem, 30))
+			{
+				TextBox textBox2 = this.txNotlar;
+				textBox2.Text = string.Concat(textBox2.Text, string.Concat("Merkez Cari Kart İşaretlenemedi\r\n", DataLayer.HataMesaj.Message.ToString()), "\r\n");
+				return;
+			}
 			this.txNotlar.Text = string.Concat(this.txNotlar.Text, "Şubeye Merkez Cari Kart Oluştu\r\n");
 		}
 	}
