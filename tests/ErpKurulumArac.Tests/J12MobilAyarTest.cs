@@ -1,3 +1,4 @@
+using System.Data;
 using System.IO;
 using System.Windows.Forms;
 using Xunit;
@@ -29,6 +30,18 @@ namespace ErpKurulumArac.Tests
                 Assert.Equal("1", DataLayer.SQLString("SELECT DEGER FROM AS_MOBIL_AYARLAR WHERE ID=1", "", hedef));
                 Assert.Equal("0", DataLayer.SQLString("SELECT DEGER FROM AS_MOBIL_AYARLAR WHERE ID=2", "", hedef));
                 Assert.Equal("eski", DataLayer.SQLString("SELECT DEGER FROM AS_MOBIL_AYARLAR WHERE ID=9", "", hedef));
+
+                // Hedefin AD sütununa sığmayan bir satır eklenemez: silinen ayarlar da geri gelir.
+                DataTable uzun = new DataTable("AS_MOBIL_AYARLAR");
+                uzun.Columns.Add("ID", typeof(long));
+                uzun.Columns.Add("AD", typeof(string));
+                uzun.Columns.Add("DEGER", typeof(string));
+                uzun.Rows.Add(1L, "MOBIL_SATIS", "yeni");
+                uzun.Rows.Add(9L, new string('X', 150), "yeni");
+                uzun.WriteXml(dosya, XmlWriteMode.WriteSchema);
+                using (new Ortam.Cevaplayici(Ortam.Dosya(dosya), Ortam.Tamam, Ortam.Tamam))
+                    Ortam.Menu(m, "mnuMobilSetImport");
+                Assert.Equal("1|eski", DataLayer.SQLString("SELECT (SELECT DEGER FROM AS_MOBIL_AYARLAR WHERE ID=1) + '|' + (SELECT DEGER FROM AS_MOBIL_AYARLAR WHERE ID=9)", "", hedef));
             }
         }
     }

@@ -141,9 +141,18 @@ namespace ErpKurulumArac.Diger
                             return;
                         }
                         // Rows with the same key are deleted first, so SaveDataTable's inserts
-                        // replace them instead of colliding.
-                        DataTableClear(cdata);
-                        SaveDataTable(cdata);
+                        // replace them instead of colliding. Both run in one transaction, so a
+                        // failed insert brings the deleted rows back.
+                        using (SqlConnection cn = new SqlConnection(DBI.ConnectionString))
+                        {
+                            cn.Open();
+                            using (SqlTransaction tr = cn.BeginTransaction())
+                            {
+                                DataTableClear(cdata, tr);
+                                SaveDataTable(cdata, tr);
+                                tr.Commit();
+                            }
+                        }
                         MessageBox.Show("Dosya Import Edildi");
                     }
                 }
@@ -158,7 +167,7 @@ namespace ErpKurulumArac.Diger
         /// Deletes the database rows whose key matches any row in tb. The key is the first
         /// primary-key column, or the first column when the table has none.
         /// </summary>
-        private void DataTableClear(DataTable tb)
+        private void DataTableClear(DataTable tb, SqlTransaction tr)
         {
             if (tb != null)
         	{ 
@@ -178,7 +187,7 @@ namespace ErpKurulumArac.Diger
                     }
                     if (lst.Count > 0)
                     {
-                        DataLayer.SQLCalistir("DELETE FROM " + tb.TableName + " WHERE [" + pkey.Replace("]", "]]") + "] IN (" + string.Join(",", lst.ToArray()) + ")", DBI);
+                        new SqlCommand("DELETE FROM " + tb.TableName + " WHERE [" + pkey.Replace("]", "]]") + "] IN (" + string.Join(",", lst.ToArray()) + ")", tr.Connection, tr).ExecuteNonQuery();
                     }
                 }  
         	}
@@ -189,18 +198,16 @@ namespace ErpKurulumArac.Diger
         /// The WHERE 1=0 select fetches only the schema for SqlCommandBuilder. Rows read from XML
         /// are in Added state, so Update issues inserts.
         /// </summary>
-        private void SaveDataTable(DataTable TBL)
+        private void SaveDataTable(DataTable TBL, SqlTransaction tr)
         {
 
-            using (SqlConnection cn = new SqlConnection(DBI.ConnectionString))
+            using (SqlDataAdapter da = new SqlDataAdapter("SELECT * FROM " + TBL.TableName + " Where 1=0", tr.Connection))
             {
-                using (SqlDataAdapter da = new SqlDataAdapter("SELECT * FROM " + TBL.TableName + " Where 1=0", cn))
-                {
-                    SqlCommandBuilder cb = new SqlCommandBuilder(da);
-                    da.InsertCommand = cb.GetInsertCommand();
-                    da.UpdateCommand = cb.GetUpdateCommand();
-                    da.Update(TBL);
-                }
+                da.SelectCommand.Transaction = tr;
+                SqlCommandBuilder cb = new SqlCommandBuilder(da);
+                da.InsertCommand = cb.GetInsertCommand();
+                da.UpdateCommand = cb.GetUpdateCommand();
+                da.Update(TBL);
             }
         }
     }
