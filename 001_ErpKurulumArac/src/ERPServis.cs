@@ -117,7 +117,7 @@ namespace ErpKurulumArac
         /// </summary>
         public void UnInstall()
         {
-            string FileName = GetServisFileName();
+            string FileName = Erp12Services != null ? GetServisFileName() : "";
             ServisKontrolEt();
             if (Erp12Services != null & File.Exists(FileName))
             {
@@ -131,6 +131,7 @@ namespace ErpKurulumArac
                     }
                 };
                 p.Start();
+                p.WaitForExit();
                 ServisKontrolEt();
             }
             
@@ -140,7 +141,7 @@ namespace ErpKurulumArac
         /// </summary>
         public string GetServisPathName()
         {
-            RegistryKey rk = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Services\" + Erp12Services.ServiceName);
+            using RegistryKey rk = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Services\" + Erp12Services.ServiceName);
             if (rk != null)
             {
                 FileInfo f = new FileInfo(rk.GetValue("ImagePath").ToString().Replace('"'.ToString(), ""));
@@ -157,7 +158,7 @@ namespace ErpKurulumArac
         /// </summary>
         public string GetServisFileName()
         {
-            RegistryKey rk = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Services\" + Erp12Services.ServiceName);
+            using RegistryKey rk = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Services\" + Erp12Services.ServiceName);
             if (rk != null)
             {
                 return new FileInfo(rk.GetValue("ImagePath").ToString().Replace('"'.ToString(), "")).FullName.ToString();
@@ -188,6 +189,7 @@ namespace ErpKurulumArac
                     }
                 };
                 p.Start();
+                p.WaitForExit();
                 ServisKontrolEt();
 
             }
