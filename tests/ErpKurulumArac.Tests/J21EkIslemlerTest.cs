@@ -22,6 +22,8 @@ namespace ErpKurulumArac.Tests
                 Ortam.Menu(m, "mnuBarkodUret");
                 // Koli birimi barkodsuzdu: 869000000002'nin ardılı, kontrol hanesiyle.
                 Assert.Equal("8690000000036", Deger("SELECT BARKOD FROM STOK_BARKOD WHERE STOK_STOK_BIRIM=505"));
+                // Koli'nin iç barkodu stoğun 1'lik biriminin barkodudur.
+                Assert.Equal("8690000000020", Deger("SELECT IC_BARKOD FROM STOK_BARKOD WHERE STOK_STOK_BIRIM=505"));
                 Assert.Contains(c.Gorulen, g => g.Contains("Barkod Üretildi"));
 
                 Ortam.Menu(m, "mnuAracSatis");
