@@ -335,8 +335,9 @@ namespace ErpKurulumArac
                 mDBI.ErpKodPc = DataLayer.SQLInt32("SELECT TOP 1 ID FROM PC_AD", 1, mDBI);
             }
 
-            // Index 0 is the "Hedef Seçilmedi" placeholder, so at least a real target is required.
-            if (cmbHedefFiyat.SelectedIndex == 0)
+            // Index 0 is the "Hedef Seçilmedi" placeholder and the last row is the "Yeni Fiyat
+            // Oluştur" sentinel, so at least a real target is required.
+            if (cmbHedefFiyat.SelectedIndex == 0 || cmbHedefFiyat.SelectedValue.ToString().Equals("900000000000000000"))
             {
                 MessageBox.Show("Hedef Fiyat Seçmelisiniz");
                 return;
@@ -452,7 +453,7 @@ namespace ErpKurulumArac
                 if (!chkSadeceBosFiyat.Checked)
                 {
                     sComut.AppendLine("UPDATE HF SET HF.FIYAT=KF.FIYAT*" + DataLayer.RakamSQL(artirilmaOran) + ",HF.DOVIZ_AD=KF.DOVIZ_AD,HF.KDV_DAHILMI=KF.KDV_DAHILMI FROM STOK_STOK_BIRIM_FIYAT HF INNER JOIN STOK_STOK_BIRIM_FIYAT KF ON KF.STOK_STOK_BIRIM=HF.STOK_STOK_BIRIM INNER JOIN STOK_STOK_BIRIM B ON B.ID=HF.STOK_STOK_BIRIM INNER JOIN STOK S ON S.ID=B.STOK WHERE " + filtreleme + " AND HF.STOK_FIYAT_AD=" + hedefFiyatId.ToString() + " AND KF.STOK_FIYAT_AD=" + kaynakFiyatId.ToString());
-                    sComut.AppendLine("INSERT INTO SEQUNCES_DEGISIKLIK(KOD_PC, SEQUNCES, KULLANICI, ISLEM, TARIH, TABLO) SELECT " + mDBI.ErpKodPc.ToString() + ",ID," + mDBI.ErpUserId.ToString() + ",2,GETDATE(),'STOK_STOK_BIRIM_FIYAT' FROM STOK_STOK_BIRIM_FIYAT WHERE STOK_FIYAT_AD=" + hedefFiyatId.ToString());
+                    sComut.AppendLine("INSERT INTO SEQUNCES_DEGISIKLIK(KOD_PC, SEQUNCES, KULLANICI, ISLEM, TARIH, TABLO) SELECT " + mDBI.ErpKodPc.ToString() + ",F.ID," + mDBI.ErpUserId.ToString() + ",2,GETDATE(),'STOK_STOK_BIRIM_FIYAT' FROM STOK_STOK_BIRIM_FIYAT F INNER JOIN STOK_STOK_BIRIM B ON B.ID=F.STOK_STOK_BIRIM INNER JOIN STOK S ON S.ID=B.STOK WHERE " + filtreleme + " AND F.STOK_FIYAT_AD=" + hedefFiyatId.ToString());
                 }
 
                 if (DataLayer.SQLCalistir(sComut.ToString(), mDBI, 0))
@@ -481,7 +482,7 @@ namespace ErpKurulumArac
                 if (!chkSadeceBosFiyat.Checked)
                 {
                     sComut.AppendLine("UPDATE HF SET HF.FIYAT=KF.FIYAT*" + DataLayer.RakamSQL(azaltmaOran) + ",HF.DOVIZ_AD=KF.DOVIZ_AD,HF.KDV_DAHILMI=KF.KDV_DAHILMI FROM STOK_STOK_BIRIM_FIYAT HF INNER JOIN STOK_STOK_BIRIM B ON B.ID=HF.STOK_STOK_BIRIM INNER JOIN STOK S ON S.ID=B.STOK INNER JOIN STOK_STOK_BIRIM_FIYAT KF ON KF.STOK_STOK_BIRIM=HF.STOK_STOK_BIRIM WHERE " + filtreleme + " AND HF.STOK_FIYAT_AD=" + hedefFiyatId.ToString() + " AND KF.STOK_FIYAT_AD=" + kaynakFiyatId.ToString());
-                    sComut.AppendLine("INSERT INTO SEQUNCES_DEGISIKLIK(KOD_PC, SEQUNCES, KULLANICI, ISLEM, TARIH, TABLO) SELECT " + mDBI.ErpKodPc.ToString() + ",ID," + mDBI.ErpUserId.ToString() + ",2,GETDATE(),'STOK_STOK_BIRIM_FIYAT' FROM STOK_STOK_BIRIM_FIYAT WHERE STOK_FIYAT_AD=" + hedefFiyatId.ToString());
+                    sComut.AppendLine("INSERT INTO SEQUNCES_DEGISIKLIK(KOD_PC, SEQUNCES, KULLANICI, ISLEM, TARIH, TABLO) SELECT " + mDBI.ErpKodPc.ToString() + ",F.ID," + mDBI.ErpUserId.ToString() + ",2,GETDATE(),'STOK_STOK_BIRIM_FIYAT' FROM STOK_STOK_BIRIM_FIYAT F INNER JOIN STOK_STOK_BIRIM B ON B.ID=F.STOK_STOK_BIRIM INNER JOIN STOK S ON S.ID=B.STOK WHERE " + filtreleme + " AND F.STOK_FIYAT_AD=" + hedefFiyatId.ToString());
                 }
 
                 if (DataLayer.SQLCalistir(sComut.ToString(), mDBI, 0))

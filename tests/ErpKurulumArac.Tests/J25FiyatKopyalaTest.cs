@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
@@ -40,6 +41,12 @@ namespace ErpKurulumArac.Tests
                 Assert.Equal(9.75m, Deger("SELECT FIYAT FROM STOK_STOK_BIRIM_FIYAT WHERE STOK_STOK_BIRIM=502 AND STOK_FIYAT_AD=" + yeni));
                 Assert.Equal(2, Deger("SELECT COUNT(*) FROM STOK_STOK_BIRIM_FIYAT WHERE STOK_FIYAT_AD=" + yeni));
                 Assert.Equal(2, c.Gorulen.FindAll(t => t.Contains("İşlem Tamamlandı")).Count);
+
+                // "Yeni Fiyat Oluştur"un adı boş bırakılırsa hedef seçilmemiş sayılır.
+                hedef.SelectedValue = 900000000000000000L;
+                bt.PerformClick();
+                Assert.Contains("Hedef Fiyat Seçmelisiniz", c.Gorulen.Last());
+                Assert.Equal(0, Deger("SELECT COUNT(*) FROM STOK_STOK_BIRIM_FIYAT WHERE STOK_FIYAT_AD=0"));
             }
         }
     }
