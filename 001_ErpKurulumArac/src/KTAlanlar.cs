@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 
 namespace ErpKurulumArac
@@ -84,9 +85,9 @@ namespace ErpKurulumArac
         {
             long objectId = Convert.ToInt64(tableView["object_id"]);
             DataTable columns = new DataTable();
-            // The inner join on MS_Description means KT_ columns without a description are not
-            // listed. A column added while its label failed is missing from this list.
-            DataLayer.TabloDoldur(ref columns, "select c.column_id,c.name,t.name type,c.max_length,c.scale,Coalesce(p.value,c.name) name2 from sys.all_columns c inner join sys.types t on t.user_type_id=c.user_type_id inner join sys.extended_properties p on p.major_id=c.object_id and p.minor_id=c.column_id and p.name='MS_Description' WHERE c.name like 'KT_%' AND c.object_id=" + objectId.ToString(), dbi);
+            // KT_ columns without a description, for example when the label could not be set,
+            // are listed by their column name.
+            DataLayer.TabloDoldur(ref columns, "select c.column_id,c.name,t.name type,c.max_length,c.scale,Coalesce(p.value,c.name) name2 from sys.all_columns c inner join sys.types t on t.user_type_id=c.user_type_id left join sys.extended_properties p on p.major_id=c.object_id and p.minor_id=c.column_id and p.name='MS_Description' WHERE c.name like 'KT_%' AND c.object_id=" + objectId.ToString(), dbi);
             if (columns != null && columns.Columns.Count > 0)
             {
                 listBox1.DataSource = columns;
@@ -257,9 +258,8 @@ namespace ErpKurulumArac
 
         private void ProcedureUpdate(string procedudeName)
         {
-            // The procedure body is read as text, rewritten and re-run with CREATE replaced by
-            // ALTER; every occurrence of "CREATE" in the body is replaced, not only the leading
-            // keyword.
+            // The procedure body is read as text, rewritten and re-run with its leading CREATE
+            // PROCEDURE turned into ALTER; a CREATE elsewhere in the body stays.
             string procQ = DataLayer.SQLString("select m.definition from sys.all_sql_modules m inner join sys.procedures p on p.object_id=m.object_id where p.name='" + SqlText(procedudeName) + "'", "", dbi);
             if (procQ == "")
                 return;
@@ -277,7 +277,7 @@ namespace ErpKurulumArac
             {
                 string[] procQSP1 = procQ.Split(new string[] { "/*EKALAN*/" }, StringSplitOptions.RemoveEmptyEntries);
                 if (procQSP1.Length >= 3)
-                    DataLayer.SQLCalistir((procQSP1[0] + "\r\n/*EKALAN*/\r\n" + String.Join("", procQSP1, 2, procQSP1.Length - 2)).Replace("CREATE", "ALTER"), dbi);
+                    DataLayer.SQLCalistir(new Regex(@"CREATE(?=\s+PROC)").Replace(procQSP1[0] + "\r\n/*EKALAN*/\r\n" + String.Join("", procQSP1, 2, procQSP1.Length - 2), "ALTER", 1), dbi);
                 return;
             }
             string[] procQSP = procQ.Split(new string[] { "/*EKALAN*/" }, StringSplitOptions.RemoveEmptyEntries);
@@ -285,12 +285,12 @@ namespace ErpKurulumArac
             // is replaced by the full block (markers plus list).
             if (procQSP.Length == 2)
             {
-                DataLayer.SQLCalistir(procQ.Replace("/*EKALAN*/", addFields).Replace("CREATE", "ALTER"), dbi);
+                DataLayer.SQLCalistir(new Regex(@"CREATE(?=\s+PROC)").Replace(procQ.Replace("/*EKALAN*/", addFields), "ALTER", 1), dbi);
                 return;
             }
             if (procQSP.Length > 2)
             {
-                DataLayer.SQLCalistir((procQSP[0] + addFields + String.Join("", procQSP, 2, procQSP.Length - 2)).Replace("CREATE", "ALTER"), dbi);
+                DataLayer.SQLCalistir(new Regex(@"CREATE(?=\s+PROC)").Replace(procQSP[0] + addFields + String.Join("", procQSP, 2, procQSP.Length - 2), "ALTER", 1), dbi);
             }
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 
 namespace ErpKurulumArac
 {
@@ -60,15 +61,15 @@ namespace ErpKurulumArac
 
             if (Miktarli == false)
             {
-                // The stored CREATE text becomes an ALTER. The column is removed in both its
+                // The stored CREATE PROCEDURE becomes an ALTER. The column is removed in both its
                 // line-ending and its inline form.
-                DataLayer.SQLCalistir(Sql.Replace("CREATE", "ALTER").Replace(L1, "").Replace(L2, ""),PosDBI, 30);
+                DataLayer.SQLCalistir(new Regex(@"CREATE(?=\s+PROC)").Replace(Sql, "ALTER", 1).Replace(L1, "").Replace(L2, ""),PosDBI, 30);
             }
             else
             {
                 // The column is removed first, then inserted before FROM dbo.STOK written with
                 // one, two or wider spacing.
-                DataLayer.SQLCalistir(Sql.Replace("CREATE", "ALTER").Replace(L1, "").Replace(L2, "")
+                DataLayer.SQLCalistir(new Regex(@"CREATE(?=\s+PROC)").Replace(Sql, "ALTER", 1).Replace(L1, "").Replace(L2, "")
                     .Replace("FROM dbo.STOK",L1 + "FROM dbo.STOK")
                     .Replace("FROM  dbo.STOK", L1 + "FROM  dbo.STOK")
                     .Replace("FROM            dbo.STOK", L1 + "FROM  dbo.STOK")

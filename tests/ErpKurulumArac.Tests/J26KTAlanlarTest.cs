@@ -15,6 +15,9 @@ namespace ErpKurulumArac.Tests
             using (NMain m = Ortam.Ac("J26"))
             {
                 DatabaseInfo db = Ortam.Db("J26");
+                // Fişe aktarım prosedürü gövdesinde kendi geçici tablosunu CREATE ile açar.
+                Assert.True(DataLayer.SQLCalistir("CREATE TABLE SIPARIS_DETAY (ID BIGINT NOT NULL PRIMARY KEY)", db));
+                Assert.True(DataLayer.SQLCalistir("CREATE PROCEDURE FIS_ICIN_FIS_SEC AS\r\nBEGIN\r\nCREATE TABLE #SECILEN (ID BIGINT)\r\nSELECT dbo.FIS_DETAY.ID\r\n/*EKALAN*/\r\n/*EKALAN*/\r\nFROM dbo.FIS_DETAY\r\nEND", db));
                 List<string> eklenince = null, silinince = null;
                 Func<ListBox, List<string>> etiketler = l => l.Items.Cast<DataRowView>().Select(r => r["name2"].ToString()).ToList();
                 // Pencere kendi döngüsünde sürülür; ekleme ve silme onayları Cevaplayici'nin varsayılanıyla (Evet) geçer.
@@ -35,6 +38,13 @@ namespace ErpKurulumArac.Tests
                     liste.SelectedIndex = 3;
                     ((Button)Ortam.Bul(f, "btSil")).PerformClick();
                     silinince = etiketler(liste);
+                    // FIS_DETAY'a eklenen alan işaretli SIPARIS_DETAY'a da eklenir ve aktarım prosedürüne girer.
+                    tablo.SelectedIndex = tablo.FindStringExact("FIS_DETAY");
+                    ((Button)Ortam.Bul(f, "btYeni")).PerformClick();
+                    tur.SelectedIndex = 0;
+                    Ortam.Bul(f, "txAlanAd").Text = "EK";
+                    ((CheckBox)Ortam.Bul(f, "SIPARIS_DETAY")).Checked = true;
+                    ((Button)Ortam.Bul(f, "btKTEkle")).PerformClick();
                     f.Close();
                 }))))
                     Ortam.Menu(m, "mnuKTAlanlar");
@@ -46,6 +56,9 @@ namespace ErpKurulumArac.Tests
                     DataLayer.stringList("SELECT c.name + ':' + t.name + CASE t.name WHEN 'nvarchar' THEN '(' + CAST(c.max_length / 2 AS NVARCHAR(5)) + ')' " +
                         "WHEN 'decimal' THEN '(' + CAST(c.precision AS NVARCHAR(5)) + ',' + CAST(c.scale AS NVARCHAR(5)) + ')' ELSE '' END " +
                         "FROM sys.all_columns c INNER JOIN sys.types t ON t.user_type_id = c.user_type_id WHERE c.object_id = OBJECT_ID('STOK') AND c.name LIKE '%ALAN%' ORDER BY c.column_id", db));
+                string prosedur = DataLayer.SQLString("SELECT m.definition FROM sys.sql_modules m INNER JOIN sys.procedures p ON p.object_id=m.object_id WHERE p.name='FIS_ICIN_FIS_SEC'", "", db);
+                Assert.Contains("CREATE TABLE #SECILEN", prosedur);
+                Assert.Contains(",dbo.FIS_DETAY.KT_EK", prosedur);
                 Assert.Equal("Etiket 6", DataLayer.SQLString("SELECT CAST(p.value AS NVARCHAR(100)) FROM sys.extended_properties p INNER JOIN sys.all_columns c ON c.object_id = p.major_id AND c.column_id = p.minor_id " +
                     "WHERE c.object_id = OBJECT_ID('STOK') AND c.name = 'FK_ALAN6'", "", db));
             }
