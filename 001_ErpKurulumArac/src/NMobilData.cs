@@ -261,7 +261,10 @@ namespace ErpKurulumArac
         private void menuKopyala_Click(object sender, EventArgs e)
         {
             GRD.ClipboardCopyMode = DataGridViewClipboardCopyMode.EnableAlwaysIncludeHeaderText;
-            Clipboard.SetDataObject(GRD.GetClipboardContent());
+            // An empty grid or no selection gives no content, and the clipboard is left as it is.
+            DataObject icerik = GRD.GetClipboardContent();
+            if (icerik != null)
+                Clipboard.SetDataObject(icerik);
         }
 
         private void btnClose_Click(object sender, EventArgs e)

@@ -207,15 +207,15 @@ namespace ErpKurulumArac
             {
                 if (tb.Text.StartsWith("..."))
                 {
-                    if (tb.Text.ToUpper().Contains("KL"))
+                    if (tb.Text.ToUpper(new CultureInfo("en")).Contains("KL"))
                     {
                         tb.Text = "SELECT * FROM KULLANICI_BILGILERI";
                     }
-                    if (tb.Text.ToUpper().Contains("FIS"))
+                    if (tb.Text.ToUpper(new CultureInfo("en")).Contains("FIS"))
                     {
                         tb.Text = "SELECT * FROM FIS WHERE ID=";
                     }
-                    if (tb.Text.ToUpper().Contains("FINANS"))
+                    if (tb.Text.ToUpper(new CultureInfo("en")).Contains("FINANS"))
                     {
                         tb.Text = "SELECT * FROM FINANS WHERE ID=";
                     }
@@ -226,7 +226,7 @@ namespace ErpKurulumArac
 
                 // The comparison ignores case, so "yardim" also shows the help text; the whole
                 // help is selected so the next keystroke overwrites it.
-                if (tb.Text.ToUpper() == "YARDIM")
+                if (tb.Text.ToUpper(new CultureInfo("en")) == "YARDIM")
                 {
                     tb.Text = "-- YARDIM --\r\n" +
                             "...KL > Kullanıcı Bilgisi\r\n" +
@@ -259,7 +259,10 @@ namespace ErpKurulumArac
                 // Copies cell values only, without column headers; the second argument keeps the
                 // data on the clipboard after the program exits.
                 tb.ClipboardCopyMode = DataGridViewClipboardCopyMode.EnableWithoutHeaderText;
-                Clipboard.SetDataObject(tb.GetClipboardContent(), true);
+                // An empty grid or no selection gives no content, and the clipboard is left as it is.
+                DataObject icerik = tb.GetClipboardContent();
+                if (icerik != null)
+                    Clipboard.SetDataObject(icerik, true);
             }
         }
 
@@ -312,9 +315,9 @@ namespace ErpKurulumArac
                 // The grid is cleared first so old results are not shown if this query fails.
                 gr.DataSource = null;
                 DataTable dt = new DataTable();
-                DataLayer.TabloDoldur(ref dt, txCmd.Text, db);
-                // A table with no columns is treated as failure, and the error text is then taken
-                // from DataLayer.HataMesaj.
+                bool calisti = DataLayer.TabloDoldur(ref dt, txCmd.Text, db);
+                // A table with no columns comes from a failure, whose text is taken from
+                // DataLayer.HataMesaj, or from an EXEC that returns no result set.
                 if (dt != null && dt.Columns.Count > 0)
                 {
                     gr.DataSource = dt;
@@ -323,7 +326,7 @@ namespace ErpKurulumArac
                 }
                 else
                 {
-                    txMesaj.Text = DataLayer.HataMesaj.Message.ToString();
+                    txMesaj.Text = calisti ? "Komut Çalıştı" : DataLayer.HataMesaj.Message.ToString();
                     tabs.SelectedIndex = 1;
                 }
             }

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -20,16 +19,6 @@ namespace ErpKurulumArac.Tests
             }
         }
 
-        /// <summary>Düğmeye gerçek bir fare tıklaması: mesajlar Mono'nun kuyruğundan gelir (Mono'nun iç XplatUI'si).</summary>
-        static void FareTikla(Control c)
-        {
-            Assembly a = typeof(Control).Assembly;
-            MethodInfo post = a.GetType("System.Windows.Forms.XplatUI").GetMethods(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)
-                .First(x => x.Name == "PostMessage" && x.GetParameters()[0].ParameterType == typeof(IntPtr));
-            foreach (int mesaj in new[] { 0x201, 0x202 })
-                post.Invoke(null, new object[] { c.Handle, Enum.ToObject(a.GetType("System.Windows.Forms.Msg"), mesaj), (IntPtr)1, (IntPtr)((5 << 16) | 5) });
-        }
-
         [Fact]
         public void Main_PanelDugmesindekiHatayiGosterirVeProgramSurer()
         {
@@ -47,7 +36,7 @@ namespace ErpKurulumArac.Tests
                     // Yetki Grup Export, grup seçilmeden: düğmenin kendi olayında hata.
                     Ortam.Menu(m, "mnuYetkiExport");
                     c = new Ortam.Cevaplayici(Ortam.Tamam);
-                    FareTikla(Ortam.Bul(m.splitMain.Panel2, "btExport"));
+                    Ortam.FareTikla(Ortam.Bul(m.splitMain.Panel2, "btExport"));
                 }
                 else if (c.Gorulen.Count > 0)
                 {

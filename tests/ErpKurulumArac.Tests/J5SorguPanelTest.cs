@@ -34,6 +34,15 @@ namespace ErpKurulumArac.Tests
                 Assert.Equal(1, tabs.SelectedIndex);
                 Assert.Null(grd.DataSource);
                 Assert.Contains("OLMAYAN_TABLO", Calistir(m, "UPDATE OLMAYAN_TABLO SET A=1"));
+
+                // Sonuç kümesi döndürmeyen bir EXEC çalışmış sayılır; önceki hata gösterilmez.
+                Assert.True(DataLayer.SQLCalistir("CREATE PROCEDURE J5_BOS AS UPDATE STOK SET AD=AD WHERE ID=0", Ortam.Db("J5")));
+                Assert.Equal("Komut Çalıştı", Calistir(m, "EXEC J5_BOS"));
+                // Boş tabloda Kopyala panoya bir şey koymaz.
+                Ortam.FareTikla(grd, 0x204, 0x205);
+                Application.DoEvents();
+                Assert.Same(grd, grd.ContextMenuStrip.SourceControl);
+                grd.ContextMenuStrip.Items[0].PerformClick();
             }
         }
 

@@ -42,10 +42,12 @@ namespace ErpKurulumArac.Tests
                     Ortam.Bul(f, "txSorgu").Text = "SELECT KOD, AD FROM YOK";
                     Tikla(f, "btnRun");
                     Assert.Contains("no such table", Ortam.Bul(f, "txSonuc").Text);
+                    DataGridView grd = (DataGridView)Ortam.Bul(f, "GRD");
+                    // Boş tabloda Kopyala panoya bir şey koymaz.
+                    grd.ContextMenuStrip.Items["menuKopyala"].PerformClick();
 
                     Ortam.Bul(f, "txSorgu").Text = "SELECT KOD, AD FROM STOK ORDER BY ID";
                     Tikla(f, "btnRun");
-                    DataGridView grd = (DataGridView)Ortam.Bul(f, "GRD");
                     Assert.Equal("2 kayıt Listelendi", Ortam.Bul(f, "txSonuc").Text);
                     Assert.Equal("Çay", grd.Rows[1].Cells["AD"].Value);
 

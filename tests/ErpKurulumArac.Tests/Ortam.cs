@@ -106,6 +106,19 @@ namespace ErpKurulumArac.Tests
             Application.DoEvents();
         }
 
+        /// <summary>
+        /// Gerçek bir fare tıklaması (sağ tık için 0x204, 0x205): mesajlar Mono'nun kuyruğundan gelir
+        /// (Mono'nun iç XplatUI'si).
+        /// </summary>
+        public static void FareTikla(Control c, int bas = 0x201, int birak = 0x202)
+        {
+            System.Reflection.Assembly a = typeof(Control).Assembly;
+            System.Reflection.MethodInfo post = a.GetType("System.Windows.Forms.XplatUI").GetMethods(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public)
+                .First(x => x.Name == "PostMessage" && x.GetParameters()[0].ParameterType == typeof(IntPtr));
+            foreach (int mesaj in new[] { bas, birak })
+                post.Invoke(null, new object[] { c.Handle, Enum.ToObject(a.GetType("System.Windows.Forms.Msg"), mesaj), (IntPtr)1, (IntPtr)((5 << 16) | 5) });
+        }
+
         public static Control Bul(Control kok, string ad)
         {
             return kok.Controls.Find(ad, true).FirstOrDefault();
