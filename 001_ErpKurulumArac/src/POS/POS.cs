@@ -23,9 +23,8 @@ namespace ErpKurulumArac.POS
             // that the list exists before the first Add.
             if (POSTumYaziciProcedure == null) POSTumYaziciProcedure = new List<Procedure>();
 
-            // In the CodeStok body of this procedure, Y1 and Y2 have no YAZILDI filter, unlike the
-            // CodeTumu body, which takes only YAZILDI = 0. The two bodies can therefore return
-            // different printers for the same order, beyond the first-printer rule.
+            // Both bodies of this procedure take only YAZILDI = 0 rows, so rows already sent to
+            // the kitchen are not printed again.
             POSTumYaziciProcedure.Add(new Procedure { name = "POS_MUTFAK_YAZICILAR", CodeTumu = @"CREATE PROCEDURE [dbo].[POS_MUTFAK_YAZICILAR](@ID AS BIGINT)
 AS
 BEGIN
@@ -44,17 +43,17 @@ BEGIN
 
 WITH Y1 AS 
 (
-	SELECT YAZICI FROM POS_GECICI_DETAY   WHERE YAZICI<>0 AND POS_GECICI=@ID
+	SELECT YAZICI FROM POS_GECICI_DETAY   WHERE YAZICI<>0 AND (YAZILDI = 0) AND POS_GECICI=@ID
 ) , Y2 AS 
 (
-SELECT YAZICI_2 AS YAZICI  FROM POS_GECICI_DETAY   WHERE YAZICI_2 <>0 AND YAZICI_2 IN (SELECT YAZICI FROM Y1) AND POS_GECICI=@ID
+SELECT YAZICI_2 AS YAZICI  FROM POS_GECICI_DETAY   WHERE YAZICI_2 <>0 AND (YAZILDI = 0) AND YAZICI_2 IN (SELECT YAZICI FROM Y1) AND POS_GECICI=@ID
 )
 SELECT DISTINCT YAZICI FROM (
 SELECT YAZICI FROM Y1
 UNION
 SELECT YAZICI AS YAZICI  FROM Y2
 UNION
-SELECT YAZICI_3 AS YAZICI  FROM POS_GECICI_DETAY   WHERE YAZICI_3 <>0 AND YAZICI_3 IN (SELECT YAZICI FROM Y1 UNION SELECT YAZICI FROM Y2) AND POS_GECICI=@ID
+SELECT YAZICI_3 AS YAZICI  FROM POS_GECICI_DETAY   WHERE YAZICI_3 <>0 AND (YAZILDI = 0) AND YAZICI_3 IN (SELECT YAZICI FROM Y1 UNION SELECT YAZICI FROM Y2) AND POS_GECICI=@ID
 ) AS Y
 
 END" });
