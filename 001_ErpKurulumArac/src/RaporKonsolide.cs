@@ -183,7 +183,7 @@ namespace ErpKurulumArac
             string PATH;
             using (OpenFileDialog sf = new OpenFileDialog())
             {
-                sf.Title = "ERP12 Rapor Export";
+                sf.Title = "ERP12 Rapor Import";
                 sf.Filter = "ERP12 Rapor Dosyası|*.erpRapor";
                 // A cancelled dialog gives an empty path, which ends the import.
                 PATH = sf.ShowDialog() == DialogResult.OK ? sf.FileName : "";

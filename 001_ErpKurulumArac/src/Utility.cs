@@ -108,9 +108,9 @@ namespace ErpKurulumArac
                     if (MessageBox.Show("Bu bilgisayardaki E Belge SeriNumara Bilgisi  Merkez Bilgisayara gönderilsin mi?", pc.ToString(), MessageBoxButtons.YesNo, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1) == System.Windows.Forms.DialogResult.Yes)
                     {
                         string sonuc = "İşlem Durumu";
-                        // Every series in the list is sent, including any left at StartValue 0,
-                        // which the server then restarts at 1.
-                        foreach (pcEFaturaSerialSquences ss in sqs)
+                        // Only series with a local value are sent; one with no local sequence
+                        // (StartValue 0) is left as it is on the server.
+                        foreach (pcEFaturaSerialSquences ss in sqs.Where(s => s.StartValue > 0))
                         {
                             // The server sequence restarts one past the local current value, so
                             // its next number does not repeat one already issued here. For
@@ -312,6 +312,9 @@ END", serverDBI, 30))
             // yetkiSecildi.
             DatabaseInfo dbi = (DatabaseInfo)(b.Parent.Parent.Tag);
             DataRow R = (DataRow)b.Parent.Tag;
+            // With the blank entry or no group chosen yet, nothing is exported.
+            if (R == null)
+                return;
             // Only the chosen row is copied, into its own table for the export set.
             DataTable Pivot = R.Table.Select("ID=" + R["ID"].ToString()).CopyToDataTable();
             // These table names are the ones ImportYetkiGrup looks for.
@@ -351,7 +354,8 @@ END", serverDBI, 30))
             // With no selection, the previous Panel2.Tag is left as it is.
             if (cb.SelectedIndex > -1)
             {
-                DataRow[] Ra = ((DataTable)(cb.DataSource)).Select("ID=" + cb.SelectedValue.ToString());
+                // The blank entry's DBNull value matches no group.
+                DataRow[] Ra = cb.SelectedValue == DBNull.Value ? new DataRow[0] : ((DataTable)(cb.DataSource)).Select("ID=" + cb.SelectedValue.ToString());
                 if (Ra.Length > 0)
                 {
                     cb.Parent.Tag = Ra[0];
@@ -372,7 +376,7 @@ END", serverDBI, 30))
             string YdPath = string.Empty;
             using (OpenFileDialog ofd = new OpenFileDialog()
             {
-                Title = "ERP12 Yetki Grup Export",
+                Title = "ERP12 Yetki Grup Import",
                 Filter = "ERP12 Yetki Grup|*.erpYetki",
                 InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal)
             })

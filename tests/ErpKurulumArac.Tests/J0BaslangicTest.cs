@@ -1,4 +1,7 @@
 using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
@@ -23,6 +26,10 @@ namespace ErpKurulumArac.Tests
         public void Main_PanelDugmesindekiHatayiGosterirVeProgramSurer()
         {
             Ortam.Hazirla();
+            string klasor = Path.Combine(Path.GetTempPath(), "j0-" + Ortam.Port);
+            Directory.CreateDirectory(klasor);
+            using (Bitmap b = new Bitmap(4, 4))
+                b.Save(Path.Combine(klasor, "1111111111111.jpg"), ImageFormat.Jpeg);
             Ortam.Cevaplayici c = null;
             bool surdu = false;
             Timer t = new Timer() { Interval = 200 };
@@ -33,12 +40,13 @@ namespace ErpKurulumArac.Tests
                     return;
                 if (c == null)
                 {
-                    // Yetki Grup Export, grup seçilmeden: düğmenin kendi olayında hata.
-                    Ortam.Menu(m, "mnuYetkiExport");
-                    c = new Ortam.Cevaplayici(Ortam.Tamam);
-                    Ortam.FareTikla(Ortam.Bul(m.splitMain.Panel2, "btExport"));
+                    // Barkoddan resim alma, bilinmeyen bir barkodla: aktarim.txt raporunu açacak program bu
+                    // makinede yok, düğmenin kendi olayında hata.
+                    Ortam.Menu(m, "mnuResimler");
+                    c = new Ortam.Cevaplayici(Ortam.KlasorSec(klasor), Ortam.Tamam, Ortam.Tamam);
+                    Ortam.FareTikla(Ortam.Bul(m.splitMain.Panel2, "btnBarkodtanResimAl"));
                 }
-                else if (c.Gorulen.Count > 0)
+                else if (c.Gorulen.Count > 2)
                 {
                     t.Stop();
                     surdu = true;
@@ -52,8 +60,8 @@ namespace ErpKurulumArac.Tests
             foreach (NMain m in Application.OpenForms.OfType<NMain>().ToList())
                 m.Dispose();
             Assert.True(surdu);
-            Assert.StartsWith("Hata\n", c.Gorulen.Single());
-            Assert.Contains("Object reference not set", c.Gorulen.Single());
+            Assert.StartsWith("Hata\n", c.Gorulen[2]);
+            Assert.Contains("1111111111111.jpg", File.ReadAllText(Path.Combine(klasor, "aktarim.txt")));
         }
     }
 }

@@ -14,6 +14,11 @@ namespace ErpKurulumArac.Tests
                 string dosya = Path.Combine(Ortam.VeriKlasoru, "j11.erpYetki");
                 Ortam.Menu(m, "mnuYetkiExport");
                 ComboBox cmb = (ComboBox)Ortam.Bul(m.splitMain.Panel2, "cmbYetkiGrupList");
+                // Grup seçilmeden ya da baştaki boş satır seçiliyken Export bir şey yapmaz.
+                ((Button)Ortam.Bul(m.splitMain.Panel2, "btExport")).PerformClick();
+                cmb.SelectedIndex = cmb.FindStringExact("Kasa");
+                cmb.SelectedIndex = 0;
+                ((Button)Ortam.Bul(m.splitMain.Panel2, "btExport")).PerformClick();
                 cmb.SelectedIndex = cmb.FindStringExact("Kasa");
                 using (var c = new Ortam.Cevaplayici(Ortam.Dosya(dosya), Ortam.Tamam))
                 {
