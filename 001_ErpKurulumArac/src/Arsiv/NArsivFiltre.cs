@@ -72,12 +72,18 @@ namespace ErpKurulumArac.Arsiv
                 // Single quotes are doubled, so it's becomes 'it''s'.
                 return "'" + item.ToString().Replace("'", "''") + "'";
             }
+            // An empty date or number comes from a null cell, so it becomes the null literal, as
+            // for Int below.
             if (ColType == "DateTime")
             {
+                if (item.ToString() == "")
+                    return "null";
                 return "#" + DateTime.Parse(item.ToString()).ToString("yyyy-MM-dd HH:mm:ss") + "#";
             }
             if (ColType == "Decimal" || ColType == "Double" || ColType == "Single")
             {
+                if (item.ToString() == "")
+                    return "null";
                 // Decimal, FLOAT and REAL values are written in the invariant culture, so 12,5 under tr-TR becomes 12.5.
                 return decimal.Parse(item.ToString()).ToString(System.Globalization.CultureInfo.InvariantCulture);
             }
