@@ -388,6 +388,8 @@ namespace ErpKurulumArac
             if (AppModul.tempIndex > 0)
             {   
                 AppModul.tempIndex--;
+                // Only the row on screen stays selected; the grid allows several.
+                dataGrid.ClearSelection();
                 dataGrid.Rows[AppModul.tempIndex].Selected = true;
                 dataGrid.FirstDisplayedScrollingRowIndex = AppModul.tempIndex;
                 DatabaseInfo dbi = (DatabaseInfo)((SplitterPanel)pBox.Parent.Parent).Tag;
@@ -459,13 +461,13 @@ namespace ErpKurulumArac
             // the lowest barcode ID. A stock with pictures but no barcode is left out by the inner
             // join.
             string SQL = "SELECT RESIM.ID,RESIM.TARIH,RESIM.RESIM,RESIM.UZANTI ,RTRIM(CAST(CAST(DATALENGTH(RESIM.RESIM)/1024.00 AS DECIMAL(18,2)) AS CHAR(20)))+' kb' BOYUT \r\n,S.STOK,S.BARKOD FROM RESIM \r\nINNER JOIN (\r\n" +
-                            "\t\t\tSELECT L.STOK,L.BARKOD \r\n\t\t\tFROM (\r\n\t\t\t\t\tSELECT \r\n\t\t\t\t\t\t\tB.BARKOD\r\n\t\t\t\t\t\t\t,S.STOK\r\n\t\t\t\t\t\t\t,ROW_NUMBER() OVER (PARTITION BY S.STOK ORDER BY ISNULL(S.VARSAYILAN,0) DESC,B.ID) SIRA \r\n\t\t\t\t\tFROM STOK_BARKOD B \r\n\t\t\t\t\tINNER JOIN STOK_STOK_BIRIM S ON S.ID=B.STOK_STOK_BIRIM\r\n\t\t\t\t\t) AS L \r\n\t\t\tWHERE L.SIRA=1\r\n) AS S ON S.STOK=RESIM.ID ORDER BY RESIM.ID";
+                            "\t\t\tSELECT L.STOK,L.BARKOD \r\n\t\t\tFROM (\r\n\t\t\t\t\tSELECT \r\n\t\t\t\t\t\t\tB.BARKOD\r\n\t\t\t\t\t\t\t,S.STOK\r\n\t\t\t\t\t\t\t,ROW_NUMBER() OVER (PARTITION BY S.STOK ORDER BY ISNULL(S.VARSAYILAN,0) DESC,B.ID) SIRA \r\n\t\t\t\t\tFROM STOK_BARKOD B \r\n\t\t\t\t\tINNER JOIN STOK_STOK_BIRIM S ON S.ID=B.STOK_STOK_BIRIM\r\n\t\t\t\t\t) AS L \r\n\t\t\tWHERE L.SIRA=1\r\n) AS S ON S.STOK=RESIM.ID ORDER BY RESIM.ID,RESIM.IDX";
             #endregion
 
             DataTable tbResim = new DataTable();
-            // Pages through the rows 50 at a time. OFFSET/FETCH needs the ORDER BY RESIM.ID at the
-            // end of the query, and that order keeps pages stable. Example: the third page starts
-            // at OFFSET 100.
+            // Pages through the rows 50 at a time. OFFSET/FETCH needs the ORDER BY at the end of
+            // the query; RESIM.IDX after RESIM.ID keeps pages stable when a stock has several
+            // pictures. Example: the third page starts at OFFSET 100.
             DataLayer.TabloDoldur(ref tbResim, SQL + " OFFSET 0 ROWS FETCH FIRST 50 ROWS ONLY", dbi);
             int i = 0;
             StringBuilder hatalilar = new StringBuilder();
@@ -522,8 +524,8 @@ namespace ErpKurulumArac
         {
             try
             {
-                MemoryStream mStream = new MemoryStream((byte[])row["RESIM"]);
-                Image img = Image.FromStream(mStream);
+                using MemoryStream mStream = new MemoryStream((byte[])row["RESIM"]);
+                using Image img = Image.FromStream(mStream);
 
                 // An existing file with the same name is overwritten. Two stocks sharing a barcode
                 // would leave only the last one.
@@ -851,7 +853,10 @@ namespace ErpKurulumArac
                         // The stream stays open. GDI+ needs it alive for as long as an Image made
                         // by FromStream is used.
                         MemoryStream mStream = new MemoryStream(arrImage);
+                        // The picture shown before is released once the new one is in the box.
+                        Image onceki = pBox.Image;
                         pBox.Image = Image.FromStream(mStream);
+                        onceki?.Dispose();
                         pBox.Visible = true;
                         pBox.BringToFront();
                         return true;

@@ -70,6 +70,20 @@ INSERT INTO STOK_BARKOD (ID, STOK_STOK_BIRIM, BARKOD) VALUES (2921, 2911, '29000
                 using (Image verilen = new Bitmap(Path.Combine(disari, "2900000000011.jpg")))
                     Assert.Equal(new Size(20, 40), verilen.Size);
                 Assert.Equal(1, m.tsProgress.Maximum);
+
+                // Önceki'yle geri gelinen resmin satırı tek seçili satırdır: Sil yalnız onu siler.
+                void Kapat() => typeof(Control).GetMethod("OnMouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(resim, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
+                Kapat();
+                File.Move(Path.Combine(stokKod, "Aktarilan", "J29-2.png"), Path.Combine(stokKod, "J29-2.png"));
+                Tikla("btnStokKodtanResimAl", Ortam.KlasorSec(stokKod));
+                Tikla("btnListele");
+                long[] sira = grid.Rows.Cast<DataGridViewRow>().Select(r => (long)r.Cells["ID"].Value).ToArray();
+                grid.CurrentCell = grid.Rows[1].Cells["ID"];
+                Tikla("btnResimGoster");
+                Tikla("btnResimOnceki");
+                Kapat();
+                Tikla("btnResimSil");
+                Assert.Equal(new[] { sira[1] }, grid.Rows.Cast<DataGridViewRow>().Select(r => (long)r.Cells["ID"].Value));
                 Directory.Delete(kok, true);
             }
         }
