@@ -37,6 +37,8 @@ INSERT INTO STOK_BARKOD (ID, STOK_STOK_BIRIM, BARKOD) VALUES (2921, 2911, '29000
                     using (new Ortam.Cevaplayici(adimlar))
                         ((Button)Ortam.Bul(panel, ad)).PerformClick();
                 }
+                // Resme tıklamak görüntüyü kapatır.
+                void Kapat() => typeof(Control).GetMethod("OnMouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(resim, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
                 // Klasör seçilir, "1 nolu resimler silinecek" onayı Evet'le geçer; aktarılan dosyalar Aktarilan'a taşınır.
                 Tikla("btnBarkodtanResimAl", Ortam.KlasorSec(barkod));
                 Tikla("btnStokKodtanResimAl", Ortam.KlasorSec(stokKod));
@@ -47,10 +49,10 @@ INSERT INTO STOK_BARKOD (ID, STOK_STOK_BIRIM, BARKOD) VALUES (2921, 2911, '29000
                 Ortam.Bul(panel, "txBul").Text = "2902";
                 Tikla("btnBul");
                 Assert.Equal(new long[] { 2902 }, grid.SelectedRows.Cast<DataGridViewRow>().Select(r => (long)r.Cells["ID"].Value));
-                // Bulunan satır geçerli satırdır: Resim Göster onun resmini açar; resme tıklamak görüntüyü kapatır.
+                // Bulunan satır geçerli satırdır: Resim Göster onun resmini açar.
                 Tikla("btnResimGoster");
                 Assert.Equal(new Size(30, 20), resim.Image.Size);
-                typeof(Control).GetMethod("OnMouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(resim, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
+                Kapat();
                 Tikla("btnResimSil");
                 Assert.Equal(new long[] { 2901 }, grid.Rows.Cast<DataGridViewRow>().Select(r => (long)r.Cells["ID"].Value));
 
@@ -72,7 +74,6 @@ INSERT INTO STOK_BARKOD (ID, STOK_STOK_BIRIM, BARKOD) VALUES (2921, 2911, '29000
                 Assert.Equal(1, m.tsProgress.Maximum);
 
                 // Önceki'yle geri gelinen resmin satırı tek seçili satırdır: Sil yalnız onu siler.
-                void Kapat() => typeof(Control).GetMethod("OnMouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(resim, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
                 Kapat();
                 File.Move(Path.Combine(stokKod, "Aktarilan", "J29-2.png"), Path.Combine(stokKod, "J29-2.png"));
                 Tikla("btnStokKodtanResimAl", Ortam.KlasorSec(stokKod));
