@@ -24,8 +24,7 @@ namespace ErpKurulumArac
             EzLocal.ConnectionString = csLocal;
             EzServer.ConnectionString = csServer;
             // These fall back to 437809 and 1 when the queries return no value. They feed
-            // KULLANICI and KOD_PC in the change log, and the second constructor never sets them,
-            // so they stay 0 there.
+            // KULLANICI and KOD_PC in the change log; the second constructor reads them the same way.
             ErpUserId = DataLayer.SQLInt32("SELECT TOP 1 ID FROM KULLANICI_BILGILERI", 437809, EzLocal);
             ErpKodPc = DataLayer.SQLInt32("SELECT TOP 1 ID FROM PC_AD", 1, EzLocal);
             SonSeqID = DataLayer.SQLInt64("SELECT MAX(ID) FROM SEQUNCES WHERE ID < 8000000000000000000", 0, EzServer);
@@ -39,6 +38,8 @@ namespace ErpKurulumArac
 
             EzLocal.ConnectionString = csLocal;
             EzServer.ConnectionString = csServer;
+            ErpUserId = DataLayer.SQLInt32("SELECT TOP 1 ID FROM KULLANICI_BILGILERI", 437809, EzLocal);
+            ErpKodPc = DataLayer.SQLInt32("SELECT TOP 1 ID FROM PC_AD", 1, EzLocal);
             SonSeqID = DataLayer.SQLInt64("SELECT MAX(ID) FROM SEQUNCES WHERE ID < 8000000000000000000", 0, EzServer);
             if (!DataLayer.BaglantiTest(EzLocal))
             {
@@ -205,6 +206,11 @@ namespace ErpKurulumArac
                             UpdateTable(TabloAd, YTabloNew, list11);
                         InsertTable(TabloAd, YTabloNew, list11);
                     }
+                    else
+                    {
+                        Ls.Items.Add(YTabloNew + " tablosuna aktarılamadı..! " + DataLayer.HataMesaj.Message);
+                        ttable.Status = "Aktarılamadı";
+                    }
                     // The staging table is dropped whether or not the bulk copy succeeded. It is
                     // not dropped on the early return when the staging table could not be created.
                     if (DataLayer.SQLCalistir("DROP TABLE " + YTabloNew, EzLocal, 220))
@@ -235,15 +241,16 @@ namespace ErpKurulumArac
             string str17 = string.Join(",", (string[])columns.ToArray());
             string str18 = "L." + string.Join(",L.", (string[])columns.ToArray());
 
+            // IDs already in the table were updated and logged by UpdateTable; only the new ones
+            // stay in staging for the insert and its log.
+            DataLayer.SQLCalistir("DELETE FROM " + YTabloAd + " WHERE ID IN (SELECT ID FROM " + TabloAd + ")", EzLocal, 220);
             if (DataLayer.SQLCalistir("INSERT INTO " + TabloAd + " (" + str17 + ") " +
                 "SELECT " + str18 + " FROM " + YTabloAd + " L LEFT JOIN " + TabloAd + " S ON S.ID=L.ID WHERE S.ID IS NULL", EzLocal, 220))
             {
                 // Every ID in the table that has no SEQUNCES row yet is registered there with
                 // KOD_PC 0. This covers all such IDs, not only the ones just inserted.
                 string CmdSequences1 = "INSERT INTO SEQUNCES (ID,TABLO,KOD_PC) SELECT ID,'" + TabloAd + "',0 FROM " + TabloAd + " WHERE ID NOT IN (SELECT ID FROM SEQUNCES)";
-                // One change-log row is written per staged ID that now exists locally, with
-                // operation code 1. Because it joins on the whole staging table, IDs that were
-                // only updated also get a code 1 row.
+                // One change-log row is written per inserted ID, with operation code 1.
                 string CmdSequencesIns1 = "INSERT INTO SEQUNCES_DEGISIKLIK (KOD_PC,SEQUNCES,KULLANICI,ISLEM,TARIH,TABLO) " +
                     "SELECT " +
                     ErpKodPc.ToString() + ", L.ID," +
@@ -278,8 +285,7 @@ namespace ErpKurulumArac
             if (DataLayer.SQLCalistir(strSQL, EzLocal, 220))
             {
                 string CmdSequences = "INSERT INTO SEQUNCES (ID,TABLO,KOD_PC) SELECT ID,'" + TabloAd + "',0 FROM " + TabloAd + " WHERE ID NOT IN (SELECT ID FROM SEQUNCES)";
-                // Every staged ID is logged again with operation code 2. So on a table that
-                // already had rows, each staged ID ends up with both a code 2 and a code 1 entry.
+                // Every updated ID is logged with operation code 2.
                 string CmdSequencesIns = "INSERT INTO SEQUNCES_DEGISIKLIK (KOD_PC,SEQUNCES,KULLANICI,ISLEM,TARIH,TABLO) " +
                     "SELECT " +
                     ErpKodPc.ToString() + ", L.ID," +
@@ -484,8 +490,7 @@ WHERE KAPANDI=1 AND ANA_DATAYA_ISLENDI=0";
         /// Makes the server able to accept pending receipts. For each distinct terminal, account,
         /// staff member, table, unit, product and barcode they use, it creates the missing record
         /// on the server or remaps the local reference. Each section uses the distinct values from
-        /// TB. TX is null-checked only on some writes, so a null TX fails at the first unchecked
-        /// append.
+        /// TB. Every write to TX is null-checked, so TX may be null.
         /// </summary>
         public void problemliEvrakDuzelt(ref DataTable TB, ref TextBox TX)
         {
@@ -498,22 +503,26 @@ WHERE KAPANDI=1 AND ANA_DATAYA_ISLENDI=0";
                 // A terminal matches only when both KOD and ID agree with the server. Otherwise
                 // the local terminal is re-keyed to the server ID for the same KOD: the new row is
                 // inserted first, then the receipts are pointed at it, and only then is the old ID
-                // deleted. If no server row has that KOD, pcId stays -1 and the receipts are moved
-                // to ID -1.
+                // deleted. If no server row has that KOD, the terminal is left as it is.
                 int pcId = DataLayer.SQLInt32("SELECT TOP 1 ID FROM PC_AD WHERE KOD='" + SqlMetin(dr["PC_KOD"].ToString()) + "' AND ID=" + dr["PC_ID"].ToString(), -1, this.EzServer);
                 if (pcId == -1)
                 {
                     Problem++;
                     pcId = DataLayer.SQLInt32("SELECT TOP 1 ID FROM PC_AD WHERE KOD='" + SqlMetin(dr["PC_KOD"].ToString()) + "'", -1, this.EzServer);
+                    if (pcId == -1)
+                    {
+                        if (TX != null) TX.Text += "PC Merkezde Bulunamadı [" + dr["PC_AD"].ToString() + "]...!\r\n";
+                        continue;
+                    }
                     DataLayer.SQLCalistir("INSERT INTO PC_AD (ID,AD,KOD) VALUES (" + pcId.ToString() + ",'" + SqlMetin(dr["PC_AD"].ToString()) + "','" + SqlMetin(dr["PC_KOD"]?.ToString()) + "')", this.EzLocal);
                     DataLayer.SQLCalistir("UPDATE POS_GECICI SET PC_ID=" + pcId.ToString() + " WHERE PC_ID=" + dr["PC_ID"].ToString(), this.EzLocal);
                     DataLayer.SQLCalistir("DELETE FROM PC_AD WHERE ID=" + dr["PC_ID"].ToString(), this.EzLocal);
-                    TX.Text += "PC ID Düzeltildi [" + dr["PC_AD"].ToString() + "]...!\r\n";
+                    if (TX != null) TX.Text += "PC ID Düzeltildi [" + dr["PC_AD"].ToString() + "]...!\r\n";
                 }
             }
             if (Problem == 0)
             {
-                TX.Text += "PC ID Problemi Bulunamadı...!";
+                if (TX != null) TX.Text += "PC ID Problemi Bulunamadı...!";
             }
             DataTable tbCARI = TB.DefaultView.ToTable(true, "CARI", "CARI_AD");
             if (TX != null) TX.Text += "Cari Kart Kontrol\r\n";
@@ -531,12 +540,12 @@ WHERE KAPANDI=1 AND ANA_DATAYA_ISLENDI=0";
                     // a problem and still logged as added.
                     if (cariId > 0)
                         cariEkle(cariId, dr["CARI_AD"].ToString(), 1);
-                    TX.Text += "Server'a Cari Eklendi \r\n";
+                    if (TX != null) TX.Text += "Server'a Cari Eklendi \r\n";
                 }
             }
             if (Problem == 0)
             {
-                TX.Text += "Cari Problemi Bulunamadı...!";
+                if (TX != null) TX.Text += "Cari Problemi Bulunamadı...!";
             }
             DataTable tbPersonel = TB.DefaultView.ToTable(true, "PERSONEL", "PERSONEL_AD");
             if (TX != null) TX.Text += "Personel Kart Kontrol\r\n";
@@ -552,12 +561,12 @@ WHERE KAPANDI=1 AND ANA_DATAYA_ISLENDI=0";
                         prsId = 0;
                     if (prsId > 0)
                         cariEkle(prsId, dr["PERSONEL_AD"].ToString(), 2);
-                    TX.Text += "Server'a Personel Eklendi \r\n";
+                    if (TX != null) TX.Text += "Server'a Personel Eklendi \r\n";
                 }
             }
             if (Problem == 0)
             {
-                TX.Text += "Personel Problemi Bulunamadı...!\r\n";
+                if (TX != null) TX.Text += "Personel Problemi Bulunamadı...!\r\n";
             }
             //MASA
             DataTable tbMASA = TB.DefaultView.ToTable(true, "MASA", "MASA_AD");
@@ -574,12 +583,12 @@ WHERE KAPANDI=1 AND ANA_DATAYA_ISLENDI=0";
                         masaId = 0;
                     if (masaId > 0)
                         masaEkle(masaId, dr["MASA_AD"].ToString());
-                    TX.Text += "Server'a Masa Eklendi \r\n";
+                    if (TX != null) TX.Text += "Server'a Masa Eklendi \r\n";
                 }
             }
             if (Problem == 0)
             {
-                TX.Text += "Masa Problemi Bulunamadı...!";
+                if (TX != null) TX.Text += "Masa Problemi Bulunamadı...!";
             }
 
             //STOK Birim
@@ -613,17 +622,28 @@ WHERE G.KAPANDI=1 AND G.ANA_DATAYA_ISLENDI=0";
                     carpan = 1;
 
                 // A new unit is created only when the server has neither this ID nor a name that
-                // matches case-insensitively. When only the name matches, nothing is remapped. The
-                // unit ID from the server sequence is reused locally so both sides agree. If the
-                // server insert fails, id is -1, and both the local insert and the receipt lines
-                // receive -1.
+                // matches case-insensitively. When only the name matches, the local unit and lines
+                // take the server's ID for it. The unit ID from the server sequence is reused
+                // locally so both sides agree. If the server insert fails, the row is skipped.
+                int adBirim = -1;
                 if (DataLayer.SQLInt32("SELECT TOP 1 ID FROM STOK_BIRIM WHERE ID=" + stoKbirim_Id.ToString(), -1, this.EzServer) == -1 &&
-                    DataLayer.SQLInt32("SELECT TOP 1 ID FROM STOK_BIRIM WHERE UPPER(AD)='" + SqlMetin(stoKbirim_Ad.ToUpper()) + "'", -1, this.EzServer) == -1)
+                    (adBirim = DataLayer.SQLInt32("SELECT TOP 1 ID FROM STOK_BIRIM WHERE UPPER(AD)='" + SqlMetin(stoKbirim_Ad.ToUpper()) + "'", -1, this.EzServer)) == -1)
                 {
                     int id = yeniBirimSunucu(stoKbirim_Ad);
+                    if (id == -1)
+                    {
+                        MessageBox.Show(DataLayer.HataMesaj.Message.ToString());
+                        continue;
+                    }
                     yeniBirimLocal(id, stoKbirim_Ad);
                     DataLayer.SQLCalistir("UPDATE POS_GECICI_DETAY SET STOK_BIRIM=" + id.ToString() + " WHERE STOK_BIRIM=" + stoKbirim_Id.ToString(), this.EzLocal);
                     stoKbirim_Id = id;
+                }
+                else if (adBirim > 0)
+                {
+                    yeniBirimLocal(adBirim, stoKbirim_Ad);
+                    DataLayer.SQLCalistir("UPDATE POS_GECICI_DETAY SET STOK_BIRIM=" + adBirim.ToString() + " WHERE STOK_BIRIM=" + stoKbirim_Id.ToString(), this.EzLocal);
+                    stoKbirim_Id = adBirim;
                 }
 
                 int barkod_id = DataLayer.SQLInt32("SELECT TOP 1 ID FROM STOK_BARKOD WHERE BARKOD='" + SqlMetin(barkod) + "'", -1, this.EzServer);
@@ -690,19 +710,19 @@ WHERE G.KAPANDI=1 AND G.ANA_DATAYA_ISLENDI=0";
                         if (stoK_Id != stok)
                         {
                             this.stokEkle(stok, stokAd, barkod, sBirim, EzLocal);
-                            if (DataLayer.SQLCalistir("UPDATE POS_GECICI_DETAY SET STOK=" + stok.ToString() + ", STOK_BIRIM=" + sBirim.ToString() + " WHERE STOK=" + stok_id.ToString() + " AND STOK_BIRIM=" + stokStokbirim_id.ToString(), EzLocal, 30))
+                            if (DataLayer.SQLCalistir("UPDATE POS_GECICI_DETAY SET STOK=" + stok.ToString() + ", STOK_BIRIM=" + sBirim.ToString() + " WHERE STOK=" + stok_id.ToString() + " AND STOK_BIRIM=" + stoKbirim_Id.ToString(), EzLocal, 30))
                             {
                             }
                         }
-                        else if ((stoKbirim_Id != sBirim) && DataLayer.SQLCalistir("UPDATE STOK_STOK_BIRIM SET STOK_BIRIM=" + sBirim.ToString() + ",CARPAN=" + crp.ToString("#0.#00000").Replace(",", ".") + " WHERE STOK=" + stok_id.ToString() + " AND STOK_BIRIM=" + stokStokbirim_id.ToString(), this.EzLocal, 30))
+                        else if ((stoKbirim_Id != sBirim) && DataLayer.SQLCalistir("UPDATE STOK_STOK_BIRIM SET STOK_BIRIM=" + sBirim.ToString() + ",CARPAN=" + crp.ToString("#0.#00000").Replace(",", ".") + " WHERE STOK=" + stok_id.ToString() + " AND STOK_BIRIM=" + stoKbirim_Id.ToString(), this.EzLocal, 30))
                         {
-                            DataLayer.SQLCalistir("UPDATE POS_GECICI_DETAY SET STOK_BIRIM=" + sBirim.ToString() + " WHERE STOK=" + stok_id.ToString() + " AND STOK_BIRIM=" + stokStokbirim_id.ToString(), this.EzLocal, 30);
+                            DataLayer.SQLCalistir("UPDATE POS_GECICI_DETAY SET STOK_BIRIM=" + sBirim.ToString() + " WHERE STOK=" + stok_id.ToString() + " AND STOK_BIRIM=" + stoKbirim_Id.ToString(), this.EzLocal, 30);
                         }
                     }
                 }
                 // The barcode is not linked to this product-unit on the server. Local lines for
-                // this product take whatever product and unit the server has for the barcode, with
-                // both required to be positive.
+                // this product with this barcode take whatever product and unit the server has for
+                // the barcode, with both required to be positive.
                 if (barkodStok_id == -1)
                 {
                     DataTable barkodTable = new DataTable();
@@ -717,7 +737,7 @@ WHERE G.KAPANDI=1 AND G.ANA_DATAYA_ISLENDI=0";
                             stokbirim = 0;
                         if ((stoK > 0) && (stokbirim > 0))
                         {
-                            if (!DataLayer.SQLCalistir("UPDATE POS_GECICI_DETAY SET STOK=" + stoK.ToString() + " , STOK_BIRIM=" + stokbirim.ToString() + " WHERE STOK=" + stoK_Id.ToString(), EzLocal, 30))
+                            if (!DataLayer.SQLCalistir("UPDATE POS_GECICI_DETAY SET STOK=" + stoK.ToString() + " , STOK_BIRIM=" + stokbirim.ToString() + " WHERE STOK=" + stoK_Id.ToString() + " AND BARKOD='" + SqlMetin(barkod) + "'", EzLocal, 30))
                             {
                                 MessageBox.Show(DataLayer.HataMesaj.ToString());
                             }
