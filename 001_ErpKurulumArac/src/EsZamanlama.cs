@@ -398,7 +398,7 @@ namespace ErpKurulumArac
                     }
                     // preliminary holds "(" plus the column names without a closing parenthesis,
                     // which is added here.
-                    string Command = "INSERT INTO " + YTabloAd + " " + preliminary + ") VALUES " + PartData;
+                    string Command = "SET DATEFORMAT ymd INSERT INTO " + YTabloAd + " " + preliminary + ") VALUES " + PartData;
                     DataLayer.SQLCalistir(Command, EzLocal);
                     sb.Clear();
                     Application.DoEvents();
@@ -411,7 +411,7 @@ namespace ErpKurulumArac
                 {
                     PartData = PartData.Trim().Substring(0, PartData.Trim().Length - 1);
                 }
-                string Command = "INSERT INTO " + YTabloAd + " " + preliminary + ") VALUES " + PartData;
+                string Command = "SET DATEFORMAT ymd INSERT INTO " + YTabloAd + " " + preliminary + ") VALUES " + PartData;
                 DataLayer.SQLCalistir(Command, EzLocal);
                 sb.Clear();
             }

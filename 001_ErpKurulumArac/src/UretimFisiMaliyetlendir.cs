@@ -25,7 +25,7 @@ namespace ErpKurulumArac
         /// </summary>
         public decimal sonAlisFiyat(long StokId, DateTime tarih)
         {
-            string sql_1 = @"SELECT TOP 1 D.ID,D.STOK,D.MIKTAR_GIRIS,DBO.BOL(D.FIYAT,D.CARPAN) FIYAT,D.ISKONTO_HESAP,D.FIS_TARIHI 
+            string sql_1 = @"SET DATEFORMAT ymd SELECT TOP 1 D.ID,D.STOK,D.MIKTAR_GIRIS,DBO.BOL(D.FIYAT,D.CARPAN) FIYAT,D.ISKONTO_HESAP,D.FIS_TARIHI 
 FROM FIS_DETAY D
 LEFT JOIN FIS_TURU T ON T.ID=D.FIS_TURU
 WHERE D.FIS_TURU NOT IN (13,14) AND STOK=" + StokId.ToString() + @" AND MIKTAR_GIRIS>0 AND FIYAT>0 AND FATRALANDIRILMIS_IRSALIYEMI=0
@@ -83,7 +83,7 @@ ORDER BY CASE WHEN D.FIS_TARIHI<'" + tarih.ToString("yyyy-MM-dd HH:mm:ss") + "' 
         /// </summary>
         public void Maliyetlendir(DateTime Tarih1, DateTime Tarih2)
         {
-            string sql_iscilikBilgiler = @"SELECT D.ID,D.FIS,D.STOK,D.LOKASYON,D.MIKTAR_FIS,D.MIKTAR_GIRIS,D.MIKTAR_CIKIS ,D.FIS_TURU,D.FIS_TARIHI
+            string sql_iscilikBilgiler = @"SET DATEFORMAT ymd SELECT D.ID,D.FIS,D.STOK,D.LOKASYON,D.MIKTAR_FIS,D.MIKTAR_GIRIS,D.MIKTAR_CIKIS ,D.FIS_TURU,D.FIS_TARIHI
 FROM FIS_DETAY D
 INNER JOIN FIS F ON F.ID=D.FIS
 WHERE D.FIS_TURU=24 AND F.FIS_TARIHI>='" + Tarih1.ToString("yyyy-MM-dd HH:mm:ss") + @"' AND F.FIS_TARIHI<='" + Tarih2.ToString("yyyy-MM-dd HH:mm:ss") + @"' 

@@ -294,9 +294,9 @@ End", (DatabaseInfo)cmbDbEski.SelectedItem,30);
                     {
                         Int64 ID = Convert.ToInt64(row["ID"]);
                         DateTime vade = Convert.ToDateTime(row["VADEYENI"]);
-                        // The yyyy-MM-dd format gives SQL Server a date string that does not
-                        // depend on the culture settings.
-                        DataLayer.SQLCalistir("UPDATE FINANS_DETAY SET VADE_TARIHI='" + vade.ToString("yyyy-MM-dd") + "' WHERE ID=" + ID.ToString(), (DatabaseInfo)grdListe.Tag,30);
+                        // The yyyy-MM-dd format under SET DATEFORMAT ymd gives SQL Server a date
+                        // that depends neither on the culture nor on the login's language.
+                        DataLayer.SQLCalistir("SET DATEFORMAT ymd UPDATE FINANS_DETAY SET VADE_TARIHI='" + vade.ToString("yyyy-MM-dd") + "' WHERE ID=" + ID.ToString(), (DatabaseInfo)grdListe.Tag,30);
                     }
                 }
                 tsAciklama.Text = "Tamamlandı... " + DateTime.Now.ToLongTimeString();

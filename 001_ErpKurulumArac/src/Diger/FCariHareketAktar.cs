@@ -126,7 +126,7 @@ namespace ErpKurulumArac.Diger
             "\t\t\tUPDATE POS_GECICI_IPTAL SET CARI=@HCARI WHERE CARI=@KCARI AND TARIH BETWEEN @BASTARIH AND @BITTARIH\r\n"+
             "\t\t\tUPDATE D SET D.KART_BORCLU=@HCARI,CARI_ADRES=0 FROM FINANS_DETAY D INNER JOIN FINANS F ON F.ID=D.FINANS WHERE D.KART_BORCLU=@KCARI AND F.TARIH BETWEEN @BASTARIH AND @BITTARIH\r\n"+
             "\t\t\tUPDATE D SET D.KART_ALACAKLI=@HCARI FROM FINANS_DETAY D INNER JOIN FINANS F ON F.ID=D.FINANS WHERE D.KART_ALACAKLI=@KCARI AND F.TARIH BETWEEN @BASTARIH AND @BITTARIH\r\n"+
-            "\t\t\tUPDATE FINANS_DETAY_KAPATMA SET CARI=@HCARI WHERE CARI=@KCARI AND FINANS_DETAY IN (SELECT ID FROM FINANS_DETAY WHERE KART_BORCLU=@HCARI OR KART_ALACAKLI=@HCARI)\r\n"+
+            "\t\t\tUPDATE FINANS_DETAY_KAPATMA SET CARI=@HCARI WHERE CARI=@KCARI AND FINANS_DETAY IN (SELECT D.ID FROM FINANS_DETAY D INNER JOIN FINANS F ON F.ID=D.FINANS WHERE (D.KART_BORCLU=@HCARI OR D.KART_ALACAKLI=@HCARI) AND F.TARIH BETWEEN @BASTARIH AND @BITTARIH)\r\n"+
             "\t\t\tUPDATE PUAN SET CARI=@HCARI WHERE POS_GECICI=0 AND FIS IN (SELECT ID FROM FIS WHERE CARI=@HCARI AND FIS_TARIHI BETWEEN @BASTARIH AND @BITTARIH)\r\n"+
             "\t\t\tUPDATE PUAN SET CARI=@HCARI WHERE FIS=0 AND POS_GECICI IN (SELECT ID FROM POS_GECICI WHERE CARI=@HCARI AND TARIH BETWEEN @BASTARIH AND @BITTARIH)\r\n"+
             "\t\t COMMIT TRANSACTION;\r\n"+
@@ -174,7 +174,9 @@ namespace ErpKurulumArac.Diger
             // The procedure always returns one row, either the success text or "Aktarılamadı" plus
             // the error, so SQLString yields that text. "--" is the fallback passed in for when no
             // value comes back at all.
-            string result = DataLayer.SQLString("EXEC CARI_HAREKET_AKTAR @KCARI=" + kCari.ToString() + ",@HCARI=" + hCari.ToString() +
+            // SET DATEFORMAT ymd reads the yyyy-MM-dd dates the same way whatever the login's
+            // language.
+            string result = DataLayer.SQLString("SET DATEFORMAT ymd EXEC CARI_HAREKET_AKTAR @KCARI=" + kCari.ToString() + ",@HCARI=" + hCari.ToString() +
                 ",@BASTARIH='" + dt1.Value.ToString("yyyy-MM-dd HH:mm:ss") + "',@BITTARIH='" + dt2.Value.ToString("yyyy-MM-dd HH:mm:ss") + "'","--",_dbi);
             if (result=="--")
             {
