@@ -88,7 +88,8 @@ namespace ErpKurulumArac
 
         private string GetTrendyolRow(string posDosyaAdi, string key)
         {
-            return File.ReadAllLines(PosDosyaAdi).Where(s => s.Contains(key)).FirstOrDefault();
+            // The same line SaveReplace writes over: the <add key="..."> element itself.
+            return File.ReadAllLines(PosDosyaAdi).Where(s => s.Trim().StartsWith("<add key=\"" + key + "\"")).FirstOrDefault();
         }
 
         private void ListelePos()
@@ -97,8 +98,9 @@ namespace ErpKurulumArac
             XmlNode ServerDB = PosIcerik.CreateElement("add");
             foreach (XmlNode ND in PosIcerik["configuration"]["connectionStrings"].ChildNodes)
             {
-                if (ND.Attributes["name"].Value.ToLower() == "local") { LocalDB = ND; }
-                if (ND.Attributes["name"].Value.ToLower() == "server") { ServerDB = ND; }
+                // A comment or <clear/> has no name and is passed over.
+                if (ND.Attributes?["name"]?.Value.ToLower() == "local") { LocalDB = ND; }
+                if (ND.Attributes?["name"]?.Value.ToLower() == "server") { ServerDB = ND; }
             }
 
             if (DBPcPosLocal == null) { DBPcPosLocal = new DatabaseInfo(); }
@@ -133,6 +135,9 @@ namespace ErpKurulumArac
             string DataBList = string.Empty;
             foreach (XmlNode ND in Icerik["configuration"]["connectionStrings"].ChildNodes)
             {
+                // A comment or <clear/> has no name and is passed over.
+                if (ND.Attributes?["name"] == null)
+                    continue;
                 DataBaseEkle(ND);
                 DataBList += ND.Attributes["name"].Value.ToString() + "\r\n";
             }
@@ -248,12 +253,12 @@ namespace ErpKurulumArac
                 bool ServerVarMi = false;
                 foreach (XmlNode PosND in PosRoot.ChildNodes)
                 {
-                    if (PosND.Attributes["name"].Value.ToLower() == "local")
+                    if (PosND.Attributes?["name"]?.Value.ToLower() == "local")
                     {
                         PosLocal = PosND;LocalVarMi = true;
                     }
 
-                    if (PosND.Attributes["name"].Value.ToLower() == "server")
+                    if (PosND.Attributes?["name"]?.Value.ToLower() == "server")
                     {
                         PosServer = PosND;ServerVarMi = true;
                     }

@@ -34,15 +34,16 @@ namespace ErpKurulumArac
                 )
             {
                 // An existing folder is reused. File.Copy does not overwrite, so template files
-                // already there make the copy throw, and the handler stops before the attach.
-                if (Directory.Exists(Application.StartupPath + "\\Data\\" + MdfName) == false)
-                {
-                    Directory.CreateDirectory(Application.StartupPath + "\\Data\\" + MdfName);
-                    lbDurum.Text += "Klasör Oluşturuldu \r\n";
-                }
-
+                // already there make the copy throw, and the handler stops before the attach. A
+                // failed attach removes the files it copied, so the same name can be tried again.
                 try
                 {
+                    if (Directory.Exists(Application.StartupPath + "\\Data\\" + MdfName) == false)
+                    {
+                        Directory.CreateDirectory(Application.StartupPath + "\\Data\\" + MdfName);
+                        lbDurum.Text += "Klasör Oluşturuldu \r\n";
+                    }
+
                     File.Copy(Application.StartupPath + "\\data\\bos\\ERP12.mdf", Application.StartupPath + "\\Data\\" + MdfName + "\\ERP12.mdf");
                     File.Copy(Application.StartupPath + "\\data\\bos\\ERP12_0.ldf", Application.StartupPath + "\\Data\\" + MdfName + "\\ERP12_0.ldf");
 
@@ -79,6 +80,8 @@ namespace ErpKurulumArac
                 {
                     lbDurum.Text += "Veritabanı Eklenemedi...!";
                     lbDurum.Text += DataLayer.HataMesaj.Message.ToString();
+                    File.Delete(Application.StartupPath + "\\Data\\" + MdfName + "\\ERP12.mdf");
+                    File.Delete(Application.StartupPath + "\\Data\\" + MdfName + "\\ERP12_0.ldf");
                 }
             }
             else

@@ -46,8 +46,18 @@ namespace ErpKurulumArac.Tests
                 Assert.Equal(new[] { ad, ad, "127.0.0.1," + Ortam.Port }, new[] { yeni.Text, yeni.DataCatalog, yeni.Host });
                 Assert.Same(yeni, DataLayer.AktifDB);
                 Assert.Equal("MODEL", DataLayer.SQLString("SELECT AD FROM STOK_GRUP WHERE ID=29", null, yeni));
+
+                // Sunucuda zaten olan bir adla eklenemez; kopyalanan model dosyaları silinir, ad yeniden denenebilir.
+                string olan = Path.Combine(Ortam.Klasor, "Data", "J4MODEL");
+                if (Directory.Exists(olan))
+                    Directory.Delete(olan, true);
+                using (new Ortam.Cevaplayici(Olustur("J4MODEL", durum)))
+                    Ortam.Menu(m, "mnuYeniData");
+                Assert.Contains("Veritabanı Eklenemedi", durum[0]);
+                Assert.False(File.Exists(Path.Combine(olan, "ERP12.mdf")));
             }
             Directory.Delete(Path.Combine(Ortam.Klasor, "Data", ad), true);
+            Directory.Delete(Path.Combine(Ortam.Klasor, "Data", "J4MODEL"), true);
         }
     }
 }
