@@ -870,12 +870,14 @@ namespace ErpKurulumArac
         }
 
         /// <summary>
-        /// Empties the SplitterPanel, which removes the whole picture panel. The DatabaseInfo stays
-        /// in its Tag.
+        /// Empties the SplitterPanel, which removes and disposes the whole picture panel. The
+        /// DatabaseInfo stays in its Tag.
         /// </summary>
         static void PanelKapat(object sender, EventArgs e)
         {
             Button btn = (Button)sender;
+            foreach (Control c in ((SplitterPanel)btn.Parent.Parent.Parent).Controls.Cast<Control>().ToList())
+                c.Dispose();
             ((SplitterPanel)btn.Parent.Parent.Parent).Controls.Clear();
         }
 

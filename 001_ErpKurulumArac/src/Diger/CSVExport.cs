@@ -206,11 +206,12 @@ LEFT JOIN DOVIZ_AD DV ON DV.ID=D.DOVIZ_AD
                         // Line breaks inside a value become spaces so each record stays on one
                         // line. For example, "a\r\nb" is written as "a b".
                         string value = dr[i].ToString().Replace(sw.NewLine," ").Replace('\n',' ');
-                        // Only values that contain the separator are wrapped in double quotes. For
-                        // example, "x;y" becomes "\"x;y\"", while "xy" is written bare.
+                        // Only values that contain the separator are wrapped in double quotes, with
+                        // inner quotes doubled. For example, "x;y" becomes "\"x;y\"", while "xy" is
+                        // written bare.
                         if (value.Contains(separator))
                         {
-                            value = String.Format("\"{0}\"", value);
+                            value = String.Format("\"{0}\"", value.Replace("\"", "\"\""));
                             sw.Write(value);
                         }
                         else

@@ -355,8 +355,10 @@ namespace ErpKurulumArac.Diger
         {
             Button bt = (Button)sender;
             // Button -> panTop -> panel -> SplitterPanel; clearing the SplitterPanel removes the
-            // whole screen.
+            // whole screen, and its controls are disposed.
             SplitterPanel panel = (SplitterPanel)bt.Parent.Parent.Parent;
+            foreach (Control c in panel.Controls.Cast<Control>().ToList())
+                c.Dispose();
             panel.Controls.Clear();
         }
 
