@@ -876,9 +876,10 @@ namespace ErpKurulumArac
         static void PanelKapat(object sender, EventArgs e)
         {
             Button btn = (Button)sender;
-            foreach (Control c in ((SplitterPanel)btn.Parent.Parent.Parent).Controls.Cast<Control>().ToList())
+            SplitterPanel panel = (SplitterPanel)btn.Parent.Parent.Parent;
+            foreach (Control c in panel.Controls.Cast<Control>().ToList())
                 c.Dispose();
-            ((SplitterPanel)btn.Parent.Parent.Parent).Controls.Clear();
+            panel.Controls.Clear();
         }
 
         /// <summary>
