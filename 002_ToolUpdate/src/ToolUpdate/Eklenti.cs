@@ -76,9 +76,6 @@ namespace ToolUpdate
             if (item != null)
             {
                 grd = item.DataGridView;
-            }
-            if (item != null)
-            {
                 GridUpdate();
             }
             Download(this.LinkName);
@@ -152,7 +149,7 @@ namespace ToolUpdate
             }
             catch (Exception ex)
             {
-                MessageBox.Show(ex.Message.ToString());
+                MessageBox.Show(ex.Message);
                 return "";
             }
         }
@@ -190,8 +187,6 @@ namespace ToolUpdate
                     IReader reader = ReaderFactory.Open(stream, null);
                     while (reader.MoveToNextEntry())
                     {
-                        FileInfo fi = new FileInfo(reader.Entry.Key.ToString());
-
                         if (!reader.Entry.IsDirectory)
                         {
                             ExtractionOptions opt = new ExtractionOptions { Overwrite = true, ExtractFullPath = true, PreserveFileTime = true };

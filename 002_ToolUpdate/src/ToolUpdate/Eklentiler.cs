@@ -186,11 +186,11 @@ namespace ToolUpdate
                     wc.Proxy = null;
                     wc.Credentials = new NetworkCredential();
                     string jsonStr = wc.DownloadString(Utility.Adres("https://api.updates.example/api/ApiMobil/GetAppList"));
-                    if (EFile == null) { EFile = new List<ErpFile>(); } EFile = JsonConvert.DeserializeObject<List<ErpFile>>(jsonStr);
+                    EFile = JsonConvert.DeserializeObject<List<ErpFile>>(jsonStr);
                 }
                 catch (Exception ex)
                 {
-                    tLog.Add("UpdateFile", ".../ApiMobil/GetAppList", ex.Message.ToString());
+                    tLog.Add("UpdateFile", ".../ApiMobil/GetAppList", ex.Message);
                 }
             }
         }

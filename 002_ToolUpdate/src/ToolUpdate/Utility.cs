@@ -8,11 +8,11 @@ namespace ToolUpdate
     {
         public static Control nesneBul(Control Parent, string Name)
         {
-            foreach (var item in Parent.Controls)
+            foreach (Control item in Parent.Controls)
             {
-                if (((Control)item).Name == Name)
+                if (item.Name == Name)
                 {
-                    return (Control)item;
+                    return item;
                 }
             }
             return null;
@@ -30,9 +30,9 @@ namespace ToolUpdate
             return sunucu.TrimEnd('/') + new Uri(url).PathAndQuery;
         }
        
-        public static string FileNameClear(string v)
+        public static string FileNameClear(string ad)
         {
-            return v
+            return ad
                 .Replace(">", "")
                 .Replace("!", "")
                 .Replace("=", "")

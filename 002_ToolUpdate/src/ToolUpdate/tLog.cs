@@ -10,7 +10,7 @@ namespace ToolUpdate
         static tLog()
         {
             logFileObje = new Object();
-            string currentDirectory = AppDomain.CurrentDomain.BaseDirectory.ToString();
+            string currentDirectory = AppDomain.CurrentDomain.BaseDirectory;
             string fileName = @"\KurulumArac";
             logFileName = currentDirectory + fileName + DateTime.Now.Date.ToString("yyyy-MM-dd") + ".txt";
         }
@@ -18,7 +18,7 @@ namespace ToolUpdate
         {
             lock (logFileObje)
             {
-                string currentDirectory = AppDomain.CurrentDomain.BaseDirectory.ToString();
+                string currentDirectory = AppDomain.CurrentDomain.BaseDirectory;
                 string fileName = @"\KurulumArac";
                 logFileName = currentDirectory + fileName + DateTime.Now.Date.ToString("yyyy-MM-dd") + ".txt";
 
