@@ -8,7 +8,7 @@ namespace ErpKurulumArac
     public static class AppModul
     {
         /// <summary>Resim panelinde gösterilen satırın sırası</summary>
-        public static int tempIndex;
+        public static int resimSatirIndex;
 
         public static Control nesneBul(Control Parent, string Name)
         {

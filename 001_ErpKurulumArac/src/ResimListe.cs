@@ -297,7 +297,7 @@ namespace ErpKurulumArac
         /// </summary>
         static void resimBulText(object sender, KeyPressEventArgs e)
         {
-            if (e.KeyChar == 13)
+            if (e.KeyChar == (char)Keys.Enter)
             {
                 TextBox txBul = (TextBox)sender;
                 if (txBul.Text.Trim().Length > 0)
@@ -359,15 +359,15 @@ namespace ErpKurulumArac
             PictureBox pBox =(PictureBox) AppModul.nesneBul(btnResimDondur.Parent.Parent, "pBox");
             DataGridView dataGrid = (DataGridView)AppModul.nesneBul(btnResimDondur.Parent.Parent, "gridResim");
             
-            Image i = new Bitmap(pBox.Image);
-            // The row to update comes from AppModul.tempIndex, not from the grid selection. The
-            // previous and next handlers keep tempIndex pointing at the picture on screen.
-            i.RotateFlip(RotateFlipType.Rotate90FlipNone);
+            Image donmusResim = new Bitmap(pBox.Image);
+            // The row to update comes from AppModul.resimSatirIndex, not from the grid selection. The
+            // previous and next handlers keep resimSatirIndex pointing at the picture on screen.
+            donmusResim.RotateFlip(RotateFlipType.Rotate90FlipNone);
 
-            System.Data.SqlClient.SqlParameter p = new System.Data.SqlClient.SqlParameter("RESIM", System.Data.SqlDbType.Image);
-            p.Value = ImageByte(i);
-            string IDX = dataGrid.Rows[AppModul.tempIndex].Cells["IDX"].Value.ToString();
-            if (DataLayer.SQLCalistir("Update RESIM SET RESIM=@RESIM,SON_GONDERME=NULL WHERE IDX=" + IDX.ToString(), p, dbi, 30))
+            System.Data.SqlClient.SqlParameter prmResim = new System.Data.SqlClient.SqlParameter("RESIM", System.Data.SqlDbType.Image);
+            prmResim.Value = ImageByte(donmusResim);
+            string IDX = dataGrid.Rows[AppModul.resimSatirIndex].Cells["IDX"].Value.ToString();
+            if (DataLayer.SQLCalistir("Update RESIM SET RESIM=@RESIM,SON_GONDERME=NULL WHERE IDX=" + IDX, prmResim, dbi, 30))
             {
                 // ImageByte disposes the rotated copy it encodes; the box is cleared and reloaded
                 // from the row just written.
@@ -377,7 +377,7 @@ namespace ErpKurulumArac
         }
 
         /// <summary>
-        /// Steps back one row. tempIndex is held at 0 or above, so at the first row the click does
+        /// Steps back one row. resimSatirIndex is held at 0 or above, so at the first row the click does
         /// nothing.
         /// </summary>
         static void resimOnceki(object sender, EventArgs e)
@@ -385,25 +385,25 @@ namespace ErpKurulumArac
             Button btn = (Button)sender;
             DataGridView dataGrid = (DataGridView)AppModul.nesneBul(btn.Parent.Parent, "gridResim");
             PictureBox pBox = (PictureBox)AppModul.nesneBul(btn.Parent.Parent, "pBox");
-            if (AppModul.tempIndex > 0)
+            if (AppModul.resimSatirIndex > 0)
             {   
-                AppModul.tempIndex--;
+                AppModul.resimSatirIndex--;
                 // Only the row on screen stays selected; the grid allows several.
                 dataGrid.ClearSelection();
-                dataGrid.Rows[AppModul.tempIndex].Selected = true;
-                dataGrid.FirstDisplayedScrollingRowIndex = AppModul.tempIndex;
+                dataGrid.Rows[AppModul.resimSatirIndex].Selected = true;
+                dataGrid.FirstDisplayedScrollingRowIndex = AppModul.resimSatirIndex;
                 DatabaseInfo dbi = (DatabaseInfo)((SplitterPanel)pBox.Parent.Parent).Tag;
                 // pBox's parent is panelResim, so Parent.Parent is the SplitterPanel holding the
                 // DatabaseInfo.
-                long IDX = long.Parse(dataGrid.Rows[AppModul.tempIndex].Cells["IDX"].Value.ToString());
+                long IDX = long.Parse(dataGrid.Rows[AppModul.resimSatirIndex].Cells["IDX"].Value.ToString());
                 ShowPictureBox(dbi, pBox, IDX);
             }
             else
-                AppModul.tempIndex = 0;
+                AppModul.resimSatirIndex = 0;
         }
 
         /// <summary>
-        /// Steps forward one row. Past the last row, tempIndex is set back to Count - 1. Example:
+        /// Steps forward one row. Past the last row, resimSatirIndex is set back to Count - 1. Example:
         /// with 10 rows at index 9, it goes to 10 and then back to 9.
         /// </summary>
         static void resimSonraki(object sender, EventArgs e)
@@ -412,15 +412,15 @@ namespace ErpKurulumArac
             DataGridView dataGrid = (DataGridView)AppModul.nesneBul(btn.Parent.Parent, "gridResim");
             PictureBox pBox = (PictureBox)AppModul.nesneBul(btn.Parent.Parent, "pBox");
 
-            AppModul.tempIndex++;
-            if (AppModul.tempIndex < dataGrid.Rows.Count)
+            AppModul.resimSatirIndex++;
+            if (AppModul.resimSatirIndex < dataGrid.Rows.Count)
             {
                 DatabaseInfo dbi = (DatabaseInfo)((SplitterPanel)pBox.Parent.Parent).Tag;
-                long IDX = long.Parse(dataGrid.Rows[AppModul.tempIndex].Cells["IDX"].Value.ToString());
+                long IDX = long.Parse(dataGrid.Rows[AppModul.resimSatirIndex].Cells["IDX"].Value.ToString());
                 ShowPictureBox(dbi, pBox, IDX);
             }
             else
-                AppModul.tempIndex = dataGrid.Rows.Count - 1;
+                AppModul.resimSatirIndex = dataGrid.Rows.Count - 1;
         }
 
         /// <summary>
@@ -469,15 +469,15 @@ namespace ErpKurulumArac
             // the query; RESIM.IDX after RESIM.ID keeps pages stable when a stock has several
             // pictures. Example: the third page starts at OFFSET 100.
             DataLayer.TabloDoldur(ref tbResim, SQL + " OFFSET 0 ROWS FETCH FIRST 50 ROWS ONLY", dbi);
-            int i = 0;
+            int offset = 0;
             StringBuilder hatalilar = new StringBuilder();
             // The loop ends when a page comes back empty or the table is null.
             while (tbResim != null && tbResim.Rows.Count > 0)
             {
                 ImageTableToFile(selectedPath, tbResim, hatalilar);
-                i += 50;
+                offset += 50;
                 tbResim.Rows.Clear();
-                DataLayer.TabloDoldur(ref tbResim, SQL + " OFFSET " + i.ToString() + " ROWS FETCH FIRST 50 ROWS ONLY", dbi);
+                DataLayer.TabloDoldur(ref tbResim, SQL + " OFFSET " + offset.ToString() + " ROWS FETCH FIRST 50 ROWS ONLY", dbi);
             }
 
             if (hatalilar.Length > 0)
@@ -627,18 +627,18 @@ namespace ErpKurulumArac
                         // fails, the stock has no picture at that SIRA.
                         DataLayer.SQLCalistir("DELETE FROM RESIM WHERE ID=" + STOK.ToString() + " AND SIRA=" + sira.ToString(), dbi, 30);
 
-                        System.Data.SqlClient.SqlParameter p = new System.Data.SqlClient.SqlParameter("RESIM", System.Data.SqlDbType.Image);
+                        System.Data.SqlClient.SqlParameter prmResim = new System.Data.SqlClient.SqlParameter("RESIM", System.Data.SqlDbType.Image);
                         try
                         {
                             // ImageByte disposes the loaded image. That releases the lock
                             // Image.FromFile keeps on the file, so File.Move below can run.
-                            p.Value = ImageByte(Image.FromFile(fl.FullName));
+                            prmResim.Value = ImageByte(Image.FromFile(fl.FullName));
                             // A new IDX is taken from the sequence. SQLSequencesDegisiklikAdd is
                             // called only after the insert succeeds.
                             long IDX = DataLayer.SQLSequences("RESIM", dbi);
-                            if (!DataLayer.SQLCalistir("INSERT INTO RESIM (IDX,ID,RESIM,SIRA,TARIH,UZANTI) VALUES (" + IDX.ToString() + "," + STOK.ToString() + ",@RESIM," + sira.ToString() + ",GETDATE(),'" + fl.Extension.Replace(".", "").Replace("'", "''") + "')", p, dbi, 30))
+                            if (!DataLayer.SQLCalistir("INSERT INTO RESIM (IDX,ID,RESIM,SIRA,TARIH,UZANTI) VALUES (" + IDX.ToString() + "," + STOK.ToString() + ",@RESIM," + sira.ToString() + ",GETDATE(),'" + fl.Extension.Replace(".", "").Replace("'", "''") + "')", prmResim, dbi, 30))
                             {
-                                sbHatalilar.AppendLine(fl.Name + " : " + DataLayer.HataMesaj.Message.ToString());
+                                sbHatalilar.AppendLine(fl.Name + " : " + DataLayer.HataMesaj.Message);
                             }
                             else
                             {
@@ -651,7 +651,7 @@ namespace ErpKurulumArac
                         }
                         catch (Exception ex)
                         {
-                            sbHatalilar.AppendLine(fl.Name + " : " + ex.Message.ToString());
+                            sbHatalilar.AppendLine(fl.Name + " : " + ex.Message);
                         }
                     }
                     else
@@ -668,9 +668,9 @@ namespace ErpKurulumArac
                         mesaj += "Kaydedilemeyenler\r\n" + sbHatalilar.ToString();
                     string file = fileList[0].Directory.FullName + "\\aktarim.txt";
                     File.WriteAllText(file, mesaj);
-                    System.Diagnostics.Process p = new System.Diagnostics.Process();
-                    p.StartInfo.FileName = file;
-                    p.Start();
+                    System.Diagnostics.Process surec = new System.Diagnostics.Process();
+                    surec.StartInfo.FileName = file;
+                    surec.Start();
                 }
             }
         }
@@ -680,16 +680,16 @@ namespace ErpKurulumArac
         /// </summary>
         static List<FileInfo> LoadImageFile(string selectedPath, DatabaseInfo dbi)
         {
-            string[] icerik = new string[] { ".JPG", ".GIF", ".BMP", ".PNG" };
+            string[] resimUzantilari = new string[] { ".JPG", ".GIF", ".BMP", ".PNG" };
             string[] fileNames = System.IO.Directory.GetFiles(selectedPath);
             List<FileInfo> fileList = new List<FileInfo>();
             if (fileNames.Length > 0)
             {
-                foreach (var s in fileNames)
+                foreach (var dosyaYolu in fileNames)
                 {
-                    FileInfo f = new FileInfo(s);
-                    if (icerik.Contains(f.Extension.ToUpper()))
-                        fileList.Add(f);
+                    FileInfo dosya = new FileInfo(dosyaYolu);
+                    if (resimUzantilari.Contains(dosya.Extension.ToUpper()))
+                        fileList.Add(dosya);
                 }
             }
             return fileList;
@@ -716,39 +716,39 @@ namespace ErpKurulumArac
                     long STOK = DataLayer.SQLInt64("SELECT TOP 1 SSB.STOK FROM STOK_BARKOD B INNER JOIN STOK_STOK_BIRIM SSB ON SSB.ID=B.STOK_STOK_BIRIM WHERE B.BARKOD='" + fl.Name.Replace(fl.Extension, "").Replace("'", "''") + "'", 0, dbi);
                     if (STOK > 0)
                     {
-                        int idx = 0;
+                        int yeniSira = 0;
                         if (sira == 0)
                         {
                             // The next free SIRA. Example: existing SIRA values 1 and 2 give 3.
                             // When MAX is NULL, the fallback 0 gives 1.
-                            idx = DataLayer.SQLInt32("SELECT MAX(SIRA) FROM RESIM WHERE ID=" + STOK.ToString(),0, dbi);
-                            idx++;
+                            yeniSira = DataLayer.SQLInt32("SELECT MAX(SIRA) FROM RESIM WHERE ID=" + STOK.ToString(),0, dbi);
+                            yeniSira++;
                         }
                         else if (sira > 0)
                         {
                             DataLayer.SQLCalistir("DELETE FROM RESIM WHERE ID=" + STOK.ToString() + " AND SIRA=" + sira.ToString(), dbi, 30);
-                            idx = sira;
+                            yeniSira = sira;
                         }
 
                         try
                         {
-                            System.Data.SqlClient.SqlParameter p = new System.Data.SqlClient.SqlParameter("RESIM", System.Data.SqlDbType.Image);
-                            p.Value = ImageByte(Image.FromFile(fl.FullName));
-                            long ID = DataLayer.SQLSequences("RESIM", dbi);
-                            if (!DataLayer.SQLCalistir("INSERT INTO RESIM (IDX,ID,RESIM,SIRA,TARIH,UZANTI) VALUES (" + ID.ToString() + "," + STOK.ToString() + ",@RESIM," + idx.ToString() + ",GETDATE(),'" + fl.Extension.Replace(".", "").Replace("'", "''") + "')", p, dbi, 30))
+                            System.Data.SqlClient.SqlParameter prmResim = new System.Data.SqlClient.SqlParameter("RESIM", System.Data.SqlDbType.Image);
+                            prmResim.Value = ImageByte(Image.FromFile(fl.FullName));
+                            long IDX = DataLayer.SQLSequences("RESIM", dbi);
+                            if (!DataLayer.SQLCalistir("INSERT INTO RESIM (IDX,ID,RESIM,SIRA,TARIH,UZANTI) VALUES (" + IDX.ToString() + "," + STOK.ToString() + ",@RESIM," + yeniSira.ToString() + ",GETDATE(),'" + fl.Extension.Replace(".", "").Replace("'", "''") + "')", prmResim, dbi, 30))
                             {
-                                sbHatalilar.AppendLine(fl.Name + " : " + DataLayer.HataMesaj.Message.ToString());
+                                sbHatalilar.AppendLine(fl.Name + " : " + DataLayer.HataMesaj.Message);
                             }
                             else
                             {
-                                DataLayer.SQLSequencesDegisiklikAdd("RESIM", ID, dbi);
+                                DataLayer.SQLSequencesDegisiklikAdd("RESIM", IDX, dbi);
                                 adet++;
                                 File.Move(fl.FullName, fl.Directory.ToString() + "\\Aktarilan\\" + fl.Name);
                             }
                         }
                         catch (Exception ex)
                         {
-                            sbHatalilar.AppendLine(fl.Name + " : " + ex.Message.ToString());
+                            sbHatalilar.AppendLine(fl.Name + " : " + ex.Message);
                         }
                     }
                     else
@@ -763,9 +763,9 @@ namespace ErpKurulumArac
                         mesaj += "Kaydedilemeyenler\r\n" + sbHatalilar.ToString();
                     string file = fileList[0].Directory.FullName + "\\aktarim.txt";
                     File.WriteAllText(file,mesaj);
-                    System.Diagnostics.Process p = new System.Diagnostics.Process();
-                    p.StartInfo.FileName = file;
-                    p.Start();
+                    System.Diagnostics.Process surec = new System.Diagnostics.Process();
+                    surec.StartInfo.FileName = file;
+                    surec.Start();
                 }
             }
         }
@@ -785,7 +785,7 @@ namespace ErpKurulumArac
         }
 
         /// <summary>
-        /// Shows the current row's picture and switches the buttons to viewer mode. tempIndex is
+        /// Shows the current row's picture and switches the buttons to viewer mode. resimSatirIndex is
         /// set here so paging and rotating start from this row.
         /// </summary>
         static void resimGoster(object sender, EventArgs e)
@@ -797,7 +797,7 @@ namespace ErpKurulumArac
             PictureBox pBox = (PictureBox)AppModul.nesneBul(btn.Parent.Parent, "pBox");
             if (dataGrid.CurrentRow != null)
             {
-                AppModul.tempIndex = dataGrid.CurrentRow.Index;
+                AppModul.resimSatirIndex = dataGrid.CurrentRow.Index;
                 long IDX = long.Parse(dataGrid.CurrentRow.Cells["IDX"].Value.ToString());
                 // ShowPictureBox returns true when a picture is shown. Passing its negation
                 // disables the list buttons and enables the viewer buttons.
@@ -848,8 +848,7 @@ namespace ErpKurulumArac
                 if (tbResim.Rows.Count > 0)
                     try
                     {
-                        byte[] arrImage = new byte[0];
-                        arrImage = (byte[])tbResim.Rows[0]["RESIM"];
+                        byte[] arrImage = (byte[])tbResim.Rows[0]["RESIM"];
                         // The stream stays open. GDI+ needs it alive for as long as an Image made
                         // by FromStream is used.
                         MemoryStream mStream = new MemoryStream(arrImage);
@@ -863,7 +862,7 @@ namespace ErpKurulumArac
                     }
                     catch (Exception ex)
                     {
-                        MessageBox.Show("Resim Gösterilemiyor...!" + Environment.NewLine + ex.Message.ToString());
+                        MessageBox.Show("Resim Gösterilemiyor...!" + Environment.NewLine + ex.Message);
                         return false;
                     }
             return false;
@@ -894,13 +893,13 @@ namespace ErpKurulumArac
 
             if (dataGrid.SelectedRows.Count > 0)
             {
-                string IDX = string.Empty;
+                string idxListesi = string.Empty;
                 foreach(DataGridViewRow row in dataGrid.SelectedRows)
                 {
-                    IDX += row.Cells["IDX"].Value.ToString() + ",";
+                    idxListesi += row.Cells["IDX"].Value.ToString() + ",";
                 }
                 if (MessageBox.Show("Seçilen Satırlar Silinsin mi?", "UYARI", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2) == DialogResult.Yes)
-                if (DataLayer.SQLCalistir("DELETE FROM RESIM WHERE IDX IN (" + IDX.TrimEnd(',') + ")",  dbi, 30))
+                if (DataLayer.SQLCalistir("DELETE FROM RESIM WHERE IDX IN (" + idxListesi.TrimEnd(',') + ")",  dbi, 30))
                 {
                     MessageBox.Show("Seçilen Satirlar Silindi");
                     resimListele(dbi, dataGrid);
