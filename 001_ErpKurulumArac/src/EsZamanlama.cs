@@ -59,12 +59,7 @@ namespace ErpKurulumArac
         public void TabloGuncelle(EZ.TransferTable ttable)
         {
             string TabloAd = ttable.TableName;
-            string[] tipNumeric = new string[4] { "Int32", "Int64", "Int16", "Integer" };
-            string[] tipMetin = new string[3] { "Char", "String", "Guid" };
-            string[] tipRakam = new string[2] { "Double", "Decimal" };
-            string[] tipTarih = new string[2] { "DateTime", "TimeSpan" };
 
-            string YerliTabloAd = TabloAd;
             Ls.Items.Add("--- " + TabloAd + " ------------------------------------------");
             if (DataLayer.SQLInt32("select object_id From sys.tables where name='" + SqlMetin(TabloAd) + "'", -1, EzServer) == -1)
             {
@@ -94,14 +89,14 @@ namespace ErpKurulumArac
                     listColumn.Add(clm.ColumnName);
             }
 
-            List<string> list2 = new List<string>();
-            foreach (string str11 in listColumn)
+            List<string> aktarilacakKolonlar = new List<string>();
+            foreach (string kolonAd in listColumn)
             {
-                if (tbLocal.Columns.Contains(str11))
-                    list2.Add(str11);
+                if (tbLocal.Columns.Contains(kolonAd))
+                    aktarilacakKolonlar.Add(kolonAd);
             }
 
-            string columns = string.Join(",", (string[])list2.ToArray());
+            string columns = string.Join(",", aktarilacakKolonlar.ToArray());
 
             if (TabloAd == "FIS" && tbLocal.Columns.Contains("VIO_MUHENTYAPILDI"))
             {
@@ -112,7 +107,7 @@ namespace ErpKurulumArac
                 tbLocal.Reset();
                 DataLayer.SQLCalistir(@"ALTER TABLE FIS DROP CONSTRAINT DF__FIS__VIO_MUHENTY__720D4CF3", EzLocal);
                 DataLayer.SQLCalistir(@"ALTER TABLE " + TabloAd + " DROP COLUMN VIO_MUHENTYAPILDI", EzLocal);
-                columns = string.Join(",", list2.Where(c => c != "VIO_MUHENTYAPILDI"));
+                columns = string.Join(",", aktarilacakKolonlar.Where(c => c != "VIO_MUHENTYAPILDI"));
             }
             tbServer.Dispose();
             tbLocal.Dispose();
@@ -140,12 +135,12 @@ namespace ErpKurulumArac
                 // The staging table name takes a minute stamp plus the page index, so each page
                 // gets its own table. Two runs on the same table within the same minute would
                 // produce the same name, and the SELECT INTO would then fail.
-                string YTabloNew = YerliTabloAd + "_" + DateTime.Now.ToString("yyMMddHHmm") + i.ToString();
-                string predicate = loopCount == 1 ? "" : " Order By ID  OffSet " + (i * 1000) + " Rows Fetch Next 1000 Rows Only";
-                DataTable tbServer1 = new DataTable();
-                DataLayer.TabloDoldur(ref tbServer1, SQLRead + predicate, EzServer);
-                ttable.RowCount = tbServer1.Rows.Count;
-                if (tbServer1 != null && tbServer1.Rows.Count > 0)
+                string YTabloNew = TabloAd + "_" + DateTime.Now.ToString("yyMMddHHmm") + i.ToString();
+                string sayfalama = loopCount == 1 ? "" : " Order By ID  OffSet " + (i * 1000) + " Rows Fetch Next 1000 Rows Only";
+                DataTable tbSayfa = new DataTable();
+                DataLayer.TabloDoldur(ref tbSayfa, SQLRead + sayfalama, EzServer);
+                ttable.RowCount = tbSayfa.Rows.Count;
+                if (tbSayfa != null && tbSayfa.Rows.Count > 0)
                 {
                     ttable.Status = "Okundu";
                     if (ttable.TableName == "STOK")
@@ -153,17 +148,17 @@ namespace ErpKurulumArac
                         // For STOK, the purchase and currency fields are blanked and
                         // FRANCHISEE_KULLANIR is forced to true on every row before the rows reach
                         // the local database.
-                        foreach (DataRow row in tbServer1.Rows)
+                        foreach (DataRow row in tbSayfa.Rows)
                         {
-                            if (tbServer1.Columns.Contains("SON_ALIS_FIYAT"))
+                            if (tbSayfa.Columns.Contains("SON_ALIS_FIYAT"))
                                 row["SON_ALIS_FIYAT"] = DBNull.Value;
-                            if (tbServer1.Columns.Contains("SON_ALIS_TARIHI"))
+                            if (tbSayfa.Columns.Contains("SON_ALIS_TARIHI"))
                                 row["SON_ALIS_TARIHI"] = DBNull.Value;
-                            if (tbServer1.Columns.Contains("SON_DOVIZ"))
+                            if (tbSayfa.Columns.Contains("SON_DOVIZ"))
                                 row["SON_DOVIZ"] = DBNull.Value;
-                            if (tbServer1.Columns.Contains("SON_DOVIZ_FIYAT"))
+                            if (tbSayfa.Columns.Contains("SON_DOVIZ_FIYAT"))
                                 row["SON_DOVIZ_FIYAT"] = DBNull.Value;
-                            if (tbServer1.Columns.Contains("FRANCHISEE_KULLANIR"))
+                            if (tbSayfa.Columns.Contains("FRANCHISEE_KULLANIR"))
                                 row["FRANCHISEE_KULLANIR"] = true;
                         }
                     }
@@ -184,27 +179,27 @@ namespace ErpKurulumArac
                     DataLayer.TabloDoldur(ref tbYerli, "SELECT " + columns + " FROM " + YTabloNew, EzLocal);
                     // Loading the server rows into a table that was read from the staging schema
                     // gives them the local column types before the bulk copy.
-                    tbYerli.Load(new DataTableReader(tbServer1));
+                    tbYerli.Load(new DataTableReader(tbSayfa));
                     tbYerli.TableName = TabloAd;
-                    tbServer1.TableName = TabloAd;
-                    if (DataLayer.SQLBulkCopy((from x in tbYerli.Select() select x).ToArray(), YTabloNew, EzLocal))
+                    tbSayfa.TableName = TabloAd;
+                    if (DataLayer.SQLBulkCopy(tbYerli.Select(), YTabloNew, EzLocal))
                     {
                         ttable.Transfer = tbYerli.Rows.Count;
-                        List<string> list11 = new List<string>();
+                        List<string> aktarimKolonlari = new List<string>();
                         foreach (DataColumn column in tbYerli.Columns)
                         {
                             // The STOK_BARKOD column unboundSIRA is copied into staging but kept
                             // out of the update and insert lists.
                             if (!((TabloAd == "STOK_BARKOD") && (column.ColumnName == "unboundSIRA")))
-                                list11.Add(column.ColumnName);
+                                aktarimKolonlari.Add(column.ColumnName);
                         }
                         // The update step runs only if the local table had rows when this method
                         // started. The insert step then adds only the IDs that are still missing,
                         // so the update always has to come first. Otherwise the rows just inserted
                         // would also be rewritten and logged as updates.
                         if (kayitSayisi > 0)
-                            UpdateTable(TabloAd, YTabloNew, list11);
-                        InsertTable(TabloAd, YTabloNew, list11);
+                            UpdateTable(TabloAd, YTabloNew, aktarimKolonlari);
+                        InsertTable(TabloAd, YTabloNew, aktarimKolonlari);
                     }
                     else
                     {
@@ -213,9 +208,7 @@ namespace ErpKurulumArac
                     }
                     // The staging table is dropped whether or not the bulk copy succeeded. It is
                     // not dropped on the early return when the staging table could not be created.
-                    if (DataLayer.SQLCalistir("DROP TABLE " + YTabloNew, EzLocal, 220))
-                    {
-                    }
+                    DataLayer.SQLCalistir("DROP TABLE " + YTabloNew, EzLocal, 220);
                     #endregion Tablo Var İse Ekle veya güncelle
                 }
                 else
@@ -228,8 +221,7 @@ namespace ErpKurulumArac
                 }
                 Ls.Items.Add(TabloAd + " " + (i * 1000).ToString() + " Kayıt...!\r\n" + DateTime.Now.ToLongTimeString());
                 Ls.Refresh();
-                tbServer1.Dispose();
-                tbServer1 = null;
+                tbSayfa.Dispose();
             }
 
             Ls.Items.Add(TabloAd + " Tamamlandı.\r\n" + DateTime.Now.ToLongTimeString());
@@ -238,28 +230,28 @@ namespace ErpKurulumArac
 
         void InsertTable(string TabloAd, string YTabloAd, List<string> columns)
         {
-            string str17 = string.Join(",", (string[])columns.ToArray());
-            string str18 = "L." + string.Join(",L.", (string[])columns.ToArray());
+            string kolonListesi = string.Join(",", columns.ToArray());
+            string kaynakKolonListesi = "L." + string.Join(",L.", columns.ToArray());
 
             // IDs already in the table were updated and logged by UpdateTable; only the new ones
             // stay in staging for the insert and its log.
             DataLayer.SQLCalistir("DELETE FROM " + YTabloAd + " WHERE ID IN (SELECT ID FROM " + TabloAd + ")", EzLocal, 220);
-            if (DataLayer.SQLCalistir("INSERT INTO " + TabloAd + " (" + str17 + ") " +
-                "SELECT " + str18 + " FROM " + YTabloAd + " L LEFT JOIN " + TabloAd + " S ON S.ID=L.ID WHERE S.ID IS NULL", EzLocal, 220))
+            if (DataLayer.SQLCalistir("INSERT INTO " + TabloAd + " (" + kolonListesi + ") " +
+                "SELECT " + kaynakKolonListesi + " FROM " + YTabloAd + " L LEFT JOIN " + TabloAd + " S ON S.ID=L.ID WHERE S.ID IS NULL", EzLocal, 220))
             {
                 // Every ID in the table that has no SEQUNCES row yet is registered there with
                 // KOD_PC 0. This covers all such IDs, not only the ones just inserted.
-                string CmdSequences1 = "INSERT INTO SEQUNCES (ID,TABLO,KOD_PC) SELECT ID,'" + TabloAd + "',0 FROM " + TabloAd + " WHERE ID NOT IN (SELECT ID FROM SEQUNCES)";
+                string CmdSequences = "INSERT INTO SEQUNCES (ID,TABLO,KOD_PC) SELECT ID,'" + TabloAd + "',0 FROM " + TabloAd + " WHERE ID NOT IN (SELECT ID FROM SEQUNCES)";
                 // One change-log row is written per inserted ID, with operation code 1.
-                string CmdSequencesIns1 = "INSERT INTO SEQUNCES_DEGISIKLIK (KOD_PC,SEQUNCES,KULLANICI,ISLEM,TARIH,TABLO) " +
+                string CmdSequencesIns = "INSERT INTO SEQUNCES_DEGISIKLIK (KOD_PC,SEQUNCES,KULLANICI,ISLEM,TARIH,TABLO) " +
                     "SELECT " +
                     ErpKodPc.ToString() + ", L.ID," +
                     ErpUserId.ToString() + ",1,GETDATE(),'" + TabloAd +
                         "' FROM " + TabloAd + " L INNER JOIN " +
                     YTabloAd +
                         " S ON S.ID=L.ID";
-                DataLayer.SQLCalistir(CmdSequences1, EzLocal);
-                DataLayer.SQLCalistir(CmdSequencesIns1, EzLocal);
+                DataLayer.SQLCalistir(CmdSequences, EzLocal);
+                DataLayer.SQLCalistir(CmdSequencesIns, EzLocal);
             }
         }
 
@@ -305,28 +297,28 @@ namespace ErpKurulumArac
         /// current time, and a column whose type is in none of the lists is left out of the value
         /// list.
         /// </summary>
-        void TabloyaKaydet(ToolStripProgressBar PBar, string[] tipNumeric, string[] tipMetin, string[] tipRakam, string[] tipTarih, string YTabloAd, DataTable tb0, DataTable tbYerli)
+        void TabloyaKaydet(ToolStripProgressBar PBar, string[] tipNumeric, string[] tipMetin, string[] tipRakam, string[] tipTarih, string YTabloAd, DataTable tbKaynak, DataTable tbYerli)
         {
             StringBuilder sb = new StringBuilder();
             int ToplamEklenen = 0;
 
-            PBar.Maximum = tb0.Rows.Count;
+            PBar.Maximum = tbKaynak.Rows.Count;
             PBar.Minimum = 0;
             PBar.Value = 0;
-            string preliminary = "";
-            foreach (DataRow row in tb0.Rows)
+            string kolonListesi = "";
+            foreach (DataRow row in tbKaynak.Rows)
             {
                 PBar.Value++;
                 ToplamEklenen++;
                 string Values = "(";
-                preliminary = "(";
+                kolonListesi = "(";
                 foreach (DataColumn column in tbYerli.Columns)
                 {
-                    if (!preliminary.EndsWith("("))
+                    if (!kolonListesi.EndsWith("("))
                     {
-                        preliminary += ",";
+                        kolonListesi += ",";
                     }
-                    preliminary += column.ColumnName;
+                    kolonListesi += column.ColumnName;
                     if (row[column.ColumnName] == null)
                     {
                         if (!Values.EndsWith("("))
@@ -374,12 +366,12 @@ namespace ErpKurulumArac
                     }
                     if (column.DataType.Name == "Boolean")
                     {
-                        bool rakam;
-                        if (!bool.TryParse((row[column.ColumnName] ?? "").ToString(), out rakam))
-                            rakam = false;
+                        bool deger;
+                        if (!bool.TryParse((row[column.ColumnName] ?? "").ToString(), out deger))
+                            deger = false;
                         if (!Values.EndsWith("("))
                             Values += ",";
-                        if (rakam == true)
+                        if (deger == true)
                             Values += "1";
                         else
                             Values += "0";
@@ -396,9 +388,9 @@ namespace ErpKurulumArac
                     {
                         PartData = PartData.Trim().Substring(0, PartData.Trim().Length - 1);
                     }
-                    // preliminary holds "(" plus the column names without a closing parenthesis,
+                    // kolonListesi holds "(" plus the column names without a closing parenthesis,
                     // which is added here.
-                    string Command = "SET DATEFORMAT ymd INSERT INTO " + YTabloAd + " " + preliminary + ") VALUES " + PartData;
+                    string Command = "SET DATEFORMAT ymd INSERT INTO " + YTabloAd + " " + kolonListesi + ") VALUES " + PartData;
                     DataLayer.SQLCalistir(Command, EzLocal);
                     sb.Clear();
                     Application.DoEvents();
@@ -411,7 +403,7 @@ namespace ErpKurulumArac
                 {
                     PartData = PartData.Trim().Substring(0, PartData.Trim().Length - 1);
                 }
-                string Command = "SET DATEFORMAT ymd INSERT INTO " + YTabloAd + " " + preliminary + ") VALUES " + PartData;
+                string Command = "SET DATEFORMAT ymd INSERT INTO " + YTabloAd + " " + kolonListesi + ") VALUES " + PartData;
                 DataLayer.SQLCalistir(Command, EzLocal);
                 sb.Clear();
             }
@@ -424,8 +416,6 @@ namespace ErpKurulumArac
         /// </summary>
         public void TabloGuncelle2(string TabloAd, ref ToolStripProgressBar PBar)
         {
-            string YerliTabloAd = TabloAd + "_" + DateTime.Now.ToString("yyMMddHHmm");
-
             if (!DataLayer.BaglantiTest(EzLocal))
             {
                 Ls.Items.Add("Yerel Veritabanı Bağlantısı Sağlanamadı..!");
@@ -593,7 +583,7 @@ WHERE KAPANDI=1 AND ANA_DATAYA_ISLENDI=0";
 
             //STOK Birim
             if (TX != null) TX.Text += "Stok ve Birim Kontrol\r\n";
-            string List2 = @"SELECT 
+            string birimSql = @"SELECT 
 DISTINCT D.STOK,D.BARKOD,D.STOK_BIRIM,D.CARPAN,D.GARSON,S.KOD,S.AD,SB.AD STOK_BIRIM_AD
 FROM POS_GECICI_DETAY D
 INNER JOIN POS_GECICI G ON G.ID=D.POS_GECICI
@@ -601,22 +591,18 @@ INNER JOIN STOK S ON S.ID=D.STOK
 LEFT JOIN STOK_BIRIM SB ON SB.ID=D.STOK_BIRIM
 WHERE G.KAPANDI=1 AND G.ANA_DATAYA_ISLENDI=0";
             DataTable dtBirim = new DataTable();
-            DataLayer.TabloDoldur(ref dtBirim, List2, this.EzLocal);
-            Problem = 0;
+            DataLayer.TabloDoldur(ref dtBirim, birimSql, this.EzLocal);
             foreach (DataRow dr in dtBirim.Rows)
             {
                 string barkod = dr["BARKOD"].ToString();
                 string stokAd = dr["AD"].ToString();
-                int stoK_Id;
-                if (!int.TryParse(dr["STOK"].ToString(), out stoK_Id))
-                    stoK_Id = 0;
-                int stoKbirim_Id;
-                if (!int.TryParse(dr["STOK_BIRIM"].ToString(), out stoKbirim_Id))
-                    stoKbirim_Id = 0;
-                string stoKbirim_Ad = dr["STOK_BIRIM_AD"].ToString();
-                int garson;
-                if (!int.TryParse(dr["GARSON"].ToString(), out garson))
-                    garson = 0;
+                int stokId;
+                if (!int.TryParse(dr["STOK"].ToString(), out stokId))
+                    stokId = 0;
+                int stokBirimId;
+                if (!int.TryParse(dr["STOK_BIRIM"].ToString(), out stokBirimId))
+                    stokBirimId = 0;
+                string stokBirimAd = dr["STOK_BIRIM_AD"].ToString();
                 decimal carpan;
                 if (!decimal.TryParse(dr["CARPAN"].ToString(), out carpan))
                     carpan = 1;
@@ -626,61 +612,61 @@ WHERE G.KAPANDI=1 AND G.ANA_DATAYA_ISLENDI=0";
                 // take the server's ID for it. The unit ID from the server sequence is reused
                 // locally so both sides agree. If the server insert fails, the row is skipped.
                 int adBirim = -1;
-                if (DataLayer.SQLInt32("SELECT TOP 1 ID FROM STOK_BIRIM WHERE ID=" + stoKbirim_Id.ToString(), -1, this.EzServer) == -1 &&
-                    (adBirim = DataLayer.SQLInt32("SELECT TOP 1 ID FROM STOK_BIRIM WHERE UPPER(AD)='" + SqlMetin(stoKbirim_Ad.ToUpper()) + "'", -1, this.EzServer)) == -1)
+                if (DataLayer.SQLInt32("SELECT TOP 1 ID FROM STOK_BIRIM WHERE ID=" + stokBirimId.ToString(), -1, this.EzServer) == -1 &&
+                    (adBirim = DataLayer.SQLInt32("SELECT TOP 1 ID FROM STOK_BIRIM WHERE UPPER(AD)='" + SqlMetin(stokBirimAd.ToUpper()) + "'", -1, this.EzServer)) == -1)
                 {
-                    int id = yeniBirimSunucu(stoKbirim_Ad);
+                    int id = yeniBirimSunucu(stokBirimAd);
                     if (id == -1)
                     {
-                        MessageBox.Show(DataLayer.HataMesaj.Message.ToString());
+                        MessageBox.Show(DataLayer.HataMesaj.Message);
                         continue;
                     }
-                    yeniBirimLocal(id, stoKbirim_Ad);
-                    DataLayer.SQLCalistir("UPDATE POS_GECICI_DETAY SET STOK_BIRIM=" + id.ToString() + " WHERE STOK_BIRIM=" + stoKbirim_Id.ToString(), this.EzLocal);
-                    stoKbirim_Id = id;
+                    yeniBirimLocal(id, stokBirimAd);
+                    DataLayer.SQLCalistir("UPDATE POS_GECICI_DETAY SET STOK_BIRIM=" + id.ToString() + " WHERE STOK_BIRIM=" + stokBirimId.ToString(), this.EzLocal);
+                    stokBirimId = id;
                 }
                 else if (adBirim > 0)
                 {
-                    yeniBirimLocal(adBirim, stoKbirim_Ad);
-                    DataLayer.SQLCalistir("UPDATE POS_GECICI_DETAY SET STOK_BIRIM=" + adBirim.ToString() + " WHERE STOK_BIRIM=" + stoKbirim_Id.ToString(), this.EzLocal);
-                    stoKbirim_Id = adBirim;
+                    yeniBirimLocal(adBirim, stokBirimAd);
+                    DataLayer.SQLCalistir("UPDATE POS_GECICI_DETAY SET STOK_BIRIM=" + adBirim.ToString() + " WHERE STOK_BIRIM=" + stokBirimId.ToString(), this.EzLocal);
+                    stokBirimId = adBirim;
                 }
 
                 int barkod_id = DataLayer.SQLInt32("SELECT TOP 1 ID FROM STOK_BARKOD WHERE BARKOD='" + SqlMetin(barkod) + "'", -1, this.EzServer);
-                int stok_id = DataLayer.SQLInt32("SELECT TOP 1 ID FROM STOK WHERE ID=" + stoK_Id.ToString(), -1, this.EzServer);
-                int stokStokbirim_id = DataLayer.SQLInt32("SELECT TOP 1 ID FROM STOK_STOK_BIRIM WHERE STOK=" + stok_id.ToString() + " AND STOK_BIRIM=" + stoKbirim_Id.ToString(), -1, this.EzServer);
+                int sunucuStokId = DataLayer.SQLInt32("SELECT TOP 1 ID FROM STOK WHERE ID=" + stokId.ToString(), -1, this.EzServer);
+                int stokStokbirim_id = DataLayer.SQLInt32("SELECT TOP 1 ID FROM STOK_STOK_BIRIM WHERE STOK=" + sunucuStokId.ToString() + " AND STOK_BIRIM=" + stokBirimId.ToString(), -1, this.EzServer);
                 int barkodStok_id = DataLayer.SQLInt32("SELECT TOP 1 ID FROM STOK_BARKOD WHERE STOK_STOK_BIRIM=" + stokStokbirim_id.ToString() + " AND BARKOD='" + SqlMetin(barkod) + "'", -1, this.EzServer);
                 // Barcode unknown on the server: either the whole product is created with its unit
                 // and barcode, or, when the product exists, the missing product-unit link is added
                 // and then the barcode. After a successful barcode insert the row is done.
                 if (barkod_id == -1)
                 {
-                    if (stok_id == -1)
+                    if (sunucuStokId == -1)
                     {
-                        this.stokEkle(stoK_Id, stokAd, barkod, stoKbirim_Id, EzServer);
+                        this.stokEkle(stokId, stokAd, barkod, stokBirimId, EzServer);
                     }
                     else
                     {
-                        if ((stok_id > 0) && (stokStokbirim_id == -1))
+                        if ((sunucuStokId > 0) && (stokStokbirim_id == -1))
                         {
                             int Seqid = DataLayer.SQLSequences("STOK_STOK_BIRIM", this.EzServer);
                             string Command = "INSERT INTO STOK_STOK_BIRIM (ID,STOK,STOK_BIRIM,CARPAN,VARSAYILAN,AGIRLIK,HACIM,EN,BOY,YUKSEKLIK) VALUES (";
-                            Command = Command + Seqid.ToString() + "," + stok_id.ToString() + "," + stoKbirim_Id.ToString() + "," + carpan.ToString("#0.#00000").Replace(",", ".") + ",1,0,0,0,0,0)";
-                            if (DataLayer.SQLCalistir(Command, this.EzServer, 0x1e))
+                            Command = Command + Seqid.ToString() + "," + sunucuStokId.ToString() + "," + stokBirimId.ToString() + "," + carpan.ToString("#0.#00000").Replace(",", ".") + ",1,0,0,0,0,0)";
+                            if (DataLayer.SQLCalistir(Command, this.EzServer, 30))
                             {
                                 stokStokbirim_id = Seqid;
                             }
                             else
                             {
-                                MessageBox.Show(DataLayer.HataMesaj.Message.ToString());
+                                MessageBox.Show(DataLayer.HataMesaj.Message);
                             }
                         }
-                        if ((stok_id > 0) && (stokStokbirim_id > 0))
+                        if ((sunucuStokId > 0) && (stokStokbirim_id > 0))
                         {
                             barkod_id = DataLayer.SQLSequences("STOK_BARKOD", this.EzServer);
                             string Command = "INSERT INTO STOK_BARKOD (ID,STOK_STOK_BIRIM,BARKOD,KISAYOL,AKTIF) VALUES (";
                             Command = Command + barkod_id.ToString() + "," + stokStokbirim_id.ToString() + ",'" + SqlMetin(barkod) + "',1,1)";
-                            if (DataLayer.SQLCalistir(Command, this.EzServer, 0x1e))
+                            if (DataLayer.SQLCalistir(Command, this.EzServer, 30))
                             {
                                 continue;
                             }
@@ -693,30 +679,28 @@ WHERE G.KAPANDI=1 AND G.ANA_DATAYA_ISLENDI=0";
                 // lines take the server's unit and multiplier.
                 if ((barkod_id > 0) && (barkod_id == barkodStok_id))
                 {
-                    DataTable bacodTable = new DataTable();
-                    DataLayer.TabloDoldur(ref bacodTable, "SELECT TOP 1 SSB.STOK,SSB.STOK_BIRIM,SSB.CARPAN,B.BARKOD FROM STOK_STOK_BIRIM SSB LEFT JOIN STOK_BARKOD B ON B.STOK_STOK_BIRIM= SSB.ID WHERE B.BARKOD='" + SqlMetin(barkod) + "'", this.EzServer);
-                    if ((bacodTable != null) && (bacodTable.Rows.Count > 0))
+                    DataTable barkodTable = new DataTable();
+                    DataLayer.TabloDoldur(ref barkodTable, "SELECT TOP 1 SSB.STOK,SSB.STOK_BIRIM,SSB.CARPAN,B.BARKOD FROM STOK_STOK_BIRIM SSB LEFT JOIN STOK_BARKOD B ON B.STOK_STOK_BIRIM= SSB.ID WHERE B.BARKOD='" + SqlMetin(barkod) + "'", this.EzServer);
+                    if ((barkodTable != null) && (barkodTable.Rows.Count > 0))
                     {
-                        DataRow dr2 = bacodTable.Rows[0];
-                        int stok;
-                        if (!int.TryParse(dr2["STOK"].ToString(), out stok))
-                            stok = 0;
-                        int sBirim;
-                        if (!int.TryParse(dr2["STOK_BIRIM"].ToString(), out sBirim))
-                            sBirim = 0;
-                        decimal crp;
-                        if (!decimal.TryParse(dr2["CARPAN"].ToString(), out crp))
-                            crp = 0m;
-                        if (stoK_Id != stok)
+                        DataRow drSunucu = barkodTable.Rows[0];
+                        int sunucuStok;
+                        if (!int.TryParse(drSunucu["STOK"].ToString(), out sunucuStok))
+                            sunucuStok = 0;
+                        int sunucuStokBirim;
+                        if (!int.TryParse(drSunucu["STOK_BIRIM"].ToString(), out sunucuStokBirim))
+                            sunucuStokBirim = 0;
+                        decimal sunucuCarpan;
+                        if (!decimal.TryParse(drSunucu["CARPAN"].ToString(), out sunucuCarpan))
+                            sunucuCarpan = 0m;
+                        if (stokId != sunucuStok)
                         {
-                            this.stokEkle(stok, stokAd, barkod, sBirim, EzLocal);
-                            if (DataLayer.SQLCalistir("UPDATE POS_GECICI_DETAY SET STOK=" + stok.ToString() + ", STOK_BIRIM=" + sBirim.ToString() + " WHERE STOK=" + stok_id.ToString() + " AND STOK_BIRIM=" + stoKbirim_Id.ToString(), EzLocal, 30))
-                            {
-                            }
+                            this.stokEkle(sunucuStok, stokAd, barkod, sunucuStokBirim, EzLocal);
+                            DataLayer.SQLCalistir("UPDATE POS_GECICI_DETAY SET STOK=" + sunucuStok.ToString() + ", STOK_BIRIM=" + sunucuStokBirim.ToString() + " WHERE STOK=" + sunucuStokId.ToString() + " AND STOK_BIRIM=" + stokBirimId.ToString(), EzLocal, 30);
                         }
-                        else if ((stoKbirim_Id != sBirim) && DataLayer.SQLCalistir("UPDATE STOK_STOK_BIRIM SET STOK_BIRIM=" + sBirim.ToString() + ",CARPAN=" + crp.ToString("#0.#00000").Replace(",", ".") + " WHERE STOK=" + stok_id.ToString() + " AND STOK_BIRIM=" + stoKbirim_Id.ToString(), this.EzLocal, 30))
+                        else if ((stokBirimId != sunucuStokBirim) && DataLayer.SQLCalistir("UPDATE STOK_STOK_BIRIM SET STOK_BIRIM=" + sunucuStokBirim.ToString() + ",CARPAN=" + sunucuCarpan.ToString("#0.#00000").Replace(",", ".") + " WHERE STOK=" + sunucuStokId.ToString() + " AND STOK_BIRIM=" + stokBirimId.ToString(), this.EzLocal, 30))
                         {
-                            DataLayer.SQLCalistir("UPDATE POS_GECICI_DETAY SET STOK_BIRIM=" + sBirim.ToString() + " WHERE STOK=" + stok_id.ToString() + " AND STOK_BIRIM=" + stoKbirim_Id.ToString(), this.EzLocal, 30);
+                            DataLayer.SQLCalistir("UPDATE POS_GECICI_DETAY SET STOK_BIRIM=" + sunucuStokBirim.ToString() + " WHERE STOK=" + sunucuStokId.ToString() + " AND STOK_BIRIM=" + stokBirimId.ToString(), this.EzLocal, 30);
                         }
                     }
                 }
@@ -729,15 +713,15 @@ WHERE G.KAPANDI=1 AND G.ANA_DATAYA_ISLENDI=0";
                     DataLayer.TabloDoldur(ref barkodTable, "SELECT SSB.STOK_BIRIM,SSB.STOK FROM STOK_STOK_BIRIM SSB LEFT JOIN STOK_BARKOD B ON B.STOK_STOK_BIRIM=SSB.ID WHERE B.BARKOD='" + SqlMetin(barkod) + "'", this.EzServer);
                     if ((barkodTable != null) && (barkodTable.Rows.Count > 0))
                     {
-                        int stoK;
-                        if (!int.TryParse(barkodTable.Rows[0]["STOK"].ToString(), out stoK))
-                            stoK = 0;
-                        int stokbirim;
-                        if (!int.TryParse(barkodTable.Rows[0]["STOK_BIRIM"].ToString(), out stokbirim))
-                            stokbirim = 0;
-                        if ((stoK > 0) && (stokbirim > 0))
+                        int sunucuStok;
+                        if (!int.TryParse(barkodTable.Rows[0]["STOK"].ToString(), out sunucuStok))
+                            sunucuStok = 0;
+                        int sunucuStokBirim;
+                        if (!int.TryParse(barkodTable.Rows[0]["STOK_BIRIM"].ToString(), out sunucuStokBirim))
+                            sunucuStokBirim = 0;
+                        if ((sunucuStok > 0) && (sunucuStokBirim > 0))
                         {
-                            if (!DataLayer.SQLCalistir("UPDATE POS_GECICI_DETAY SET STOK=" + stoK.ToString() + " , STOK_BIRIM=" + stokbirim.ToString() + " WHERE STOK=" + stoK_Id.ToString() + " AND BARKOD='" + SqlMetin(barkod) + "'", EzLocal, 30))
+                            if (!DataLayer.SQLCalistir("UPDATE POS_GECICI_DETAY SET STOK=" + sunucuStok.ToString() + " , STOK_BIRIM=" + sunucuStokBirim.ToString() + " WHERE STOK=" + stokId.ToString() + " AND BARKOD='" + SqlMetin(barkod) + "'", EzLocal, 30))
                             {
                                 MessageBox.Show(DataLayer.HataMesaj.ToString());
                             }
@@ -775,30 +759,30 @@ WHERE G.KAPANDI=1 AND G.ANA_DATAYA_ISLENDI=0";
         /// </summary>
         bool masaEkle(int Id, string Ad)
         {
-            DataTable tbTarih = new DataTable();
-            DataLayer.TabloDoldur(ref tbTarih, "SELECT TOP 1 * FROM POS_MASA WHERE ID>0 AND USTID>0", this.EzServer);
+            DataTable tbSablon = new DataTable();
+            DataLayer.TabloDoldur(ref tbSablon, "SELECT TOP 1 * FROM POS_MASA WHERE ID>0 AND USTID>0", this.EzServer);
             string Command = "INSERT INTO POS_MASA (";
-            string predicate = "";
+            string degerListesi = "";
 
-            if ((tbTarih != null) && (tbTarih.Rows.Count > 0))
+            if ((tbSablon != null) && (tbSablon.Rows.Count > 0))
             {
-                foreach (DataColumn col in tbTarih.Columns)
+                foreach (DataColumn col in tbSablon.Columns)
                 {
-                    Command = Command + col.ColumnName.ToString() + ",";
+                    Command = Command + col.ColumnName + ",";
                     if (col.ColumnName.Equals("ID"))
                     {
-                        predicate = predicate + Id.ToString() + ",";
+                        degerListesi = degerListesi + Id.ToString() + ",";
                         continue;
                     }
                     if (col.ColumnName.Equals("AD"))
                     {
-                        predicate = predicate + "'" + SqlMetin(Ad.ToString()) + "',";
+                        degerListesi = degerListesi + "'" + SqlMetin(Ad.ToString()) + "',";
                         continue;
                     }
-                    predicate = predicate + col.ColumnName.ToString() + ",";
+                    degerListesi = degerListesi + col.ColumnName + ",";
                 }
-                Command = Command.TrimEnd(new[] { ',' }) + ") SELECT " + predicate.TrimEnd(new[] { ',' }) + " FROM POS_MASA WHERE ID=" + tbTarih.Rows[0]["ID"].ToString();
-                if (DataLayer.SQLCalistir(Command, this.EzServer, 0x1e))
+                Command = Command.TrimEnd(new[] { ',' }) + ") SELECT " + degerListesi.TrimEnd(new[] { ',' }) + " FROM POS_MASA WHERE ID=" + tbSablon.Rows[0]["ID"].ToString();
+                if (DataLayer.SQLCalistir(Command, this.EzServer, 30))
                 {
                     return true;
                 }
@@ -814,35 +798,35 @@ WHERE G.KAPANDI=1 AND G.ANA_DATAYA_ISLENDI=0";
         /// </summary>
         public bool cariEkle(int cariId, string cariAd, int tur = 1)
         {
-            DataTable tbTarih = new DataTable();
-            DataLayer.TabloDoldur(ref tbTarih, "SELECT TOP 1 * FROM CARI WHERE CARI_TUR=" + tur.ToString(), this.EzServer);
+            DataTable tbSablon = new DataTable();
+            DataLayer.TabloDoldur(ref tbSablon, "SELECT TOP 1 * FROM CARI WHERE CARI_TUR=" + tur.ToString(), this.EzServer);
             string Command = "INSERT INTO CARI (";
-            string predicate = "";
+            string degerListesi = "";
 
-            if ((tbTarih != null) && (tbTarih.Rows.Count > 0))
+            if ((tbSablon != null) && (tbSablon.Rows.Count > 0))
             {
-                foreach (DataColumn col in tbTarih.Columns)
+                foreach (DataColumn col in tbSablon.Columns)
                 {
-                    Command = Command + col.ColumnName.ToString() + ",";
+                    Command = Command + col.ColumnName + ",";
                     if (col.ColumnName.Equals("ID"))
                     {
-                        predicate = predicate + cariId.ToString() + ",";
+                        degerListesi = degerListesi + cariId.ToString() + ",";
                         continue;
                     }
                     if (col.ColumnName.Equals("AD"))
                     {
-                        predicate = predicate + "'" + SqlMetin(cariAd.ToString()) + "',";
+                        degerListesi = degerListesi + "'" + SqlMetin(cariAd.ToString()) + "',";
                         continue;
                     }
                     if (col.ColumnName.Equals("KOD"))
                     {
-                        predicate = predicate + "'XCari-" + cariId.ToString() + "',";
+                        degerListesi = degerListesi + "'XCari-" + cariId.ToString() + "',";
                         continue;
                     }
-                    predicate = predicate + col.ColumnName.ToString() + ",";
+                    degerListesi = degerListesi + col.ColumnName + ",";
                 }
-                Command = Command.TrimEnd(new[] { ',' }) + ") SELECT " + predicate.TrimEnd(new[] { ',' }) + " FROM CARI WHERE ID=" + tbTarih.Rows[0]["ID"].ToString();
-                if (DataLayer.SQLCalistir(Command, this.EzServer, 0x1e))
+                Command = Command.TrimEnd(new[] { ',' }) + ") SELECT " + degerListesi.TrimEnd(new[] { ',' }) + " FROM CARI WHERE ID=" + tbSablon.Rows[0]["ID"].ToString();
+                if (DataLayer.SQLCalistir(Command, this.EzServer, 30))
                 {
                     return true;
                 }
@@ -859,40 +843,40 @@ WHERE G.KAPANDI=1 AND G.ANA_DATAYA_ISLENDI=0";
         /// </summary>
         public bool stokEkle(int Id, string ad, string barkod, int stokBirim, DatabaseInfo skDBI)
         {
-            DataTable tbTarih = new DataTable();
-            DataLayer.TabloDoldur(ref tbTarih, "SELECT TOP 1 * FROM STOK WHERE STOK_CINSI=1", skDBI);
+            DataTable tbSablon = new DataTable();
+            DataLayer.TabloDoldur(ref tbSablon, "SELECT TOP 1 * FROM STOK WHERE STOK_CINSI=1", skDBI);
             string Command = "INSERT INTO STOK (";
-            string predicate = "";
+            string degerListesi = "";
 
-            if ((tbTarih != null) && (tbTarih.Rows.Count > 0))
+            if ((tbSablon != null) && (tbSablon.Rows.Count > 0))
             {
-                foreach (DataColumn col in tbTarih.Columns)
+                foreach (DataColumn col in tbSablon.Columns)
                 {
-                    Command = Command + col.ColumnName.ToString() + ",";
+                    Command = Command + col.ColumnName + ",";
                     if (col.ColumnName.Equals("ID"))
                     {
-                        predicate = predicate + Id.ToString() + ",";
+                        degerListesi = degerListesi + Id.ToString() + ",";
                         continue;
                     }
                     if (col.ColumnName.Equals("AD"))
                     {
-                        predicate = predicate + "'" + SqlMetin(ad.ToString()) + "',";
+                        degerListesi = degerListesi + "'" + SqlMetin(ad.ToString()) + "',";
                         continue;
                     }
                     if (col.ColumnName.Equals("KOD"))
                     {
-                        predicate = predicate + "'STKX-" + Id.ToString() + "',";
+                        degerListesi = degerListesi + "'STKX-" + Id.ToString() + "',";
                         continue;
                     }
-                    predicate = predicate + col.ColumnName.ToString() + ",";
+                    degerListesi = degerListesi + col.ColumnName + ",";
                 }
-                Command = Command.TrimEnd(new[] { ',' }) + ") SELECT " + predicate.TrimEnd(new[] { ',' }) + " FROM STOK WHERE ID=" + tbTarih.Rows[0]["ID"].ToString();
-                if (DataLayer.SQLCalistir(Command, skDBI, 0x1e))
+                Command = Command.TrimEnd(new[] { ',' }) + ") SELECT " + degerListesi.TrimEnd(new[] { ',' }) + " FROM STOK WHERE ID=" + tbSablon.Rows[0]["ID"].ToString();
+                if (DataLayer.SQLCalistir(Command, skDBI, 30))
                 {
                     int stkStkBirimId = DataLayer.SQLSequences("STOK_STOK_BIRIM", skDBI);
                     string Command2 = "INSERT INTO STOK_STOK_BIRIM (ID,STOK,STOK_BIRIM,CARPAN,VARSAYILAN,AGIRLIK,HACIM,EN,BOY,YUKSEKLIK) VALUES (";
                     Command2 = Command2 + stkStkBirimId.ToString() + "," + Id.ToString() + "," + stokBirim.ToString() + ",1,1,0,0,0,0,0)";
-                    if (DataLayer.SQLCalistir(Command2, skDBI, 0x1e))
+                    if (DataLayer.SQLCalistir(Command2, skDBI, 30))
                     {
                         int barkodID = DataLayer.SQLInt32("SELECT TOP 1 ID FROM STOK_BARKOD WHERE BARKOD='" + SqlMetin(barkod) + "'", -1, skDBI);
                         string Command3 = "";
@@ -906,7 +890,7 @@ WHERE G.KAPANDI=1 AND G.ANA_DATAYA_ISLENDI=0";
                         {
                             Command3 = "UPDATE STOK_BARKOD SET STOK_STOK_BIRIM=" + stkStkBirimId.ToString() + " WHERE ID=" + barkodID.ToString();
                         }
-                        if (DataLayer.SQLCalistir(Command3, skDBI, 0x1e))
+                        if (DataLayer.SQLCalistir(Command3, skDBI, 30))
                         {
                             return true;
                         }
