@@ -77,8 +77,8 @@ namespace ErpKurulumArac
             {
                 try
                 {
-                    string str = File.ReadAllText(mobilSorguFileName);
-                    sorgular = JsonConvert.DeserializeObject<List<mobilSorgu>>(str);
+                    string json = File.ReadAllText(mobilSorguFileName);
+                    sorgular = JsonConvert.DeserializeObject<List<mobilSorgu>>(json);
                 }
                 catch (Exception)
                 {
@@ -116,7 +116,7 @@ namespace ErpKurulumArac
                 // The connection string is kept only after that check passes, so queries never run
                 // against an unchecked file.
                 _dbCs = "URI=file:" + _dbFileName + ";Version=3;";
-                dbObje.DataSource = (DataTable)response.resultObje;
+                dbObje.DataSource = response.resultObje;
                 dbObje.DisplayMember = "name";
                 panMain.Enabled = true;
                 panMain.Visible = true;
@@ -139,14 +139,14 @@ namespace ErpKurulumArac
             // list empty.
             if (row["type"].ToString() == "table" || row["type"].ToString() == "view")
             {
-                string v = row["sql"].ToString();
-                int start = v.IndexOf('(');
+                string sql = row["sql"].ToString();
+                int start = sql.IndexOf('(');
                 // The span from the first "(" to the last ")" is split on commas, so a type like
                 // DECIMAL(10,2) or a constraint list shows as several items.
-                int end = v.LastIndexOf(')');
+                int end = sql.LastIndexOf(')');
                 if (start > -1 && end > start)
                 {
-                    string alanlar = v.Substring(start + 1, end - start - 1);
+                    string alanlar = sql.Substring(start + 1, end - start - 1);
                     dbObjeDetail.Items.AddRange(alanlar.Split(','));
                 }
             }
@@ -162,7 +162,7 @@ namespace ErpKurulumArac
                 GRD.DataSource = null;
                 if (response.result)
                 {
-                    GRD.DataSource = ((DataTable)response.resultObje);
+                    GRD.DataSource = response.resultObje;
                     txSonuc.Text = ((DataTable)response.resultObje).Rows.Count.ToString() + " kayıt Listelendi";
                     tabControl1.SelectedTab = tabPage1;
                     _commandResult = true;
@@ -170,7 +170,7 @@ namespace ErpKurulumArac
                 }
                 else
                 {
-                    txSonuc.Text = response.resultException.Message.ToString();
+                    txSonuc.Text = response.resultException.Message;
                     tabControl1.SelectedTab = tabPage2;
                     _commandResult = false;
                 }
@@ -182,18 +182,18 @@ namespace ErpKurulumArac
         {
             if (_commandResult)
             {
-                mobilSorgu m;
+                mobilSorgu sorgu;
                 // With no query selected, a new named query is added; otherwise the selected one
                 // is overwritten with the current text.
                 if (cmbSorgu.SelectedIndex == -1)
                 {
-                    m = new mobilSorgu();
-                    using (InputBox i = new InputBox("SORGU", "Sorgu Adını Giriniz", ""))
+                    sorgu = new mobilSorgu();
+                    using (InputBox giris = new InputBox("SORGU", "Sorgu Adını Giriniz", ""))
                     {
-                        if (i.ShowDialog() == DialogResult.OK)
+                        if (giris.ShowDialog() == DialogResult.OK)
                         {
-                            m.Name = i.InputValue;
-                            m.CommandText = txSorgu.Text;
+                            sorgu.Name = giris.InputValue;
+                            sorgu.CommandText = txSorgu.Text;
                         }
                         else
                         {
@@ -206,8 +206,8 @@ namespace ErpKurulumArac
                     }
                     if (sorgular == null)
                         sorgular = new List<mobilSorgu>();
-                    sorgular.Add(m);
-                    cmbSorgu.Items.Add(m);
+                    sorgular.Add(sorgu);
+                    cmbSorgu.Items.Add(sorgu);
                     // Selecting the new item fires cmbSorgu_SelectedIndexChanged, which writes the
                     // same text back into txSorgu.
                     cmbSorgu.SelectedIndex = cmbSorgu.Items.Count - 1;
@@ -216,8 +216,8 @@ namespace ErpKurulumArac
                 }
                 else if (cmbSorgu.SelectedIndex > -1)
                 {
-                    m = (mobilSorgu)cmbSorgu.SelectedItem;
-                    m.CommandText = txSorgu.Text;
+                    sorgu = (mobilSorgu)cmbSorgu.SelectedItem;
+                    sorgu.CommandText = txSorgu.Text;
                     sorguKaydet();
                 }
             }
@@ -228,7 +228,7 @@ namespace ErpKurulumArac
         void sorguKaydet()
         {
             string jsonStr = JsonConvert.SerializeObject(sorgular);
-            File.WriteAllText(mobilSorguFileName, jsonStr.ToString());
+            File.WriteAllText(mobilSorguFileName, jsonStr);
         }
 
         private void txSorgu_TextChanged(object sender, EventArgs e)

@@ -111,18 +111,18 @@ namespace ErpKurulumArac.Diger
 			}
 			// If the query fails, "-" is returned, so an unreadable version still yields a string
 			// to compare.
-			string str = DataLayer.SQLString("SELECT CAST(VERSION AS nchar(10)) FROM VERSION", "-", (DatabaseInfo)this.cmbDbMerkez.SelectedItem);
-			string str1 = DataLayer.SQLString("SELECT CAST(VERSION AS nchar(10)) FROM VERSION", "-", (DatabaseInfo)this.cmbDbSube.SelectedItem);
-			if (str != str1)
+			string merkezVersiyon = DataLayer.SQLString("SELECT CAST(VERSION AS nchar(10)) FROM VERSION", "-", (DatabaseInfo)this.cmbDbMerkez.SelectedItem);
+			string subeVersiyon = DataLayer.SQLString("SELECT CAST(VERSION AS nchar(10)) FROM VERSION", "-", (DatabaseInfo)this.cmbDbSube.SelectedItem);
+			if (merkezVersiyon != subeVersiyon)
 			{
-				this.tsAciklama.Text = string.Concat("Merkez ve şube verisyonları farklı. Merkez : ", str, ", Şube : ", str1);
+				this.tsAciklama.Text = string.Concat("Merkez ve şube verisyonları farklı. Merkez : ", merkezVersiyon, ", Şube : ", subeVersiyon);
 				return;
 			}
 			DataTable dataTable = new DataTable("CARI");
 			// VNS counts the cards that share this card's tax number;
 			// cmbCariSec_SelectedIndexChanged blocks selection when it is above 1.
-			string str2 = "SELECT \r\nCARI.ID,CARI.KOD,CARI.AD,VERGI_NUMARASI\r\n,ISNULL((SELECT COUNT(C.ID) FROM CARI C WHERE C.VERGI_NUMARASI=CARI.VERGI_NUMARASI),0) VNS\r\n,FRANCHISEE_SATIS_FIYATI\r\n,FRANCHISEE_PAKET_SATIS_FIYATI\r\n,FRANCHISEE_SIPARIS_LOASYONU\r\n,VERGI_DAIRESI\r\n,A.ADRES\r\nFROM CARI \r\nLEFT JOIN CARI_ADRES A ON A.CARI=CARI.ID AND A.VARSAYILAN=1\r\nWHERE FRANCHISEE_CARI=1";
-			DataLayer.TabloDoldur(ref dataTable, str2, (DatabaseInfo)this.cmbDbMerkez.SelectedItem);
+			string cariSorgu = "SELECT \r\nCARI.ID,CARI.KOD,CARI.AD,VERGI_NUMARASI\r\n,ISNULL((SELECT COUNT(C.ID) FROM CARI C WHERE C.VERGI_NUMARASI=CARI.VERGI_NUMARASI),0) VNS\r\n,FRANCHISEE_SATIS_FIYATI\r\n,FRANCHISEE_PAKET_SATIS_FIYATI\r\n,FRANCHISEE_SIPARIS_LOASYONU\r\n,VERGI_DAIRESI\r\n,A.ADRES\r\nFROM CARI \r\nLEFT JOIN CARI_ADRES A ON A.CARI=CARI.ID AND A.VARSAYILAN=1\r\nWHERE FRANCHISEE_CARI=1";
+			DataLayer.TabloDoldur(ref dataTable, cariSorgu, (DatabaseInfo)this.cmbDbMerkez.SelectedItem);
 			this.cmbCariSec.DataSource = null;
 			if (dataTable != null && dataTable.Rows.Count > 0)
 			{
@@ -242,11 +242,11 @@ namespace ErpKurulumArac.Diger
 			this.btOlustur.Enabled = true;
 		}
 
-		private void CariGorunum(bool v)
+		private void CariGorunum(bool aktif)
 		{
-			this.cmbCariSec.Enabled = v;
-			this.label2.Enabled = v;
-			this.lbVergiNo.Enabled = v;
+			this.cmbCariSec.Enabled = aktif;
+			this.label2.Enabled = aktif;
+			this.lbVergiNo.Enabled = aktif;
 		}
 
 		private void cmbCariSec_SelectedIndexChanged(object sender, EventArgs e)
@@ -260,21 +260,20 @@ namespace ErpKurulumArac.Diger
 				this.cmbLokasyon.SelectedIndex = -1;
 				this.btOlustur.Enabled = false;
 				DataRowView selectedItem = (DataRowView)this.cmbCariSec.SelectedItem;
-				string str = selectedItem["VERGI_NUMARASI"].ToString();
-				int num = Convert.ToInt32(selectedItem["VNS"]);
+				string vergiNo = selectedItem["VERGI_NUMARASI"].ToString();
+				int vergiNoSayisi = Convert.ToInt32(selectedItem["VNS"]);
 				// A card with a blank tax number, or with a tax number shared by other cards,
 				// cannot be selected.
-				if (str.Trim().Length == 0)
+				if (vergiNo.Trim().Length == 0)
 				{
 					this.txVergiNo.Text = " -- Vergi Numarası Yok --";
 					this.btSec.Enabled = false;
 					return;
 				}
-				this.txVergiNo.Text = str;
-				if (num > 1)
+				this.txVergiNo.Text = vergiNo;
+				if (vergiNoSayisi > 1)
 				{
-					TextBox textBox = this.txVergiNo;
-					textBox.Text = string.Concat(textBox.Text, " Birden falza caride var");
+					this.txVergiNo.Text += " Birden falza caride var";
 					this.btSec.Enabled = false;
 					return;
 				}
@@ -289,8 +288,7 @@ namespace ErpKurulumArac.Diger
 			// This is the first write to the branch, and its failure is only noted.
 			if (!DataLayer.SQLCalistir("EXEC ESZAMANLAMA_AYARLA", (DatabaseInfo)this.cmbDbSube.SelectedItem, 30))
 			{
-				TextBox textBox = this.txNotlar;
-				textBox.Text = string.Concat(textBox.Text, string.Concat("Eş zamanlama ayarı yapılamadı\r\n", DataLayer.HataMesaj.Message.ToString()), "\r\n");
+				this.txNotlar.Text += "Eş zamanlama ayarı yapılamadı\r\n" + DataLayer.HataMesaj.Message + "\r\n";
 				return;
 			}
 			this.txNotlar.Text = string.Concat(this.txNotlar.Text, "Eş zamanlama ayarı yapıldı\r\n");
@@ -307,17 +305,16 @@ namespace ErpKurulumArac.Diger
 
 		private void FiyatAdOlustur(DataRowView fRow)
 		{
-			long num = (long)fRow["ID"];
+			long fiyatId = (long)fRow["ID"];
 			// The price card keeps its head office ID in the branch. It is inserted only when that
 			// ID is not there yet, so running the step again does not duplicate it.
-			if (DataLayer.SQLInt64("SELECT TOP 1 ID FROM STOK_FIYAT_AD WHERE ID=" + num.ToString(), (long)0, (DatabaseInfo)this.cmbDbSube.SelectedItem) == (long)0)
+			if (DataLayer.SQLInt64("SELECT TOP 1 ID FROM STOK_FIYAT_AD WHERE ID=" + fiyatId.ToString(), 0, (DatabaseInfo)this.cmbDbSube.SelectedItem) == 0)
 			{
-				string str = "INSERT INTO STOK_FIYAT_AD (ID,AD,KDV_DAHILMI,POS_SATISTA_TOPTAN_KDV,POS_SATISTA_INDIRIM_ALMAZ,POS_SATISTA_FIYAT_DEGISMEZ,AKTIF) VALUES ";
-				str = string.Concat(str, string.Concat(new string[] { "(", fRow["ID"].ToString(), ",N'", this.SqlMetin(fRow["AD"].ToString()), "','", this.SqlMetin(fRow["KDV_DAHILMI"].ToString()), "','", this.SqlMetin(fRow["POS_SATISTA_TOPTAN_KDV"].ToString()), "','", this.SqlMetin(fRow["POS_SATISTA_INDIRIM_ALMAZ"].ToString()), "','", this.SqlMetin(fRow["POS_SATISTA_FIYAT_DEGISMEZ"].ToString()), "',1)" }));
-				if (!DataLayer.SQLCalistir(str, (DatabaseInfo)this.cmbDbSube.SelectedItem, 30))
+				string sql = "INSERT INTO STOK_FIYAT_AD (ID,AD,KDV_DAHILMI,POS_SATISTA_TOPTAN_KDV,POS_SATISTA_INDIRIM_ALMAZ,POS_SATISTA_FIYAT_DEGISMEZ,AKTIF) VALUES ";
+				sql = string.Concat(sql, string.Concat(new string[] { "(", fRow["ID"].ToString(), ",N'", this.SqlMetin(fRow["AD"].ToString()), "','", this.SqlMetin(fRow["KDV_DAHILMI"].ToString()), "','", this.SqlMetin(fRow["POS_SATISTA_TOPTAN_KDV"].ToString()), "','", this.SqlMetin(fRow["POS_SATISTA_INDIRIM_ALMAZ"].ToString()), "','", this.SqlMetin(fRow["POS_SATISTA_FIYAT_DEGISMEZ"].ToString()), "',1)" }));
+				if (!DataLayer.SQLCalistir(sql, (DatabaseInfo)this.cmbDbSube.SelectedItem, 30))
 				{
-					TextBox textBox = this.txNotlar;
-					textBox.Text = string.Concat(textBox.Text, string.Concat("Fiyat Kartı Açılamadı\r\n", DataLayer.HataMesaj.Message.ToString()), "\r\n");
+					this.txNotlar.Text += "Fiyat Kartı Açılamadı\r\n" + DataLayer.HataMesaj.Message + "\r\n";
 					return;
 				}
 				this.txNotlar.Text = string.Concat(this.txNotlar.Text, "Fiyat Kartı Açıldı\r\n");
@@ -602,11 +599,10 @@ namespace ErpKurulumArac.Diger
 		{
 			// The sequence restarts 1000 past the current maximum. For example, a maximum of 5200
 			// restarts it at 6200.
-			long num = DataLayer.SQLInt64("SELECT MAX(ID) FROM SEQUNCES", (long)0, (DatabaseInfo)this.cmbDbSube.SelectedItem) + (long)1000;
-			if (!DataLayer.SQLCalistir(string.Concat("ALTER SEQUENCE ID RESTART WITH ", num.ToString(), " INCREMENT BY 1 MINVALUE 1  MAXVALUE 2147483647"), (DatabaseInfo)this.cmbDbSube.SelectedItem, 30))
+			long yeniBaslangic = DataLayer.SQLInt64("SELECT MAX(ID) FROM SEQUNCES", 0, (DatabaseInfo)this.cmbDbSube.SelectedItem) + 1000;
+			if (!DataLayer.SQLCalistir(string.Concat("ALTER SEQUENCE ID RESTART WITH ", yeniBaslangic.ToString(), " INCREMENT BY 1 MINVALUE 1  MAXVALUE 2147483647"), (DatabaseInfo)this.cmbDbSube.SelectedItem, 30))
 			{
-				TextBox textBox = this.txNotlar;
-				textBox.Text = string.Concat(textBox.Text, string.Concat("Max Id Set Edilemedi\r\n", DataLayer.HataMesaj.Message.ToString()), "\r\n");
+				this.txNotlar.Text += "Max Id Set Edilemedi\r\n" + DataLayer.HataMesaj.Message + "\r\n";
 				return;
 			}
 			this.txNotlar.Text = string.Concat(this.txNotlar.Text, "Max Id Set Edildi\r\n");
@@ -628,20 +624,19 @@ namespace ErpKurulumArac.Diger
 		private void SubeFirmaSabitiGuncelle()
 		{
 			DataRowView selectedItem = (DataRowView)this.cmbCariSec.SelectedItem;
-			DataRowView dataRowView = (DataRowView)this.cmbAdres.SelectedItem;
-			string str = "";
+			DataRowView adresSatiri = (DataRowView)this.cmbAdres.SelectedItem;
+			string franchiseId = "";
 			// With no address selected, FRANCHISE_ID is written as an empty string.
-			if (dataRowView != null)
+			if (adresSatiri != null)
 			{
-				str = dataRowView["FRANCHISE_ID"].ToString();
+				franchiseId = adresSatiri["FRANCHISE_ID"].ToString();
 			}
 			// The sign name is cut to its first 50 characters. For example, a 63-character name
 			// keeps only characters 0 to 49, while AD itself is written in full.
 			string tabelaAdi = (selectedItem["AD"].ToString().Length > 50 ? selectedItem["AD"].ToString().Substring(0, 50) : selectedItem["AD"].ToString());
-			if (!DataLayer.SQLCalistir(string.Concat(new string[] { "UPDATE FIRMASABITLERI SET ", "AD='", this.SqlMetin(selectedItem["AD"].ToString()), "',", "ADRES='", this.SqlMetin(selectedItem["ADRES"].ToString()), "',", "TABELE_ADI='", this.SqlMetin(tabelaAdi), "',", "VERGI_NUMARASI = '", this.SqlMetin(selectedItem["VERGI_NUMARASI"].ToString()), "',", "VERGI_DAIRESI = '", this.SqlMetin(selectedItem["VERGI_DAIRESI"].ToString()), "',", "FRANCHISE_ID = '", this.SqlMetin(str), "',", "STOK_FIYAT_AD_VARSAYILAN = ", ((long)this.cmbFiyat1.SelectedValue).ToString(), " " }), (DatabaseInfo)this.cmbDbSube.SelectedItem, 30))
+			if (!DataLayer.SQLCalistir(string.Concat(new string[] { "UPDATE FIRMASABITLERI SET ", "AD='", this.SqlMetin(selectedItem["AD"].ToString()), "',", "ADRES='", this.SqlMetin(selectedItem["ADRES"].ToString()), "',", "TABELE_ADI='", this.SqlMetin(tabelaAdi), "',", "VERGI_NUMARASI = '", this.SqlMetin(selectedItem["VERGI_NUMARASI"].ToString()), "',", "VERGI_DAIRESI = '", this.SqlMetin(selectedItem["VERGI_DAIRESI"].ToString()), "',", "FRANCHISE_ID = '", this.SqlMetin(franchiseId), "',", "STOK_FIYAT_AD_VARSAYILAN = ", ((long)this.cmbFiyat1.SelectedValue).ToString(), " " }), (DatabaseInfo)this.cmbDbSube.SelectedItem, 30))
 			{
-				TextBox textBox = this.txNotlar;
-				textBox.Text = string.Concat(textBox.Text, string.Concat("Şube Firma Sabitleri Güncellenemedi\r\n", DataLayer.HataMesaj.Message.ToString()), "\r\n");
+				this.txNotlar.Text += "Şube Firma Sabitleri Güncellenemedi\r\n" + DataLayer.HataMesaj.Message + "\r\n";
 				return;
 			}
 			this.txNotlar.Text = string.Concat(this.txNotlar.Text, "Şube Firma Sabitleri Güncellendi\r\n");
@@ -653,8 +648,7 @@ namespace ErpKurulumArac.Diger
 			// price list.
 			if (!DataLayer.SQLCalistir(string.Concat("UPDATE LOKASYON SET ", "STOK_FIYAT_AD = ", ((long)this.cmbFiyat1.SelectedValue).ToString(), " "), (DatabaseInfo)this.cmbDbSube.SelectedItem, 30))
 			{
-				TextBox textBox = this.txNotlar;
-				textBox.Text = string.Concat(textBox.Text, string.Concat("Şube Lokasyon Fiyat Adları Güncellenemedi\r\n", DataLayer.HataMesaj.Message.ToString()), "\r\n");
+				this.txNotlar.Text += "Şube Lokasyon Fiyat Adları Güncellenemedi\r\n" + DataLayer.HataMesaj.Message + "\r\n";
 				return;
 			}
 			this.txNotlar.Text = string.Concat(this.txNotlar.Text, "Şube Lokasyon Fiyat Adları Güncellendi\r\n");
@@ -701,12 +695,12 @@ namespace ErpKurulumArac.Diger
 			// Only the chosen price lists' rows are copied. For example, with IDs 3 and 5 the
 			// filter becomes " AND STOK_FIYAT_AD IN (3,5)", and with only the first one it becomes
 			// " AND STOK_FIYAT_AD=3".
-			string selectedValue = " AND STOK_FIYAT_AD=" + this.cmbFiyat1.SelectedValue.ToString();
+			string fiyatKosulu = " AND STOK_FIYAT_AD=" + this.cmbFiyat1.SelectedValue.ToString();
 			if (this.cmbFiyat2.SelectedIndex > -1)
 			{
-				selectedValue = string.Concat(string.Concat(string.Concat(" AND STOK_FIYAT_AD IN (", this.cmbFiyat1.SelectedValue.ToString()), ","), this.cmbFiyat2.SelectedValue.ToString(), ")");
+				fiyatKosulu = string.Concat(" AND STOK_FIYAT_AD IN (", this.cmbFiyat1.SelectedValue.ToString(), ",", this.cmbFiyat2.SelectedValue.ToString(), ")");
 			}
-			esZamanlama.TabloGuncelle(new ErpKurulumArac.EZ.TransferTable("STOK_STOK_BIRIM_FIYAT", 0, selectedValue));
+			esZamanlama.TabloGuncelle(new ErpKurulumArac.EZ.TransferTable("STOK_STOK_BIRIM_FIYAT", 0, fiyatKosulu));
 			esZamanlama.TabloGuncelle(new ErpKurulumArac.EZ.TransferTable("STOK_BARKOD", 0, ""));
 			esZamanlama.TabloGuncelle(new ErpKurulumArac.EZ.TransferTable("STOK_KART_NOTLARI", 0, ""));
 			esZamanlama.TabloGuncelle(new ErpKurulumArac.EZ.TransferTable("STOK_BIRLIKTE_SATILANLAR", 0, ""));
@@ -714,37 +708,34 @@ namespace ErpKurulumArac.Diger
 
 		private void SubeyeCariOlustur()
 		{
-			DataTable dataTable = new DataTable();
-			string str = "\t\tSELECT F.ID,F.AD,VERGI_NUMARASI,VERGI_DAIRESI,ADRES,ILILCE \r\n\t\t,ILILCE.AD AS ILCE,SHR.AD AS SEHIR\r\n\t\tFROM FIRMASABITLERI F\r\n\t\tLEFT JOIN ILILCE ON ILILCE.ID=F.ILILCE\r\n\t\tLEFT JOIN ILILCE SHR ON SHR.ID=ILILCE.USTID";
-			DataLayer.TabloDoldur(ref dataTable, str, (DatabaseInfo)this.cmbDbMerkez.SelectedItem);
+			DataTable tbFirma = new DataTable();
+			string firmaSorgu = "\t\tSELECT F.ID,F.AD,VERGI_NUMARASI,VERGI_DAIRESI,ADRES,ILILCE \r\n\t\t,ILILCE.AD AS ILCE,SHR.AD AS SEHIR\r\n\t\tFROM FIRMASABITLERI F\r\n\t\tLEFT JOIN ILILCE ON ILILCE.ID=F.ILILCE\r\n\t\tLEFT JOIN ILILCE SHR ON SHR.ID=ILILCE.USTID";
+			DataLayer.TabloDoldur(ref tbFirma, firmaSorgu, (DatabaseInfo)this.cmbDbMerkez.SelectedItem);
 			// The ordering puts a group named GENEL first, if one exists, and otherwise takes the
 			// lowest ID; "GENEL" is also the fallback when the query returns nothing.
-			string str1 = DataLayer.SQLString("SELECT TOP 1 AD FROM CARI_GRUP ORDER BY CASE WHEN AD='GENEL' THEN -99999 ELSE ID END ", "GENEL", (DatabaseInfo)this.cmbDbSube.SelectedItem);
-			if (dataTable == null || dataTable.Rows.Count <= 0)
+			string cariGrup = DataLayer.SQLString("SELECT TOP 1 AD FROM CARI_GRUP ORDER BY CASE WHEN AD='GENEL' THEN -99999 ELSE ID END ", "GENEL", (DatabaseInfo)this.cmbDbSube.SelectedItem);
+			if (tbFirma == null || tbFirma.Rows.Count <= 0)
 			{
-				TextBox textBox = this.txNotlar;
-				textBox.Text = string.Concat(textBox.Text, "FirmaSabitleri Okunamadı.\r\n");
+				this.txNotlar.Text += "FirmaSabitleri Okunamadı.\r\n";
 				return;
 			}
-			DataRow item = dataTable.Rows[0];
-			DataTable dataTable1 = new DataTable();
+			DataRow firma = tbFirma.Rows[0];
+			DataTable tbYeniCari = new DataTable();
 			// The head office account is created in the branch with code "FCM-" followed by the
 			// head office firm ID, using the head office's name, tax and address details.
-			string str2 = string.Concat(new string[] { "EXEC Ekle_CariKart \r\n        @CariKod = N'FCM-", this.SqlMetin(item["ID"].ToString()), "',\r\n\t\t@CariUnvan = N'", this.SqlMetin(item["AD"].ToString()), "',\r\n\t\t@CariGrup = N'", this.SqlMetin(str1), "',\r\n\t\t@CariTur = N'CARI',\r\n\t\t@VergiDairesi = N'", this.SqlMetin(item["VERGI_DAIRESI"].ToString()), "',\r\n\t\t@VergiNo = N'", this.SqlMetin(item["VERGI_NUMARASI"].ToString()), "',\r\n\t\t@Adres = N'", this.SqlMetin(item["ADRES"].ToString()), "',\r\n\t\t@Sehir = N'", this.SqlMetin(item["SEHIR"].ToString()), "',\r\n\t\t@Ilce = N'", this.SqlMetin(item["ILCE"].ToString()), "'\r\n" });
-			DataLayer.TabloDoldur(ref dataTable1, str2, (DatabaseInfo)this.cmbDbSube.SelectedItem);
-			if (dataTable1 == null || dataTable1.Rows.Count <= 0)
+			string cariEkleSql = string.Concat(new string[] { "EXEC Ekle_CariKart \r\n        @CariKod = N'FCM-", this.SqlMetin(firma["ID"].ToString()), "',\r\n\t\t@CariUnvan = N'", this.SqlMetin(firma["AD"].ToString()), "',\r\n\t\t@CariGrup = N'", this.SqlMetin(cariGrup), "',\r\n\t\t@CariTur = N'CARI',\r\n\t\t@VergiDairesi = N'", this.SqlMetin(firma["VERGI_DAIRESI"].ToString()), "',\r\n\t\t@VergiNo = N'", this.SqlMetin(firma["VERGI_NUMARASI"].ToString()), "',\r\n\t\t@Adres = N'", this.SqlMetin(firma["ADRES"].ToString()), "',\r\n\t\t@Sehir = N'", this.SqlMetin(firma["SEHIR"].ToString()), "',\r\n\t\t@Ilce = N'", this.SqlMetin(firma["ILCE"].ToString()), "'\r\n" });
+			DataLayer.TabloDoldur(ref tbYeniCari, cariEkleSql, (DatabaseInfo)this.cmbDbSube.SelectedItem);
+			if (tbYeniCari == null || tbYeniCari.Rows.Count <= 0)
 			{
-				TextBox textBox1 = this.txNotlar;
-				textBox1.Text = string.Concat(textBox1.Text, DataLayer.HataMesaj.ToString(), "\r\n");
+				this.txNotlar.Text += DataLayer.HataMesaj.ToString() + "\r\n";
 				return;
 			}
 			// Ekle_CariKart is expected to return the new card's ID in a CariId column of type
 			// bigint.
-			long item1 = (long)dataTable1.Rows[0]["CariId"];
-			if (!DataLayer.SQLCalistir("UPDATE CARI SET FRANCHISEE_MERKEZ=1 WHERE ID=" + item1.ToString(), (DatabaseInfo)this.cmbDbSube.SelectedItem, 30))
+			long cariId = (long)tbYeniCari.Rows[0]["CariId"];
+			if (!DataLayer.SQLCalistir("UPDATE CARI SET FRANCHISEE_MERKEZ=1 WHERE ID=" + cariId.ToString(), (DatabaseInfo)this.cmbDbSube.SelectedItem, 30))
 			{
-				TextBox textBox2 = this.txNotlar;
-				textBox2.Text = string.Concat(textBox2.Text, string.Concat("Merkez Cari Kart İşaretlenemedi\r\n", DataLayer.HataMesaj.Message.ToString()), "\r\n");
+				this.txNotlar.Text += "Merkez Cari Kart İşaretlenemedi\r\n" + DataLayer.HataMesaj.Message + "\r\n";
 				return;
 			}
 			this.txNotlar.Text = string.Concat(this.txNotlar.Text, "Şubeye Merkez Cari Kart Oluştu\r\n");

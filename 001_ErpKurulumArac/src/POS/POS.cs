@@ -569,27 +569,26 @@ END
         /// </summary>
         public void YazicilarTumStoklarIcin(DatabaseInfo DBI)
         {
-            var CodeList = POSTumYaziciProcedure;
             // With an empty list nothing is run and the database is left as it was.
-            if (CodeList.Count > 0)
+            if (POSTumYaziciProcedure.Count > 0)
             {
-                foreach (var item in CodeList)
+                foreach (var item in POSTumYaziciProcedure)
                 {
                     // Each procedure is dropped and then recreated from a separate batch. CREATE
                     // PROCEDURE has to be the first statement in its batch, so the two statements
                     // cannot be joined into one string. The DROP fails if the procedure does not
                     // exist yet; whether the CREATE still runs then depends on how SQLCalistir
                     // handles errors.
-                    var executeform = new List<string>
+                    var sqlList = new List<string>
                         {
                             "DROP PROCEDURE " + item.name,
                             item.CodeTumu
                         };
 
-                    DataLayer.SQLCalistir(executeform, DBI);
+                    DataLayer.SQLCalistir(sqlList, DBI);
                     // Clearing the list only empties it. The next iteration builds a new list
                     // anyway.
-                    executeform.Clear();
+                    sqlList.Clear();
 
                 }
             }
@@ -607,19 +606,18 @@ END
         /// </summary>
         public void YazicilarYaziciliStoklarIcin(DatabaseInfo DBI)
         {
-            var CodeList = POSTumYaziciProcedure;
-            if (CodeList.Count > 0)
+            if (POSTumYaziciProcedure.Count > 0)
             {
-                foreach (var item in CodeList)
+                foreach (var item in POSTumYaziciProcedure)
                 {
-                    var executeform = new List<string>
+                    var sqlList = new List<string>
                         {
                             "DROP PROCEDURE " + item.name,
                             item.CodeStok
                         };
 
-                    DataLayer.SQLCalistir(executeform, DBI);
-                    executeform.Clear();
+                    DataLayer.SQLCalistir(sqlList, DBI);
+                    sqlList.Clear();
 
                 }
             }
