@@ -73,7 +73,7 @@ namespace ErpKurulumArac
             RadioButton rbAzaltKopyala=new RadioButton();
             TextBox txOran=new TextBox();
             Label label3=new Label();
-            CheckBox chkSadeceBoslar=new CheckBox();
+            CheckBox chkSadeceBosFiyat=new CheckBox();
             Button btnBaslat=new Button();
             ComboBox cmbStokGrup = new ComboBox(); 
             ComboBox cmbStokMarka = new ComboBox();
@@ -182,19 +182,19 @@ namespace ErpKurulumArac
             label3.TabIndex = 8;
             label3.Text = "% Oran";
             // 
-            // chkSadeceBoslar
+            // chkSadeceBosFiyat
             // 
-            chkSadeceBoslar.AutoSize = true;
-            chkSadeceBoslar.Location = new System.Drawing.Point(126, 186);
-            // This name, not the variable name, is what fiyatKopyala and FiyatIslemTuruSecildi
-            // pass to Utility.nesneBul. Changing it breaks both lookups.
-            chkSadeceBoslar.Name = "chkSadeceBosFiyat";
-            chkSadeceBoslar.Size = new System.Drawing.Size(126, 17);
-            chkSadeceBoslar.TabIndex = 9;
-            chkSadeceBoslar.Text = "Sadece Boş Fiyatlara";
-            chkSadeceBoslar.Enabled = false;
-            chkSadeceBoslar.Checked = true;
-            chkSadeceBoslar.UseVisualStyleBackColor = true;
+            chkSadeceBosFiyat.AutoSize = true;
+            chkSadeceBosFiyat.Location = new System.Drawing.Point(126, 186);
+            // This name is what fiyatKopyala and FiyatIslemTuruSecildi pass to Utility.nesneBul.
+            // Changing it breaks both lookups.
+            chkSadeceBosFiyat.Name = "chkSadeceBosFiyat";
+            chkSadeceBosFiyat.Size = new System.Drawing.Size(126, 17);
+            chkSadeceBosFiyat.TabIndex = 9;
+            chkSadeceBosFiyat.Text = "Sadece Boş Fiyatlara";
+            chkSadeceBosFiyat.Enabled = false;
+            chkSadeceBosFiyat.Checked = true;
+            chkSadeceBosFiyat.UseVisualStyleBackColor = true;
 
             Label label4 = new Label();
             label4.AutoSize = true;
@@ -249,7 +249,7 @@ namespace ErpKurulumArac
             SContainer.Panel2.Controls.Add(rbFiyatKopyala);
             SContainer.Panel2.Controls.Add(rbArtirKopyala);
             SContainer.Panel2.Controls.Add(rbAzaltKopyala);
-            SContainer.Panel2.Controls.Add(chkSadeceBoslar);
+            SContainer.Panel2.Controls.Add(chkSadeceBosFiyat);
             SContainer.Panel2.Controls.Add(txOran);
             SContainer.Panel2.Controls.Add(cmbStokGrup);
             SContainer.Panel2.Controls.Add(cmbStokMarka);

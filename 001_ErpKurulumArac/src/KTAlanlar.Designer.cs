@@ -146,7 +146,7 @@ namespace ErpKurulumArac
             this.btAlanKapat.TabIndex = 12;
             this.btAlanKapat.Text = "Kapat";
             this.btAlanKapat.UseVisualStyleBackColor = true;
-            this.btAlanKapat.Click += new System.EventHandler(this.button1_Click);
+            this.btAlanKapat.Click += new System.EventHandler(this.btAlanKapat_Click);
             // 
             // btKTEkle
             // 

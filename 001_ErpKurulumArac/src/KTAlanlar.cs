@@ -149,17 +149,15 @@ namespace ErpKurulumArac
             lbLength.Visible = false;
             lbScale.Visible = false;
             txScale.Visible = false;
-            // This local alanTip hides the field of the same name. Only AlanTurKontrol sets the
-            // field.
-            KtAlanTip alanTip = (KtAlanTip)cmbAlanTur.SelectedItem;
-            if (alanTip.SqlType == SqlDbType.NVarChar)
+            KtAlanTip secilenTip = (KtAlanTip)cmbAlanTur.SelectedItem;
+            if (secilenTip.SqlType == SqlDbType.NVarChar)
             {
                 lbLength.Text = "Boyu";
                 txLength.Text = "50";
                 lbLength.Visible = true;
                 txLength.Visible = true;
             }
-            if (alanTip.SqlType == SqlDbType.Decimal)
+            if (secilenTip.SqlType == SqlDbType.Decimal)
             {
                 lbLength.Text = "Boyu";
                 txLength.Text = "18";
@@ -227,12 +225,11 @@ namespace ErpKurulumArac
             if (listEkTablo.Controls.Count > 0)
             {
                 bool ekOk = false;
-                foreach (var item in listEkTablo.Controls)
+                foreach (CheckBox check in listEkTablo.Controls)
                 {
-                    CheckBox check = (CheckBox)item;
                     // The cast runs before the type check, so every control in listEkTablo must be
                     // a CheckBox.
-                    if (item.GetType().Name == "CheckBox" && check.Checked && check.Name != cmbTablo.Text)
+                    if (check.GetType().Name == "CheckBox" && check.Checked && check.Name != cmbTablo.Text)
                     {
                         if (!AlanEkle(check.Text))
                         {
@@ -256,17 +253,17 @@ namespace ErpKurulumArac
             YeniAlanPanelKapat();
         }
 
-        private void ProcedureUpdate(string procedudeName)
+        private void ProcedureUpdate(string procedureName)
         {
             // The procedure body is read as text, rewritten and re-run with its leading CREATE
             // PROCEDURE turned into ALTER; a CREATE elsewhere in the body stays.
-            string procQ = DataLayer.SQLString("select m.definition from sys.all_sql_modules m inner join sys.procedures p on p.object_id=m.object_id where p.name='" + SqlText(procedudeName) + "'", "", dbi);
+            string procQ = DataLayer.SQLString("select m.definition from sys.all_sql_modules m inner join sys.procedures p on p.object_id=m.object_id where p.name='" + SqlText(procedureName) + "'", "", dbi);
             if (procQ == "")
                 return;
             // FIS_ICIN_SIPARIS_SEC reads from SIPARIS_DETAY and every other procedure from
             // FIS_DETAY.
             string tableName = "FIS_DETAY";
-            if (procedudeName.Contains("SIPARIS"))
+            if (procedureName.Contains("SIPARIS"))
             {
                 tableName = "SIPARIS_DETAY";
             }
@@ -301,13 +298,13 @@ namespace ErpKurulumArac
         /// </summary>
         private void SiparisFisEkAlanEkle()
         {
-            long sp = DataLayer.SQLInt64("SELECT TOP 1 ID FROM SIPARIS_FIS_AKTARILAN_EK_KOLONLAR WHERE AD='" + SqlText(alanAd) + "'", 0, dbi);
-            if (sp > 0)
+            long ekKolonId = DataLayer.SQLInt64("SELECT TOP 1 ID FROM SIPARIS_FIS_AKTARILAN_EK_KOLONLAR WHERE AD='" + SqlText(alanAd) + "'", 0, dbi);
+            if (ekKolonId > 0)
                 return;
-            sp = DataLayer.SQLSequences("SIPARIS_FIS_AKTARILAN_EK_KOLONLAR", dbi);
-            DataLayer.SQLCalistir("INSERT INTO SIPARIS_FIS_AKTARILAN_EK_KOLONLAR (ID,AD) VALUES (" + sp.ToString() + ",'" + SqlText(alanAd) + "')", dbi);
-            DataLayer.SQLCalistir("INSERT INTO SEQUNCES (ID,TABLO) VALUES (" + sp.ToString() + ",'SIPARIS_FIS_AKTARILAN_EK_KOLONLAR')", dbi);
-            DataLayer.SQLCalistir("INSERT INTO SEQUNCES_DEGISIKLIK (KOD_PC,SEQUNCES,KULLANICI,ISLEM,TARIH,TABLO)  VALUES (0," + sp.ToString() + ",0,1,GETDATE(),'SIPARIS_FIS_AKTARILAN_EK_KOLONLAR')", dbi);
+            ekKolonId = DataLayer.SQLSequences("SIPARIS_FIS_AKTARILAN_EK_KOLONLAR", dbi);
+            DataLayer.SQLCalistir("INSERT INTO SIPARIS_FIS_AKTARILAN_EK_KOLONLAR (ID,AD) VALUES (" + ekKolonId.ToString() + ",'" + SqlText(alanAd) + "')", dbi);
+            DataLayer.SQLCalistir("INSERT INTO SEQUNCES (ID,TABLO) VALUES (" + ekKolonId.ToString() + ",'SIPARIS_FIS_AKTARILAN_EK_KOLONLAR')", dbi);
+            DataLayer.SQLCalistir("INSERT INTO SEQUNCES_DEGISIKLIK (KOD_PC,SEQUNCES,KULLANICI,ISLEM,TARIH,TABLO)  VALUES (0," + ekKolonId.ToString() + ",0,1,GETDATE(),'SIPARIS_FIS_AKTARILAN_EK_KOLONLAR')", dbi);
 
         }
 
@@ -355,10 +352,9 @@ namespace ErpKurulumArac
                 return true;
             }
             alanTip = (KtAlanTip)cmbAlanTur.SelectedItem;
-            int sint = 0;
             if (alanTip.SqlType == SqlDbType.NVarChar)
             {
-                if (int.TryParse(txLength.Text, out sint))
+                if (int.TryParse(txLength.Text, out _))
                 {
                     return false;
                 }
@@ -366,16 +362,15 @@ namespace ErpKurulumArac
                 tsAciklama.ForeColor = Color.Red;
                 return true;
             }
-            int dint = 0;
             if (alanTip.SqlType == SqlDbType.Decimal)
             {
-                if (!int.TryParse(txLength.Text, out sint))
+                if (!int.TryParse(txLength.Text, out _))
                 {
                     tsAciklama.Text = "Alan boyu giriniz";
                     tsAciklama.ForeColor = Color.Red;
                     return true;
                 }
-                if (!int.TryParse(txScale.Text, out dint))
+                if (!int.TryParse(txScale.Text, out _))
                 {
                     tsAciklama.Text = "Ondalık boyunu giriniz";
                     tsAciklama.ForeColor = Color.Red;
@@ -439,9 +434,9 @@ namespace ErpKurulumArac
 
         private void txLength_KeyPress(object sender, KeyPressEventArgs e)
         {
-            // Only digits and backspace (char 8) are accepted. Pasted text is not filtered here,
+            // Only digits and backspace (Keys.Back) are accepted. Pasted text is not filtered here,
             // so AlanTurKontrol still parses the value.
-            if (!char.IsNumber(e.KeyChar) && e.KeyChar != (char)8)
+            if (!char.IsNumber(e.KeyChar) && e.KeyChar != (char)Keys.Back)
             {
                 e.Handled = true;
             }
@@ -449,7 +444,7 @@ namespace ErpKurulumArac
 
         private void txScale_KeyPress(object sender, KeyPressEventArgs e)
         {
-            if (!char.IsNumber(e.KeyChar) && e.KeyChar != (char)8)
+            if (!char.IsNumber(e.KeyChar) && e.KeyChar != (char)Keys.Back)
             {
                 e.Handled = true;
             }
@@ -470,7 +465,7 @@ namespace ErpKurulumArac
             txLabel.Text = "";
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void btAlanKapat_Click(object sender, EventArgs e)
         {
             YeniAlanPanelKapat();
         }
@@ -494,11 +489,11 @@ namespace ErpKurulumArac
             if (!AlanVeriKontrol(listBox1.SelectedItem))
                 return;
             
-                string alanAd = ((DataRowView)listBox1.SelectedItem)["name"].ToString();
+                string silinecekAlanAd = ((DataRowView)listBox1.SelectedItem)["name"].ToString();
             // After a drop, both transfer procedures are rebuilt so they stop naming the column.
             // The registry row in SIPARIS_FIS_AKTARILAN_EK_KOLONLAR is left, but the rebuild joins
             // against sys.all_columns, which filters it out.
-            if (DataLayer.SQLCalistir("ALTER TABLE " + cmbTablo.Text + " DROP COLUMN " + SqlName(alanAd), dbi))
+            if (DataLayer.SQLCalistir("ALTER TABLE " + cmbTablo.Text + " DROP COLUMN " + SqlName(silinecekAlanAd), dbi))
             {
                 ProcedureUpdate("FIS_ICIN_FIS_SEC");
                 ProcedureUpdate("FIS_ICIN_SIPARIS_SEC");

@@ -21,7 +21,7 @@ namespace ErpKurulumArac.Diger
             Panel panel = new Panel();
             Label lbKullanici = new Label();
             ComboBox cmbKullanici = new ComboBox();
-            TextBox lbExportFileName = new TextBox();
+            TextBox txExportFileName = new TextBox();
             CheckedListBox chkUser = new CheckedListBox();
             RadioButton radioFile = new RadioButton();
             RadioButton radioUser = new RadioButton();
@@ -35,7 +35,7 @@ namespace ErpKurulumArac.Diger
             panTop.SuspendLayout();
             panel.Controls.Add(panTop);
             panel.Controls.Add(btExport);
-            panel.Controls.Add(lbExportFileName);
+            panel.Controls.Add(txExportFileName);
             panel.Controls.Add(chkUser);
             panel.Controls.Add(radioFile);
             panel.Controls.Add(radioUser);
@@ -62,7 +62,7 @@ namespace ErpKurulumArac.Diger
             cmbKullanici.TabIndex = 1;
             // The handler refills chkUser with every user except the selected one, so a user is
             // never offered as a copy target of themselves.
-            cmbKullanici.SelectedIndexChanged += new EventHandler(cmmKullanici_SelectedIndexChanged);
+            cmbKullanici.SelectedIndexChanged += new EventHandler(cmbKullanici_SelectedIndexChanged);
             // radioUser
             radioUser.AutoSize = true;
             // Copy-to-user is the default mode, so chkUser starts enabled and only radioFile
@@ -148,10 +148,10 @@ namespace ErpKurulumArac.Diger
         public static void GetImportPanel(SplitterPanel sPanel, string fileName, DataTable tbl)
         {
             Panel panel = new Panel();
-            Label lbKullanici = new Label();
+            Label lbDosya = new Label();
             Label lbExportFileName = new Label();
             CheckedListBox chkUser = new CheckedListBox();
-            Button btExport = new Button();
+            Button btImport = new Button();
 
             Panel panTop = new Panel();
             Button btKapat = new Button();
@@ -163,8 +163,8 @@ namespace ErpKurulumArac.Diger
             panel.Controls.Add(lbUsers);
             panel.Controls.Add(lbExportFileName);
             panel.Controls.Add(panTop);
-            panel.Controls.Add(btExport);
-            panel.Controls.Add(lbKullanici);
+            panel.Controls.Add(btImport);
+            panel.Controls.Add(lbDosya);
             panel.Controls.Add(chkUser);
             panel.Location = new System.Drawing.Point(3, 3);
             panel.Name = "panUserViewExport";
@@ -202,24 +202,24 @@ namespace ErpKurulumArac.Diger
             lbTitle.TabIndex = 0;
             lbTitle.Text = "Kullanıcı Görünüm Import";
             lbTitle.TextAlign = ContentAlignment.MiddleCenter;
-            // btExport
-            btExport.Location = new System.Drawing.Point(354, 229);
-            btExport.Name = "btExport";
-            btExport.Size = new System.Drawing.Size(86, 28);
-            btExport.TabIndex = 8;
-            btExport.Text = "Başlat";
-            btExport.UseVisualStyleBackColor = true;
-            // gorumumImport reads the rows to insert from this Tag.
-            btExport.Tag = tbl;
-            btExport.Click += new EventHandler(gorumumImport);
+            // btImport
+            btImport.Location = new System.Drawing.Point(354, 229);
+            btImport.Name = "btExport";
+            btImport.Size = new System.Drawing.Size(86, 28);
+            btImport.TabIndex = 8;
+            btImport.Text = "Başlat";
+            btImport.UseVisualStyleBackColor = true;
+            // gorunumImport reads the rows to insert from this Tag.
+            btImport.Tag = tbl;
+            btImport.Click += new EventHandler(gorunumImport);
 
-            // lbKullanici
-            lbKullanici.AutoSize = true;
-            lbKullanici.Location = new System.Drawing.Point(12, 46);
-            lbKullanici.Name = "lbExportFile";
-            lbKullanici.Size = new System.Drawing.Size(37, 13);
-            lbKullanici.TabIndex = 5;
-            lbKullanici.Text = "Dosya";
+            // lbDosya
+            lbDosya.AutoSize = true;
+            lbDosya.Location = new System.Drawing.Point(12, 46);
+            lbDosya.Name = "lbExportFile";
+            lbDosya.Size = new System.Drawing.Size(37, 13);
+            lbDosya.TabIndex = 5;
+            lbDosya.Text = "Dosya";
             // chkUser
             chkUser.FormattingEnabled = true;
             chkUser.Location = new System.Drawing.Point(6, 123);
@@ -256,7 +256,7 @@ namespace ErpKurulumArac.Diger
         /// For each checked user, all of their existing layouts are deleted first and then every
         /// row from the file is inserted, so the target ends with exactly the file's layouts.
         /// </summary>
-        private static void gorumumImport(object sender, EventArgs e)
+        private static void gorunumImport(object sender, EventArgs e)
         {
             Button bt = (Button)sender;
             // The button sits in panel, whose parent is the SplitterPanel holding the DatabaseInfo
@@ -399,7 +399,7 @@ namespace ErpKurulumArac.Diger
             RadioSelect(sender);
         }
 
-        private static void cmmKullanici_SelectedIndexChanged(object sender, EventArgs e)
+        private static void cmbKullanici_SelectedIndexChanged(object sender, EventArgs e)
         {
             ComboBox cmbKullanici = (ComboBox)sender;
             if (cmbKullanici.SelectedIndex >= 0)
@@ -465,19 +465,19 @@ namespace ErpKurulumArac.Diger
             }
             catch (Exception exc)
             {
-                MessageBox.Show(exc.Message.ToString());
+                MessageBox.Show(exc.Message);
                 // The error is shown and then rethrown, so the caller still sees the failure.
                 throw;
             }
             GetImportPanel(panel2, fileName, dt);
         }
 
-        private static void LoadImport(Panel panel2)
+        private static void LoadImport(Panel panel)
         {
-            DatabaseInfo dbi = (DatabaseInfo)((SplitterPanel)panel2.Parent).Tag;
+            DatabaseInfo dbi = (DatabaseInfo)((SplitterPanel)panel.Parent).Tag;
             DataTable tbl = new DataTable();
             DataLayer.TabloDoldur(ref tbl, "SELECT * FROM KULLANICI_BILGILERI", dbi);
-            CheckedListBox chkUser = (CheckedListBox)AppModul.nesneBul(panel2, "chkUser");
+            CheckedListBox chkUser = (CheckedListBox)AppModul.nesneBul(panel, "chkUser");
             foreach (DataRow row in tbl.Rows)
             {
                 chkUser.Items.Add(new userItem(Convert.ToInt64(row["ID"]), row["AD"].ToString()));
