@@ -11,7 +11,7 @@ namespace ErpKurulumArac
     public static class BackupSet
     {
         public static string appPath;
-        public static string bacPath;
+        public static string yedekPath;
         public static DateTime zaman;
 
         static string BatchFile { get { return appPath + "\\Yedekle.bat"; } }
@@ -32,7 +32,7 @@ namespace ErpKurulumArac
         public static void GunlukYedekGorevOlustur(string host, string dataCatalog)
         {
             // "sunucu,port" batch'te virgülden bölünmesin diye sunucu tırnaklı verilir.
-            string komut = "\"\\\"" + BatchFile + "\\\" \\\"" + host + "\\\" " + dataCatalog + " \\\"" + bacPath + "\\\"\"";
+            string komut = "\"\\\"" + BatchFile + "\\\" \\\"" + host + "\\\" " + dataCatalog + " \\\"" + yedekPath + "\\\"\"";
             ProcessStartInfo psi = new ProcessStartInfo("schtasks",
                 "/Create /F /SC DAILY /TN \"ERP12 Yedek " + dataCatalog + "\" /ST " + zaman.ToString("HH:mm") + " /TR " + komut);
             psi.UseShellExecute = false;

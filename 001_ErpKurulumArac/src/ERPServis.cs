@@ -94,13 +94,11 @@ namespace ErpKurulumArac
         {
             ServiceController[] scServices;
             scServices = ServiceController.GetServices();
-            string message = string.Empty;
             Erp12Services = null;
             foreach (ServiceController scTemp in scServices)
             {
-                message += scTemp.ServiceName + System.Environment.NewLine;
-                var providerLeft = new CultureInfo("en");
-                if (scTemp.DisplayName.ToString().ToUpper(providerLeft).Replace(" ", "").Equals("ERP12SERVIS"))
+                var enKultur = new CultureInfo("en");
+                if (scTemp.DisplayName.ToUpper(enKultur).Replace(" ", "").Equals("ERP12SERVIS"))
                 {
                     servisVar = true;
                     Erp12Services = scTemp;
@@ -144,12 +142,12 @@ namespace ErpKurulumArac
             using RegistryKey rk = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Services\" + Erp12Services.ServiceName);
             if (rk != null)
             {
-                FileInfo f = new FileInfo(rk.GetValue("ImagePath").ToString().Replace('"'.ToString(), ""));
+                FileInfo f = new FileInfo(rk.GetValue("ImagePath").ToString().Replace("\"", ""));
                 return f.Directory.ToString();
             }
             else
             {
-                return Application.StartupPath + "\\Servis\\" + Erp12Services.ServiceName.ToString() + ".Exe";
+                return Application.StartupPath + "\\Servis\\" + Erp12Services.ServiceName + ".Exe";
             }
         }
 
@@ -161,11 +159,11 @@ namespace ErpKurulumArac
             using RegistryKey rk = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Services\" + Erp12Services.ServiceName);
             if (rk != null)
             {
-                return new FileInfo(rk.GetValue("ImagePath").ToString().Replace('"'.ToString(), "")).FullName.ToString();
+                return new FileInfo(rk.GetValue("ImagePath").ToString().Replace("\"", "")).FullName;
             }
             else
             {
-                return Application.StartupPath + "\\Servis\\" + Erp12Services.ServiceName.ToString() + ".Exe";
+                return Application.StartupPath + "\\Servis\\" + Erp12Services.ServiceName + ".Exe";
             }
         }
         /// <summary>

@@ -235,7 +235,7 @@ END";
             if (MessageBox.Show("Tüm kartlara perakende kart numarası verilsin mi?", "UYARI", MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button2) == DialogResult.No)
             {
                 return;
-            };
+            }
 
             DataLayer.SQLCalistir("EXEC CARI_KARTLARA_PERAKENDE_KARTNO_VER",DBI);
 
@@ -251,7 +251,7 @@ END";
             if (MessageBox.Show("Tüm tarım barkodları düzeltilsin mi?\r\n\r\nBarkod boyu 29 dan büyük 01 ile başlayan barkodların 4. karakterden itibaren 13 karakteri alınacak...!", "UYARI", MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button2) == DialogResult.No)
             {
                 return;
-            };
+            }
 
 
             // The 01 prefix is followed by a 14-digit code, so characters 4 to 16 are that code

@@ -44,7 +44,7 @@ namespace ErpKurulumArac
         public XmlDocument Icerik { get; set; }
         private XmlDocument PosIcerik;
 
-        private string PPosTrendyolSettting = string.Empty;
+        private string PPosTrendyolSetting = string.Empty;
         private string PPosDesk500 = string.Empty;
         /// <summary>
         /// ERP.Config Ayarları Yükleme
@@ -67,8 +67,8 @@ namespace ErpKurulumArac
 
                 if (File.Exists(PosDosyaAdi))
                 {
-                    PPosTrendyolSettting = GetTrendyolRow(PosDosyaAdi, "trendyol");
-                    PPosDesk500 = GetTrendyolRow(PosDosyaAdi, "Desk500");
+                    PPosTrendyolSetting = AyarSatiriAl(PosDosyaAdi, "trendyol");
+                    PPosDesk500 = AyarSatiriAl(PosDosyaAdi, "Desk500");
                     PosIcerik.Load(PosDosyaAdi);
                     ListelePos();
                 }
@@ -81,15 +81,15 @@ namespace ErpKurulumArac
             {
                 if (!ex.Message.StartsWith("Ad, onaltılık değeri 0x22 olan"))
                 {
-                    System.Windows.Forms.MessageBox.Show(ex.Message.ToString());
+                    System.Windows.Forms.MessageBox.Show(ex.Message);
                 }
             }
         }
 
-        private string GetTrendyolRow(string posDosyaAdi, string key)
+        private string AyarSatiriAl(string posDosyaAdi, string key)
         {
             // The same line SaveReplace writes over: the <add key="..."> element itself.
-            return File.ReadAllLines(PosDosyaAdi).Where(s => s.Trim().StartsWith("<add key=\"" + key + "\"")).FirstOrDefault();
+            return File.ReadAllLines(posDosyaAdi).Where(s => s.Trim().StartsWith("<add key=\"" + key + "\"")).FirstOrDefault();
         }
 
         private void ListelePos()
@@ -132,22 +132,20 @@ namespace ErpKurulumArac
 
         private void Listele()
         {
-            string DataBList = string.Empty;
             foreach (XmlNode ND in Icerik["configuration"]["connectionStrings"].ChildNodes)
             {
                 // A comment or <clear/> has no name and is passed over.
                 if (ND.Attributes?["name"] == null)
                     continue;
                 DataBaseEkle(ND);
-                DataBList += ND.Attributes["name"].Value.ToString() + "\r\n";
             }
         }
 
         private void DataBaseEkle(XmlNode ND)
         {
             DatabaseInfo DI = new DatabaseInfo();
-            DI.Text = ND.Attributes["name"].Value.ToString();
-            DI.ConnectionString = ND.Attributes["connectionString"].Value.ToString();
+            DI.Text = ND.Attributes["name"].Value;
+            DI.ConnectionString = ND.Attributes["connectionString"].Value;
             DBList.Add(DI);
             if (!ListedeServerVarmi(DI.Host)) { LsServer.Add(new DataServer() { ServerName = DI.Host }); }
         }
@@ -169,13 +167,13 @@ namespace ErpKurulumArac
         /// <summary>
         /// DataBase Yükler
         /// </summary>
-        public void DataBaseYukle(ref ListBox CMB)
+        public void DataBaseYukle(ref ListBox liste)
         {
             if (DBList.Count > 0)
             {
                 foreach (DatabaseInfo DI in DBList)
                 {
-                    CMB.Items.Add(DI);
+                    liste.Items.Add(DI);
                 }
             }
         }
@@ -245,10 +243,10 @@ namespace ErpKurulumArac
                 XmlNode PosLocal = PosIcerik.CreateElement("add");
                 XmlNode PosServer = PosIcerik.CreateElement("add");
                 XmlNode PosZaman = PosIcerik["configuration"]["appSettings"];
-                XmlNode PosZamanRemove = PosIcerik.CreateElement("add");
+                XmlNode PosZamanAyar = PosIcerik.CreateElement("add");
                 XmlAttribute PosKey = PosIcerik.CreateAttribute("key"); PosKey.Value = "ESZAMANLAMA";
                 XmlAttribute PosValue = PosIcerik.CreateAttribute("value"); PosValue.Value = EszamanlamaEvet ? "EVET" : "HAYIR";
-                PosZamanRemove.Attributes.Append(PosKey); PosZamanRemove.Attributes.Append(PosValue);
+                PosZamanAyar.Attributes.Append(PosKey); PosZamanAyar.Attributes.Append(PosValue);
                 bool LocalVarMi = false;
                 bool ServerVarMi = false;
                 foreach (XmlNode PosND in PosRoot.ChildNodes)
@@ -268,8 +266,8 @@ namespace ErpKurulumArac
                 {
                     if (ND.Attributes != null && ND.Attributes["key"].Value.ToUpper() == "ESZAMANLAMA")
                     {
-                        PosZamanRemove = ND;
-                        PosZamanRemove.Attributes["value"].Value = EszamanlamaEvet ? "EVET" : "HAYIR";
+                        PosZamanAyar = ND;
+                        PosZamanAyar.Attributes["value"].Value = EszamanlamaEvet ? "EVET" : "HAYIR";
                     }
                 }
                     if (!LocalVarMi)
@@ -293,9 +291,9 @@ namespace ErpKurulumArac
 
                 PosRoot.AppendChild(PosLocal);
                 PosRoot.AppendChild(PosServer);
-                PosZaman.AppendChild(PosZamanRemove);
+                PosZaman.AppendChild(PosZamanAyar);
                 PosIcerik.Save(PosDosyaAdi);
-                if ((!string.IsNullOrEmpty(PPosTrendyolSettting) && PPosTrendyolSettting.Length>0) || (!string.IsNullOrEmpty(PPosDesk500) && PPosDesk500.Length > 0))
+                if (!string.IsNullOrEmpty(PPosTrendyolSetting) || !string.IsNullOrEmpty(PPosDesk500))
                 {
                     SaveReplace();
                 }
@@ -310,7 +308,7 @@ namespace ErpKurulumArac
             {
                 if (line.Trim().StartsWith("<add key=\"trendyol\""))
                 {
-                    fileContext.Add(PPosTrendyolSettting);
+                    fileContext.Add(PPosTrendyolSetting);
                 }
                 else if (line.Trim().StartsWith("<add key=\"Desk500\""))
                 {

@@ -22,8 +22,6 @@ namespace ErpKurulumArac
         public DatabaseInfo DBI { get; set; }
         public void SorguPanel(ref SplitContainer SContainer)
         {
-            // The clear handler reads the database info back from this Tag, three parents up from
-            // its button.
             SContainer.Tag = DBI;
             SorguCalistirObjeCreate(SContainer);
 
@@ -38,7 +36,7 @@ namespace ErpKurulumArac
             TextBox txtMesaj = new TextBox();
             DataGridView GRD = new DataGridView();
 
-            Panel p = new Panel();
+            Panel pnlUst = new Panel();
             Button btTemizle = new Button();
             Button btCalistir = new Button();
             Label label1 = new Label();
@@ -48,7 +46,7 @@ namespace ErpKurulumArac
             // the rest.
             sContainer.Panel2.Controls.Add(tabControl1);
             sContainer.Panel2.Controls.Add(txtSQLCommand);
-            sContainer.Panel2.Controls.Add(p);
+            sContainer.Panel2.Controls.Add(pnlUst);
 
             txtSQLCommand.Dock = DockStyle.Top;
             txtSQLCommand.Location = new Point(0, 36);
@@ -128,15 +126,15 @@ namespace ErpKurulumArac
             // 
             // panel1
             // 
-            p.Controls.Add(btTemizle);
-            p.Controls.Add(btCalistir);
-            p.Controls.Add(label1);
-            p.Dock = DockStyle.Top;
-            p.Location = new Point(0, 0);
-            p.Name = "panel1";
-            p.Padding = new Padding(4);
-            p.Size = new Size(668, 36);
-            p.TabIndex = 2;
+            pnlUst.Controls.Add(btTemizle);
+            pnlUst.Controls.Add(btCalistir);
+            pnlUst.Controls.Add(label1);
+            pnlUst.Dock = DockStyle.Top;
+            pnlUst.Location = new Point(0, 0);
+            pnlUst.Name = "panel1";
+            pnlUst.Padding = new Padding(4);
+            pnlUst.Size = new Size(668, 36);
+            pnlUst.TabIndex = 2;
             // 
             // label1
             // 
@@ -178,7 +176,7 @@ namespace ErpKurulumArac
 
             tabControl1.ResumeLayout(false);
             txtSQLCommand.ResumeLayout(false);
-            p.ResumeLayout(false);
+            pnlUst.ResumeLayout(false);
 
         }
 
@@ -242,25 +240,25 @@ namespace ErpKurulumArac
         {
             // The menu item's parent is the context menu, and SourceControl is the grid that
             // opened it.
-            var c = (ContextMenuStrip)((ToolStripMenuItem)sender).GetCurrentParent();
-            DataGridView tb = (DataGridView)c.SourceControl;
-            if (tb != null)
+            var menu = (ContextMenuStrip)((ToolStripMenuItem)sender).GetCurrentParent();
+            DataGridView grid = (DataGridView)menu.SourceControl;
+            if (grid != null)
             {
-                tb.SelectAll();
+                grid.SelectAll();
             }
         }
 
         private void gridKopyala(object sender, EventArgs e)
         {
-            var c = (ContextMenuStrip)((ToolStripMenuItem)sender).GetCurrentParent();
-            DataGridView tb = (DataGridView)c.SourceControl;
-            if (tb != null)
+            var menu = (ContextMenuStrip)((ToolStripMenuItem)sender).GetCurrentParent();
+            DataGridView grid = (DataGridView)menu.SourceControl;
+            if (grid != null)
             {
                 // Copies cell values only, without column headers; the second argument keeps the
                 // data on the clipboard after the program exits.
-                tb.ClipboardCopyMode = DataGridViewClipboardCopyMode.EnableWithoutHeaderText;
+                grid.ClipboardCopyMode = DataGridViewClipboardCopyMode.EnableWithoutHeaderText;
                 // An empty grid or no selection gives no content, and the clipboard is left as it is.
-                DataObject icerik = tb.GetClipboardContent();
+                DataObject icerik = grid.GetClipboardContent();
                 if (icerik != null)
                     Clipboard.SetDataObject(icerik, true);
             }
@@ -269,9 +267,6 @@ namespace ErpKurulumArac
         private void sorguTemizle(object sender, EventArgs e)
         {
             Button bt = (Button)sender;
-            // This assumes the Tag set on the SplitContainer three levels above the button; db is
-            // not used further here.
-            DatabaseInfo db = (DatabaseInfo)bt.Parent.Parent.Parent.Tag;
             TextBox txCmd = Utility.nesneBul(bt.Parent.Parent, "txCommand") as TextBox;
             TabControl tabs = Utility.nesneBul(bt.Parent.Parent, "tabControl1") as TabControl;
 
@@ -326,21 +321,20 @@ namespace ErpKurulumArac
                 }
                 else
                 {
-                    txMesaj.Text = calisti ? "Komut Çalıştı" : DataLayer.HataMesaj.Message.ToString();
+                    txMesaj.Text = calisti ? "Komut Çalıştı" : DataLayer.HataMesaj.Message;
                     tabs.SelectedIndex = 1;
                 }
             }
             else
             {
-                bool srg = DataLayer.SQLCalistir(txCmd.Text, db, 30);
-                if (srg)
+                if (DataLayer.SQLCalistir(txCmd.Text, db, 30))
                 {
                     txMesaj.Text = "Komut Çalıştı";
                     tabs.SelectedIndex = 1;
                 }
                 else
                 {
-                    txMesaj.Text = DataLayer.HataMesaj.Message.ToString();
+                    txMesaj.Text = DataLayer.HataMesaj.Message;
                     tabs.SelectedIndex = 1;
                 }
             }

@@ -30,11 +30,11 @@ namespace ErpKurulumArac
         }
 
         public static string AppPath { get; set; }
-        public static string FileNameClear(string v)
+        public static string FileNameClear(string ad)
         {
             // Only the listed characters are removed. For example, "Satış > Müdür" becomes "Satış
             // Müdür", and the export dialog then drops the spaces to give "SatışMüdür".
-            return v.Replace(">", "").Replace("!", "").Replace("=", "").Replace("&", "").Replace("+", "").Replace("/", "").Replace(".", "").Replace(",", "");
+            return ad.Replace(">", "").Replace("!", "").Replace("=", "").Replace("&", "").Replace("+", "").Replace("/", "").Replace(".", "").Replace(",", "");
         }
 
         //* SequenceDegrelerini Hedide kaydeder
@@ -161,7 +161,7 @@ END", serverDBI, 30))
 
             if (ib.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                string tName = ib.InputValue.ToString();
+                string tName = ib.InputValue;
                 EsZamanlama esz = new EsZamanlama(localDBI.ConnectionString, serverDBI.ConnectionString, listEsZaman);
                 esz.SonSeqID = long.MaxValue;
                 esz.TabloGuncelle(new TransferTable(tName, 0, ""));
@@ -203,7 +203,7 @@ END", serverDBI, 30))
             {
                 BackupSet.appPath = Application.StartupPath;
                 BackupSet.BatchFileControl();
-                BackupSet.bacPath = yedekPath;
+                BackupSet.yedekPath = yedekPath;
                 BackupSet.zaman = zaman;
                 BackupSet.GunlukYedekGorevOlustur(dbi.Host, dbi.DataCatalog);
                 MessageBox.Show("Windows Görev Zamanlayıcı üzerinde Yedekleme ayarı yapıldı\r\n Zamanlama için ayarları Windows Görev Zamanlayıcı'dan yapabilirsiniz.", "BİLGİ", MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
@@ -316,15 +316,15 @@ END", serverDBI, 30))
             if (R == null)
                 return;
             // Only the chosen row is copied, into its own table for the export set.
-            DataTable Pivot = R.Table.Select("ID=" + R["ID"].ToString()).CopyToDataTable();
+            DataTable grupTablo = R.Table.Select("ID=" + R["ID"].ToString()).CopyToDataTable();
             // These table names are the ones ImportYetkiGrup looks for.
-            Pivot.TableName = "YETKI_GRUP";
-            DataTable TBL = new DataTable();
-            DataLayer.TabloDoldur(ref TBL, "SELECT * FROM YETKILER WHERE YETKI_GRUP=" + R["ID"].ToString(), dbi);
-            TBL.TableName = "YETKILER";
+            grupTablo.TableName = "YETKI_GRUP";
+            DataTable yetkilerTablo = new DataTable();
+            DataLayer.TabloDoldur(ref yetkilerTablo, "SELECT * FROM YETKILER WHERE YETKI_GRUP=" + R["ID"].ToString(), dbi);
+            yetkilerTablo.TableName = "YETKILER";
             DataSet exportSet = new DataSet();
-            exportSet.Tables.Add(Pivot);
-            exportSet.Tables.Add(TBL);
+            exportSet.Tables.Add(grupTablo);
+            exportSet.Tables.Add(yetkilerTablo);
             string dosyaAdi = Utility.FileNameClear(R["AD"].ToString());
             using (SaveFileDialog fdl = new SaveFileDialog()
             {
@@ -336,10 +336,9 @@ END", serverDBI, 30))
             {
                 if (fdl.ShowDialog() == DialogResult.OK)
                 {
-                    string fileName = fdl.FileName;
                     // The schema is written with the data so column types come back when the file
                     // is read.
-                    exportSet.WriteXml(fileName, XmlWriteMode.WriteSchema);
+                    exportSet.WriteXml(fdl.FileName, XmlWriteMode.WriteSchema);
                     MessageBox.Show("Yetki Dosyası Oluştu", "BİLGİ", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
             }
@@ -355,12 +354,12 @@ END", serverDBI, 30))
             if (cb.SelectedIndex > -1)
             {
                 // The blank entry's DBNull value matches no group.
-                DataRow[] Ra = cb.SelectedValue == DBNull.Value ? new DataRow[0] : ((DataTable)(cb.DataSource)).Select("ID=" + cb.SelectedValue.ToString());
-                if (Ra.Length > 0)
+                DataRow[] secilenler = cb.SelectedValue == DBNull.Value ? new DataRow[0] : ((DataTable)(cb.DataSource)).Select("ID=" + cb.SelectedValue.ToString());
+                if (secilenler.Length > 0)
                 {
-                    cb.Parent.Tag = Ra[0];
+                    cb.Parent.Tag = secilenler[0];
                     if (lb != null)
-                        lb.Text = Ra[0]["AD"].ToString() + " Yetki Grubu Seçildi.";
+                        lb.Text = secilenler[0]["AD"].ToString() + " Yetki Grubu Seçildi.";
                 }
                 else
                 {
@@ -404,7 +403,7 @@ END", serverDBI, 30))
             }
             catch (Exception err)
             {
-                MessageBox.Show("Dosya Açılamadı\r\n\r\n" + err.Message.ToString());
+                MessageBox.Show("Dosya Açılamadı\r\n\r\n" + err.Message);
                 return;
             }
             // The file must contain a YETKI_GRUP table with at least one row; only its first row

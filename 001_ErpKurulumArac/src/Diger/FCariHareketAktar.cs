@@ -180,7 +180,7 @@ namespace ErpKurulumArac.Diger
                 ",@BASTARIH='" + dt1.Value.ToString("yyyy-MM-dd HH:mm:ss") + "',@BITTARIH='" + dt2.Value.ToString("yyyy-MM-dd HH:mm:ss") + "'","--",_dbi);
             if (result=="--")
             {
-                tsAciklama.Text = "Komut Çalışmadı\r\n" + DataLayer.HataMesaj.Message.ToString();
+                tsAciklama.Text = "Komut Çalışmadı\r\n" + DataLayer.HataMesaj.Message;
             }
             else
                 tsAciklama.Text = result;
