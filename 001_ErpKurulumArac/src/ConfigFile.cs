@@ -35,7 +35,7 @@ namespace ErpKurulumArac
             // under configuration; the .NET configuration system requires configSections to be the
             // first child element.
             Icerik.AppendChild(Nconfiguration);
-            Nconfiguration.AppendChild(NconfigSections); ;
+            Nconfiguration.AppendChild(NconfigSections);
             Nconfiguration.AppendChild(NconnectionStrings);
         }
         #endregion
@@ -79,7 +79,7 @@ namespace ErpKurulumArac
                     if (attb != "")
                     {
                         string[] Attrs = attb.Split('=');
-                        XmlAttribute Atb = Icerik.CreateAttribute(Attrs[0].ToString());
+                        XmlAttribute Atb = Icerik.CreateAttribute(Attrs[0]);
                         if (Attrs.Length > 1)
                             Atb.Value = attb.Substring(attb.IndexOf("=", 0) + 1, attb.Length - attb.IndexOf("=", 0) - 1);
                         else
@@ -159,14 +159,14 @@ namespace ErpKurulumArac
 
             XmlNode NodeSwitch;
             NodeSwitch = Icerik.CreateElement("switches");
-            string[] add = new string[] { "name=DefaultSwitch", "value=Information" };
-            NodeSwitch.AppendChild(NodEkle("add", add));
+            string[] DefaultSwitch = new string[] { "name=DefaultSwitch", "value=Information" };
+            NodeSwitch.AppendChild(NodEkle("add", DefaultSwitch));
             NodeSysDiag.AppendChild(NodeSwitch);
             XmlNode NodeShared;
             NodeShared = Icerik.CreateElement("sharedListeners");
-            string[] FileLog_2 = new string[] { "name=FileLog",
+            string[] SharedFileLog = new string[] { "name=FileLog",
             "type=Microsoft.VisualBasic.Logging.FileLogTraceListener, Microsoft.VisualBasic, Version = 8.0.0.0, Culture = neutral, PublicKeyToken = b03f5f7f11d50a3a, processorArchitecture = MSIL", "initializeData=FileLogWriter" };
-            NodeShared.AppendChild(NodEkle("add", FileLog_2));
+            NodeShared.AppendChild(NodEkle("add", SharedFileLog));
 
             NodeShared.AppendChild(NodEkleAciklama("Uncomment the below section and replace APPLICATION_NAME with the name of your application to write to the Application Event Log"));
             NodeShared.AppendChild(NodEkleAciklama("<add name=\"EventLog\" type=\"System.Diagnostics.EventLogTraceListener\" initializeData=\"APPLICATION_NAME\"/>"));

@@ -19,10 +19,10 @@ namespace ErpKurulumArac
             tDbi = dbi;
         }
 
-        public transferResponse  DataBaseExport(ref ToolStripStatusLabel menu)
+        public transferResponse  DataBaseExport(ref ToolStripStatusLabel durum)
         {
             var response = new transferResponse();
-            if ( (Convert.ToBoolean(DataLayer.BaglantiTest(tDbi)) ==  false))
+            if (!DataLayer.BaglantiTest(tDbi))
             {
                 response.Result = false;
                 response.ResponseObject = null;
@@ -53,9 +53,9 @@ namespace ErpKurulumArac
                         Ds.Tables.Add(tbTEmp);
                     }
 
-                    if (menu != null && tbTEmp!=null)
+                    if (durum != null && tbTEmp!=null)
                     {
-                        menu.Text = tbTable.Rows.Count.ToString() + " / " + tIndex.ToString() +
+                        durum.Text = tbTable.Rows.Count.ToString() + " / " + tIndex.ToString() +
                                 " : " + tbTEmp.TableName + " (" + tbTEmp.Rows.Count.ToString() + ")";
 
                         // Lets the status label repaint during the long loop on the UI thread.
@@ -66,7 +66,7 @@ namespace ErpKurulumArac
 
                 // Written to the current directory, not the startup path, and named after the
                 // catalog. For example, catalog ERP12 gives ERP12.data.
-                string Dosya = System.Environment.CurrentDirectory.ToString() + "\\" + tDbi.DataCatalog + ".data";
+                string Dosya = System.Environment.CurrentDirectory + "\\" + tDbi.DataCatalog + ".data";
                 Ds.WriteXml(Dosya, System.Data.XmlWriteMode.WriteSchema);
                 Ds.Dispose();
 
@@ -74,9 +74,9 @@ namespace ErpKurulumArac
                 response.ResponseObject = null;
                 response.ResponseException = null;
 
-                if (menu != null)
+                if (durum != null)
                 {
-                    menu.Text = "Export Tamamlandı (" + Dosya + ")";
+                    durum.Text = "Export Tamamlandı (" + Dosya + ")";
                 }
 
             }
@@ -87,11 +87,11 @@ namespace ErpKurulumArac
             return response;
         }
 
-        public transferResponse DataBaseImport(ref ToolStripStatusLabel menu)
+        public transferResponse DataBaseImport(ref ToolStripStatusLabel durum)
         {
             var response = new transferResponse();
 
-            if ((Convert.ToBoolean(DataLayer.BaglantiTest(tDbi)) == false))
+            if (!DataLayer.BaglantiTest(tDbi))
             {
                 response.Result = false;
                 response.ResponseObject = null;
@@ -124,8 +124,8 @@ namespace ErpKurulumArac
 
             if (Ds.Tables.Count > 0)
             {
-                System.Data.DataTable tbDataTable = new System.Data.DataTable();
-                DataLayer.TabloDoldur(ref tbDataTable,
+                System.Data.DataTable tbTablolar = new System.Data.DataTable();
+                DataLayer.TabloDoldur(ref tbTablolar,
                      "SELECT object_id,name FROM sys.tables " +
                      "WHERE type='U'", tDbi);
 
@@ -145,26 +145,26 @@ namespace ErpKurulumArac
 
                 StringBuilder Error = new StringBuilder();
 
-                int RowCount = 0;
+                int tabloSirasi = 0;
                 foreach (DataTable Table in Ds.Tables)
                 {
-                    RowCount++;
-                    if (menu != null)
+                    tabloSirasi++;
+                    if (durum != null)
                     {
-                        menu.Text = Ds.Tables.Count.ToString() + " / " + RowCount.ToString() + " " + Table.TableName + " " + Table.Rows.Count.ToString();
+                        durum.Text = Ds.Tables.Count.ToString() + " / " + tabloSirasi.ToString() + " " + Table.TableName + " " + Table.Rows.Count.ToString();
                         Application.DoEvents();
                     }
 
                     // Only tables that exist in the target database are loaded. Other tables in
                     // the file are skipped without an error entry.
-                    if (tbDataTable.Select("name='" + Table.TableName.Replace("'", "''") + "'").Length > 0)
+                    if (tbTablolar.Select("name='" + Table.TableName.Replace("'", "''") + "'").Length > 0)
                     {
                         // If the save fails, the table stays truncated. The error is collected and
                         // the loop goes on.
                         DataLayer.SQLCalistir("TRUNCATE TABLE [" + Table.TableName.Replace("]", "]]") + "]", tDbi, 30);
                         if (DataLayer.DataTableSave(Table, tDbi) == false)
                         {
-                            Error.AppendLine("Tablo : " + Table.TableName + ",  Hata : " + DataLayer.HataMesaj.Message.ToString());
+                            Error.AppendLine("Tablo : " + Table.TableName + ",  Hata : " + DataLayer.HataMesaj.Message);
                         }
                     }
 

@@ -36,7 +36,7 @@ namespace ErpKurulumArac
         {
             Label lb1 = new Label();
             ComboBox cmbRapor = new ComboBox();
-            Button btR = new Button();
+            Button btExport = new Button();
             Label lbBilgi = new Label();
             // 
             // lb1
@@ -57,15 +57,15 @@ namespace ErpKurulumArac
             cmbRapor.Size = new System.Drawing.Size(258, 21);
             cmbRapor.TabIndex = 4;
             // 
-            // btR
+            // btExport
             // 
-            btR.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-            btR.Location = new System.Drawing.Point(338, 12);
-            btR.Name = "btExport";
-            btR.Size = new System.Drawing.Size(96, 22);
-            btR.TabIndex = 2;
-            btR.Text = "Rapor Export";
-            btR.UseVisualStyleBackColor = true;
+            btExport.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+            btExport.Location = new System.Drawing.Point(338, 12);
+            btExport.Name = "btExport";
+            btExport.Size = new System.Drawing.Size(96, 22);
+            btExport.TabIndex = 2;
+            btExport.Text = "Rapor Export";
+            btExport.UseVisualStyleBackColor = true;
             // 
             // lbBilgi
             // 
@@ -80,7 +80,7 @@ namespace ErpKurulumArac
             SContainer.Panel2.Controls.Add(lbBilgi);
             SContainer.Panel2.Controls.Add(cmbRapor);
             SContainer.Panel2.Controls.Add(lb1);
-            SContainer.Panel2.Controls.Add(btR);
+            SContainer.Panel2.Controls.Add(btExport);
             // Sorting the default view keeps the null-named blank row first, since nulls sort
             // before text.
             TBL.DefaultView.Sort = "RAPOR_ADI";
@@ -90,7 +90,7 @@ namespace ErpKurulumArac
             // The handler is attached after DataSource is set, so the first selection made by
             // binding does not run it and the panel Tag stays null until the user picks a report.
             cmbRapor.SelectedIndexChanged += raporSecildi;
-            btR.Click += btExportEt;
+            btExport.Click += btExportEt;
         }
 
         /// <summary>
@@ -117,7 +117,6 @@ namespace ErpKurulumArac
                 string AD = Utility.FileNameClear(rw["RAPOR_ADI"].ToString());
                 if (id > 0)
                 {
-                    string PATH = "";
                     using (SaveFileDialog sf = new SaveFileDialog())
                     {
                         sf.Title = "ERP12 Rapor Export";
@@ -128,9 +127,8 @@ namespace ErpKurulumArac
                         sf.FileName = AD.Replace("..!", "").Replace(" ", "");
                         if (sf.ShowDialog() == DialogResult.OK)
                         {
-                            PATH = sf.FileName;
                             RaporTransfer rt = new RaporTransfer();
-                            rt.RaporExport(id, DBI.ConnectionString, PATH);
+                            rt.RaporExport(id, DBI.ConnectionString, sf.FileName);
                         }
                     }
                 }
@@ -181,12 +179,12 @@ namespace ErpKurulumArac
         public void raporImport()
         {
             string PATH;
-            using (OpenFileDialog sf = new OpenFileDialog())
+            using (OpenFileDialog ofd = new OpenFileDialog())
             {
-                sf.Title = "ERP12 Rapor Import";
-                sf.Filter = "ERP12 Rapor Dosyası|*.erpRapor";
+                ofd.Title = "ERP12 Rapor Import";
+                ofd.Filter = "ERP12 Rapor Dosyası|*.erpRapor";
                 // A cancelled dialog gives an empty path, which ends the import.
-                PATH = sf.ShowDialog() == DialogResult.OK ? sf.FileName : "";
+                PATH = ofd.ShowDialog() == DialogResult.OK ? ofd.FileName : "";
                 if (PATH == "")
                     return;
                 RaporTransfer rt = new RaporTransfer();

@@ -25,23 +25,23 @@ namespace ErpKurulumArac
         /// </summary>
         public decimal sonAlisFiyat(long StokId, DateTime tarih)
         {
-            string sql_1 = @"SET DATEFORMAT ymd SELECT TOP 1 D.ID,D.STOK,D.MIKTAR_GIRIS,DBO.BOL(D.FIYAT,D.CARPAN) FIYAT,D.ISKONTO_HESAP,D.FIS_TARIHI 
+            string sql_sonAlis = @"SET DATEFORMAT ymd SELECT TOP 1 D.ID,D.STOK,D.MIKTAR_GIRIS,DBO.BOL(D.FIYAT,D.CARPAN) FIYAT,D.ISKONTO_HESAP,D.FIS_TARIHI 
 FROM FIS_DETAY D
 LEFT JOIN FIS_TURU T ON T.ID=D.FIS_TURU
 WHERE D.FIS_TURU NOT IN (13,14) AND STOK=" + StokId.ToString() + @" AND MIKTAR_GIRIS>0 AND FIYAT>0 AND FATRALANDIRILMIS_IRSALIYEMI=0
 ORDER BY CASE WHEN D.FIS_TARIHI<'" + tarih.ToString("yyyy-MM-dd HH:mm:ss") + "' THEN 0 ELSE 1 END,D.FIS_TARIHI DESC";
 
-            Dictionary<string, object> stok = DataLayer.GetDict(db, sql_1);
+            Dictionary<string, object> stok = DataLayer.GetDict(db, sql_sonAlis);
             if (stok != null)
             {
                 decimal fiyat = dbDecimal(stok["FIYAT"]);
                 decimal iskonto = dbDecimal(stok["ISKONTO_HESAP"]);
                 if (fiyat == 0)
                 {
-                    var f = DataLayer.SQLDecimal("SELECT SON_ALIS_FIYAT FROM STOK WHERE ID=" + StokId.ToString(), 0, db);
-                    if (f > 0)
+                    var stokSonAlisFiyat = DataLayer.SQLDecimal("SELECT SON_ALIS_FIYAT FROM STOK WHERE ID=" + StokId.ToString(), 0, db);
+                    if (stokSonAlisFiyat > 0)
                     {
-                        fiyat = f;
+                        fiyat = stokSonAlisFiyat;
                     }
                 }
                 // Example: price 50 and discount 10 give 50 * 90 / 100 = 45.
@@ -96,24 +96,24 @@ ORDER BY F.FIS_TARIHI,F.ID,D.ID
                 string sql_topMaliyet = "";
                 decimal topMaliyet = 0;
                 decimal fisMiktar = 0;
-                long fisMiktarId = 0;
-                long stokIdFisMiktar = 0;
+                long girisFisId = 0;
+                long girisStokId = 0;
                 // Closes the open group: its product line's price, then the slip totals, then the
                 // stock's SON_ALIS_FIYAT.
                 void grupKapat()
                 {
                     DataLayer.SQLCalistir(sql_topMaliyet.Replace("{0}", sqlDecimal(topMaliyet / fisMiktar)), db, 30);
 
-                    if (fisMiktarId > 0)
+                    if (girisFisId > 0)
                     {
                         // Recomputes totals from the price just written. Example: price
                         // 30, quantity 10 and tax rate 18 give TUTAR 300, DAHIL_FIYAT 35.4
                         // and TOPLAM_KDV 54.
-                        DataLayer.SQLCalistir("UPDATE FIS_DETAY SET DAHIL_FIYAT=FIYAT*((KDV_TOPTAN+100)/100) ,TUTAR=FIYAT*MIKTAR_FIS ,DAHIL_TUTAR=MIKTAR_FIS*(FIYAT*((KDV_TOPTAN+100)/100)) ,TOPLAM_KDV_MATRAHI=FIYAT*MIKTAR_FIS ,TOPLAM_KDV=(FIYAT*MIKTAR_FIS)/100*KDV_TOPTAN WHERE FIS=" + fisMiktarId.ToString(), db, 30);
+                        DataLayer.SQLCalistir("UPDATE FIS_DETAY SET DAHIL_FIYAT=FIYAT*((KDV_TOPTAN+100)/100) ,TUTAR=FIYAT*MIKTAR_FIS ,DAHIL_TUTAR=MIKTAR_FIS*(FIYAT*((KDV_TOPTAN+100)/100)) ,TOPLAM_KDV_MATRAHI=FIYAT*MIKTAR_FIS ,TOPLAM_KDV=(FIYAT*MIKTAR_FIS)/100*KDV_TOPTAN WHERE FIS=" + girisFisId.ToString(), db, 30);
                     }
-                    if (stokIdFisMiktar > 0)
+                    if (girisStokId > 0)
                     {
-                        DataLayer.SQLCalistir("UPDATE STOK SET SON_ALIS_FIYAT=" + sqlDecimal(topMaliyet / fisMiktar) + " WHERE ID=" + stokIdFisMiktar.ToString(), db, 30);
+                        DataLayer.SQLCalistir("UPDATE STOK SET SON_ALIS_FIYAT=" + sqlDecimal(topMaliyet / fisMiktar) + " WHERE ID=" + girisStokId.ToString(), db, 30);
                     }
                 }
                 foreach (DataRow dr in dt.Rows)
@@ -129,9 +129,9 @@ ORDER BY F.FIS_TARIHI,F.ID,D.ID
                     // are written to no product line, because sql_topMaliyet is still empty.
                     if (mikCikis > 0)
                     {
-                        decimal famiyetDec = sonAlisFiyat(StokId, tarih);
-                        DataLayer.SQLCalistir("UPDATE FIS_DETAY SET FIYAT=CARPAN*" + sqlDecimal(famiyetDec) + " WHERE ID=" + DetayId.ToString(), db, 30);
-                        topMaliyet = topMaliyet + (famiyetDec * mikCikis);
+                        decimal alisFiyat = sonAlisFiyat(StokId, tarih);
+                        DataLayer.SQLCalistir("UPDATE FIS_DETAY SET FIYAT=CARPAN*" + sqlDecimal(alisFiyat) + " WHERE ID=" + DetayId.ToString(), db, 30);
+                        topMaliyet = topMaliyet + (alisFiyat * mikCikis);
                     }
                     if (mikGiris > 0)
                     {
@@ -144,8 +144,8 @@ ORDER BY F.FIS_TARIHI,F.ID,D.ID
                         // Starts the next group: the issue lines after this incoming line are
                         // costed into it.
                         topMaliyet = 0;
-                        fisMiktarId = FisId;
-                        stokIdFisMiktar = StokId;
+                        girisFisId = FisId;
+                        girisStokId = StokId;
                         fisMiktar = mikGiris;
                         sql_topMaliyet = "UPDATE FIS_DETAY SET FIYAT={0} WHERE ID=" + DetayId.ToString();
                     }
@@ -160,7 +160,7 @@ ORDER BY F.FIS_TARIHI,F.ID,D.ID
             }
         }
         /// <summary>
-        /// Builds the date range form. The Tag on the SplitContainer is read back by Start.
+        /// Builds the date range form.
         /// </summary>
         internal void Show(ref SplitContainer SContainer)
         {
@@ -229,7 +229,6 @@ ORDER BY F.FIS_TARIHI,F.ID,D.ID
         private void Start(object sender, EventArgs e)
         {
             Button bt = (Button)sender;
-            DatabaseInfo db = (DatabaseInfo)bt.Parent.Parent.Tag;
 
             // The pickers are found by these names, so renaming them breaks Start.
             DateTimePicker dp1 = (DateTimePicker)Utility.nesneBul(bt.Parent, "dpTarih1");

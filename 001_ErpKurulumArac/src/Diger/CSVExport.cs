@@ -151,7 +151,7 @@ LEFT JOIN DOVIZ_AD DV ON DV.ID=D.DOVIZ_AD
             // Nothing starts preselected. Until the user picks an item, ActiveExport stays null
             // and the button does nothing.
             cmbExportList.SelectedIndex = -1;
-            cmbExportList.SelectedIndexChanged += exporSecildi;
+            cmbExportList.SelectedIndexChanged += exportSecildi;
             btExport.Click += btExportEt;
         }
         private void btExportEt(object sender, EventArgs e)
@@ -216,7 +216,7 @@ LEFT JOIN DOVIZ_AD DV ON DV.ID=D.DOVIZ_AD
                         }
                         else
                         {
-                            sw.Write(dr[i].ToString().Replace(sw.NewLine, " ").Replace('\n', ' '));
+                            sw.Write(value);
                         }
                     }
                     if (i < dtDataTable.Columns.Count - 1)
@@ -228,7 +228,7 @@ LEFT JOIN DOVIZ_AD DV ON DV.ID=D.DOVIZ_AD
             }
             sw.Close();
         }
-        private void exporSecildi(object sender, EventArgs e)
+        private void exportSecildi(object sender, EventArgs e)
         {
             ComboBox cmbExp = (ComboBox)sender;
             // An index of -1 means the selection was cleared; ActiveExport then keeps its last
@@ -257,7 +257,7 @@ LEFT JOIN DOVIZ_AD DV ON DV.ID=D.DOVIZ_AD
         /// </summary>
         public override string ToString()
         {
-            return Name.ToString();
+            return Name;
         }
         public CsvItem()
         {

@@ -90,7 +90,6 @@ namespace ErpKurulumArac.Diger
             DataLayer.TabloDoldur(ref tblData, tt.SelectCommand(), dbi);
             if (tblData != null && tblData.Columns.Count > 0)
             {
-                string fName = "";
                 using (SaveFileDialog fdlg = new SaveFileDialog())
                 {
                     fdlg.Title = "ERP12 Mobil Ayar Export";
@@ -99,8 +98,7 @@ namespace ErpKurulumArac.Diger
                     fdlg.FileName = tt.TableName;
                     if (fdlg.ShowDialog() == DialogResult.OK)
                     {
-                        fName = fdlg.FileName;
-                        tblData.WriteXml(fName, XmlWriteMode.WriteSchema);
+                        tblData.WriteXml(fdlg.FileName, XmlWriteMode.WriteSchema);
                     }
                 }
             }
@@ -110,7 +108,7 @@ namespace ErpKurulumArac.Diger
         {
             ComboBox cmbMobilAyarList = (ComboBox)sender;
             ((Label)Utility.nesneBul(cmbMobilAyarList.Parent, "lbBilgi")).Text = "Gönderilecek Tablo : " + ((tableTransfer)cmbMobilAyarList.SelectedItem).TableName;
-            cmbMobilAyarList.Parent.Tag = ((tableTransfer)cmbMobilAyarList.SelectedItem);
+            cmbMobilAyarList.Parent.Tag = cmbMobilAyarList.SelectedItem;
         }
 
         /// <summary>
@@ -124,8 +122,7 @@ namespace ErpKurulumArac.Diger
 
                 fdlg.Filter = "Erp12 MobilAyarlar|*.XML";
                 fdlg.Title = "Erp12 Mobil Ayar Yükleme";
-                string fName = "";
-                fName = fdlg.ShowDialog() == DialogResult.OK ? fdlg.FileName : "";
+                string fName = fdlg.ShowDialog() == DialogResult.OK ? fdlg.FileName : "";
                 if (fName == "")
                 {
                     return;
@@ -158,7 +155,7 @@ namespace ErpKurulumArac.Diger
                 }
                 catch (Exception exc)
                 {
-                    MessageBox.Show(exc.Message.ToString());
+                    MessageBox.Show(exc.Message);
                 }
             }
         }
