@@ -37,8 +37,7 @@ namespace ErpKurulumArac
         /// </summary>
         public void ConnectionStringCreate()
         {
-            SqlConnectionStringBuilder sb = new SqlConnectionStringBuilder(connectionString);
-            connectionString = Build(sb);
+            connectionString = Build(new SqlConnectionStringBuilder(connectionString));
         }
 
         /// <summary>

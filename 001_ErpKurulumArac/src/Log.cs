@@ -23,7 +23,7 @@ namespace ErpKurulumArac
             logFileObje = new object();
             // The file name carries the day's date, e.g. KurulumArac2024-01-31.txt, so each day
             // starts a new file.
-            logFileName = AppDomain.CurrentDomain.BaseDirectory.ToString() + @"\KurulumArac" + DateTime.Now.Date.ToString("yyyy-MM-dd") + ".txt";
+            logFileName = AppDomain.CurrentDomain.BaseDirectory + @"\KurulumArac" + DateTime.Now.Date.ToString("yyyy-MM-dd") + ".txt";
         }
         public static void Add(string Baslik, string messageString = "", string errorMessage = "")
         {
@@ -31,14 +31,14 @@ namespace ErpKurulumArac
             {
                 // Add rebuilds the name on every call, with the static constructor's prefix, so
                 // entries follow the current date past midnight.
-                logFileName = AppDomain.CurrentDomain.BaseDirectory.ToString() + @"\KurulumArac" + DateTime.Now.Date.ToString("yyyy-MM-dd") + ".txt";
-                string p = Environment.NewLine + DateTime.Now.ToString() + " | " + Baslik + " | ";
+                logFileName = AppDomain.CurrentDomain.BaseDirectory + @"\KurulumArac" + DateTime.Now.Date.ToString("yyyy-MM-dd") + ".txt";
+                string satir = Environment.NewLine + DateTime.Now.ToString() + " | " + Baslik + " | ";
                 // Empty parts are left out instead of writing empty columns.
                 if (messageString != "")
-                    p += messageString + " | ";
+                    satir += messageString + " | ";
                 if (errorMessage != "")
-                    p += errorMessage + " | ";
-                File.AppendAllText(logFileName, p);
+                    satir += errorMessage + " | ";
+                File.AppendAllText(logFileName, satir);
             }
         }
         /// <summary>
@@ -49,12 +49,12 @@ namespace ErpKurulumArac
         {
             lock (logFileObje)
             {
-                string p = Environment.NewLine + DateTime.Now.ToString() + " | " + Baslik + " | ";
+                string satir = Environment.NewLine + DateTime.Now.ToString() + " | " + Baslik + " | ";
                 if (messageString != "")
-                    p += messageString + " | ";
+                    satir += messageString + " | ";
                 if (errorMessage != "")
-                    p += errorMessage;
-                File.AppendAllText(FileName, p);
+                    satir += errorMessage;
+                File.AppendAllText(FileName, satir);
             }
         }
     }

@@ -62,15 +62,15 @@ namespace ErpKurulumArac
             splitMain.Panel1.Controls.Add(lstDatabase);
             lstDatabase.SelectedIndexChanged += dbSecildi;
 
-            Menu("Bağlantı",
+            MenuEkle("Bağlantı",
                 Is("mnuKaydet", "Bağlantıları Kaydet", BaglantiKaydet),
                 Is("mnuConfigYaz", "Yeni Config Dosyası", ConfigYaz),
                 Is("mnuYeniData", "Yeni Veritabanı", YeniData));
-            Menu("Sorgu",
+            MenuEkle("Sorgu",
                 Is("mnuSqlSorgu", "SQL Sorgu", () => new SQLRunPanel() { DBI = Secili }.SorguPanel(ref splitMain)),
                 Is("mnuMobilData", "Mobil Data (SQLite)", () => new NMobilData().Show()),
                 Is("mnuCsvExport", "CSV Export", () => new CSVExport() { DBI = Secili }.raporExportPanel(ref splitMain)));
-            Menu("Aktarım",
+            MenuEkle("Aktarım",
                 Is("mnuDataExport", "Veritabanı Export", () => Sonuc(new DataTranfer(Secili).DataBaseExport(ref tsDurum))),
                 Is("mnuDataImport", "Veritabanı Import", () => Sonuc(new DataTranfer(Secili).DataBaseImport(ref tsDurum))),
                 Is("mnuRaporExport", "Rapor Export", () => new RaporKonsolide() { DBI = Secili }.raporExportPanel(ref splitMain)),
@@ -82,14 +82,14 @@ namespace ErpKurulumArac
                 Is("mnuGorunumExport", "Kullanıcı Görünüm Kopyala / Export", () => KullaniciGorumunKonsolide.GetExportPanel(Panel2)),
                 Is("mnuGorunumImport", "Kullanıcı Görünüm Import", GorunumImport),
                 Is("mnuProblemliBarkod", "Problemli Barkodlar", () => new ProblemliBarkodlar() { DBI = Secili }.ExportPanel(ref splitMain)));
-            Menu("Eş Zamanlama",
+            MenuEkle("Eş Zamanlama",
                 Is("mnuEzTabloAl", "Tablo Al", () => Utility.EzTabloAl(ErpAyar.DBPcPosLocal, ErpAyar.DBPcPosServer, lstEsZaman)),
                 Is("mnuEzTablolar", "Tabloları Al", EzTablolar),
                 Is("mnuProblemliEvrak", "Problemli POS Evrakları", ProblemliEvrak),
                 Is("mnuEFaturaSeri", "E-Belge Serilerini Merkeze Gönder", () => Utility.EFaturaSerileriniGonder(ErpAyar.DBPcPosLocal, ErpAyar.DBPcPosServer)),
                 Is("mnuPcKaydet", "Bu PC'yi Kaydet", () => MessageBox.Show(new PcControl().PcKaydet(Secili) ? "PC Kaydedildi" : "PC Kaydedilemedi")),
                 Is("mnuFranchisee", "Franchisee Şube Kurulum", () => new FFranchiseeData(ErpAyar).ShowDialog(this)));
-            Menu("Bakım",
+            MenuEkle("Bakım",
                 Is("mnuSigaraVergi", "Sigara Vergi Muafiyet Kodu", () => new EkIslemler(Secili).SigaraVergiMuafiyetKoduUpdate()),
                 Is("mnuBarkodUret", "Barkodsuzlara Barkod Üret", () => new EkIslemler(Secili).BarkodUret()),
                 Is("mnuAracSatis", "Araç Satış Stok Alanları", () => new EkIslemler(Secili).AracSatisStokAlanlari()),
@@ -103,13 +103,13 @@ namespace ErpKurulumArac
                 Is("mnuStokAramaMiktarsiz", "POS Stok Arama Miktarsız", () => MessageBox.Show(new PosStokAramaProcedure() { PosDBI = Secili }.SetMiktarsiz() ? "Tamam" : "Yapılamadı")),
                 Is("mnuUretimMaliyet", "Üretim Fişi Maliyetlendir", () => new UretimFisiMaliyetlendir() { db = Secili }.Show(ref splitMain)),
                 Is("mnuFiyatKopyala", "Fiyat Listeleri", () => new FiyatKopyala() { DBI = Secili }.fiyatDegisimExportPanel(ref splitMain)));
-            Menu("Diğer",
+            MenuEkle("Diğer",
                 Is("mnuKTAlanlar", "Kullanıcı Tanımlı Alanlar", () => new KTAlanlar(Secili).ShowDialog(this)),
                 Is("mnuCariHareketAktar", "Cari Hareket Aktar", CariHareketAktar),
                 Is("mnuCariDevirVade", "Cari Devir Vade", () => new FCariDevirVade(ErpAyar).ShowDialog(this)),
                 Is("mnuResimler", "Stok Resimleri", Resimler),
                 Is("mnuArsiv", "Arşivler", Arsivler));
-            Menu("Sistem",
+            MenuEkle("Sistem",
                 Is("mnuSqlIndir", "SQL Server Kurulumu İndir", () => SqlIndir(false)),
                 Is("mnuSqlTekrarIndir", "SQL Server Kurulumu Tekrar İndir", () => SqlIndir(true)),
                 Is("mnuParolaUret", "Parola Üret", () => MessageBox.Show(new SqlKur(Application.StartupPath).ParolaUret(), "Parola")),
@@ -136,7 +136,7 @@ namespace ErpKurulumArac
 
         SplitterPanel Panel2 { get { splitMain.Panel2.Tag = Secili; return splitMain.Panel2; } }
 
-        void Menu(string baslik, params ToolStripMenuItem[] isler)
+        void MenuEkle(string baslik, params ToolStripMenuItem[] isler)
         {
             ToolStripMenuItem m = new ToolStripMenuItem(baslik);
             m.DropDownItems.AddRange(isler);
@@ -351,7 +351,6 @@ namespace ErpKurulumArac
                 new { Ad = "btKapat", Metin = "Kapat", Is = (Action<Eklenti, DataGridViewRow>)((k, r) => k.EklentiClose()) } })
             {
                 Button bt = new Button() { Name = b.Ad, Text = b.Metin, AutoSize = true };
-                var is_ = b.Is;
                 bt.Click += (s, e) =>
                 {
                     if (grdEklenti.CurrentRow == null)
@@ -359,7 +358,7 @@ namespace ErpKurulumArac
                     Eklenti k = (Eklenti)grdEklenti.CurrentRow.DataBoundItem;
                     try
                     {
-                        is_(k, grdEklenti.CurrentRow);
+                        b.Is(k, grdEklenti.CurrentRow);
                     }
                     catch (Exception ex)
                     {

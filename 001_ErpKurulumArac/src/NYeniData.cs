@@ -52,7 +52,7 @@ namespace ErpKurulumArac
                 catch (Exception ex)
                 {
                     lbDurum.Text += "Model Dosyalar Kopyalamadı\r\n";
-                    lbDurum.Text += ex.Message.ToString();
+                    lbDurum.Text += ex.Message;
                     return;
                 }
 
@@ -79,7 +79,7 @@ namespace ErpKurulumArac
                 else
                 {
                     lbDurum.Text += "Veritabanı Eklenemedi...!";
-                    lbDurum.Text += DataLayer.HataMesaj.Message.ToString();
+                    lbDurum.Text += DataLayer.HataMesaj.Message;
                     File.Delete(Application.StartupPath + "\\Data\\" + MdfName + "\\ERP12.mdf");
                     File.Delete(Application.StartupPath + "\\Data\\" + MdfName + "\\ERP12_0.ldf");
                 }

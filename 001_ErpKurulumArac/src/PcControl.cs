@@ -18,7 +18,7 @@ namespace ErpKurulumArac
 
         public override string ToString()
         {
-            return SystemInformation.ComputerName.ToString();
+            return SystemInformation.ComputerName;
         }
         #region PC_KOD ve PC_AD okuyucu
 
@@ -46,14 +46,14 @@ namespace ErpKurulumArac
         public bool PcKaydet(DatabaseInfo dbi)
         {
             string PC_KOD = PcKod();
-            string PC_AD = SystemInformation.ComputerName.ToString();
+            string PC_AD = SystemInformation.ComputerName;
 
             DataTable TB = new DataTable();
             DataLayer.TabloDoldur(ref TB, "SELECT * FROM PC_AD WHERE KOD='" + PC_KOD.Replace("'", "''") + "'", dbi);
 
             long ID;
             // The lookup is by KOD only, so a renamed machine keeps its ID.
-            if (TB is object && TB.Rows.Count > 0)
+            if (TB.Rows.Count > 0)
             {
                 if (TB.Rows[0]["AD"].ToString() != PC_AD)
                 {
@@ -104,10 +104,10 @@ namespace ErpKurulumArac
         private string getBios()
         {
             string strBios = "";
-            var Search2 = new ManagementObjectSearcher("SELECT * FROM Win32_BIOS");
-            foreach (ManagementObject Mo in Search2.Get())
+            var mbs = new ManagementObjectSearcher("SELECT * FROM Win32_BIOS");
+            foreach (ManagementObject mo in mbs.Get())
             {
-                strBios = Mo["SerialNumber"].ToString();
+                strBios = mo["SerialNumber"].ToString();
             }
 
             return strBios;
@@ -122,11 +122,11 @@ namespace ErpKurulumArac
         {
             if (cpuIds.ToLower().Contains("raid"))
             {
-                cpuIds += SystemInformation.ComputerName.ToString();
+                cpuIds += SystemInformation.ComputerName;
             }
             else if (cpuIds.ToLower().Contains(","))
             {
-                cpuIds += SystemInformation.ComputerName.ToString();
+                cpuIds += SystemInformation.ComputerName;
             }
 
             if (Strings.InStr(cpuIds.ToUpper(), "Volume".ToUpper(), CompareMethod.Binary) > 0)

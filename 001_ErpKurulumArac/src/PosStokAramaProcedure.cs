@@ -47,8 +47,8 @@ namespace ErpKurulumArac
 
         void ChangeProcedure(string pName, bool Miktarli)
         {
-            string L1 = " ,dbo.LOKASYON_STOK(@LOKASYON,dbo.STOK.ID) AS MIKTAR \r\n";
-            string L2 = " ,dbo.LOKASYON_STOK(@LOKASYON,dbo.STOK.ID) AS MIKTAR ";
+            string miktarSatiri = " ,dbo.LOKASYON_STOK(@LOKASYON,dbo.STOK.ID) AS MIKTAR \r\n";
+            string miktarKolonu = " ,dbo.LOKASYON_STOK(@LOKASYON,dbo.STOK.ID) AS MIKTAR ";
 
 
             // An empty result means no such procedure exists; it is skipped.
@@ -63,16 +63,16 @@ namespace ErpKurulumArac
             {
                 // The stored CREATE PROCEDURE becomes an ALTER. The column is removed in both its
                 // line-ending and its inline form.
-                DataLayer.SQLCalistir(new Regex(@"CREATE(?=\s+PROC)").Replace(Sql, "ALTER", 1).Replace(L1, "").Replace(L2, ""),PosDBI, 30);
+                DataLayer.SQLCalistir(new Regex(@"CREATE(?=\s+PROC)").Replace(Sql, "ALTER", 1).Replace(miktarSatiri, "").Replace(miktarKolonu, ""),PosDBI, 30);
             }
             else
             {
                 // The column is removed first, then inserted before FROM dbo.STOK written with
                 // one, two or wider spacing.
-                DataLayer.SQLCalistir(new Regex(@"CREATE(?=\s+PROC)").Replace(Sql, "ALTER", 1).Replace(L1, "").Replace(L2, "")
-                    .Replace("FROM dbo.STOK",L1 + "FROM dbo.STOK")
-                    .Replace("FROM  dbo.STOK", L1 + "FROM  dbo.STOK")
-                    .Replace("FROM            dbo.STOK", L1 + "FROM  dbo.STOK")
+                DataLayer.SQLCalistir(new Regex(@"CREATE(?=\s+PROC)").Replace(Sql, "ALTER", 1).Replace(miktarSatiri, "").Replace(miktarKolonu, "")
+                    .Replace("FROM dbo.STOK",miktarSatiri + "FROM dbo.STOK")
+                    .Replace("FROM  dbo.STOK", miktarSatiri + "FROM  dbo.STOK")
+                    .Replace("FROM            dbo.STOK", miktarSatiri + "FROM  dbo.STOK")
 
                     ,PosDBI, 30);
             }

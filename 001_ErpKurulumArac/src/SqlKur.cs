@@ -86,7 +86,7 @@ namespace ErpKurulumArac
         /// </summary>
         public string ParolaUret()
         {
-            string chars = "ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789" + "ABCDEFGHİJKLMNOPQRSTUVWXYZ".ToLower().ToString() + @".,!*/-+%&/()=?:;[]{}$€₺@";
+            string chars = "ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789" + "ABCDEFGHİJKLMNOPQRSTUVWXYZ".ToLower() + @".,!*/-+%&/()=?:;[]{}$€₺@";
             using (var random = new RNGCryptoServiceProvider())
             {
                 var buffer = new byte[4];
@@ -94,7 +94,7 @@ namespace ErpKurulumArac
                 {
                     random.GetBytes(buffer);
                     return s[(int)(BitConverter.ToUInt32(buffer, 0) % (uint)s.Length)];
-                }).ToArray()).ToString();
+                }).ToArray());
             }
         }
     }

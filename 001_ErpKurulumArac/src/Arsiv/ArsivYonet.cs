@@ -52,10 +52,9 @@ namespace ErpKurulumArac.Arsiv
             // ':(pasif)' suffix. IIF requires SQL Server 2012 or later.
             string cmd = "select b.name + IIF(t.is_disabled=1,':(pasif)','') from sys.triggers t inner join sys.tables b " +
                 "on b.object_id=t.parent_id where t.name like '%ARSIVLE'";
-            System.Collections.Generic.IList<string> list = DataLayer.stringList(cmd, DBI);
-            foreach (string item in list)
+            foreach (string item in DataLayer.stringList(cmd, DBI))
 	        {
-                ArsivList.Add(item.ToString());
+                ArsivList.Add(item);
 	        }
         }
     }

@@ -10,7 +10,7 @@ namespace ErpKurulumArac.Arsiv
     {
         public NArsivFiltre(DataGridViewColumn column, ref ToolStripStatusLabel tsl)
         {
-            TableName = column.HeaderText;
+            ColName = column.HeaderText;
             InitializeComponent();
             
             // The grid's DataSource must be a DataView, or this cast throws. DBNull cells become
@@ -29,38 +29,37 @@ namespace ErpKurulumArac.Arsiv
             ColType = column.ValueType.Name;
         }
 
-        string TableName;
+        string ColName;
         string ColType;
 
         private void btKapat_Click(object sender, EventArgs e)
         {
-            var imageLabel = (ToolStripStatusLabel)Tag;
+            var tslFiltre = (ToolStripStatusLabel)Tag;
             // With nothing ticked, the dialog stays open and the label is left unchanged.
             if (ChkValues.CheckedIndices.Count > 0)
             {
-                imageLabel.Name = TableName;
+                tslFiltre.Name = ColName;
                 List<string> whereValues = new List<string>();
                 foreach (var item in ChkValues.CheckedItems)
                 {
-                    var splitedItem = GetValue(item);
-                    whereValues.Add(splitedItem);
+                    whereValues.Add(GetValue(item));
                 }
 
                 if (ColType != "DateTime")
                 {
                     // The expression uses the header text as the column name. For example, 'A' and
                     // 'B' give "X IN ('A','B')".
-                    imageLabel.Tag = TableName + " IN (" + string.Join(",", whereValues.ToArray()) + ")";
+                    tslFiltre.Tag = ColName + " IN (" + string.Join(",", whereValues.ToArray()) + ")";
                 }
                 else
                 {
                     // DateTime values are chained as equality terms, e.g. two values give "X=#a#
                     // OR X=#b#".
-                    imageLabel.Tag = TableName + "=" + string.Join(" OR " + TableName + "=", whereValues.ToArray());
+                    tslFiltre.Tag = ColName + "=" + string.Join(" OR " + ColName + "=", whereValues.ToArray());
                 }
 
-                imageLabel.ToolTipText = string.Join(",", whereValues.ToArray());
-                imageLabel.Text = TableName;
+                tslFiltre.ToolTipText = string.Join(",", whereValues.ToArray());
+                tslFiltre.Text = ColName;
                 Close();
             }
         }

@@ -35,7 +35,7 @@ namespace ErpKurulumArac.Diger
         }
 
 
-        public mobilException Run(string sqlConnectionString )
+        public mobilException Run(string sqliteConnectionString )
         {
             // An empty or whitespace-only query is not run and reports result = false with no
             // exception; a null CommandText throws here.
@@ -45,12 +45,11 @@ namespace ErpKurulumArac.Diger
             }
             // GetTable's dbResponse is wrapped as resultObje, so result = true here only means the
             // query was attempted; the dbResponse holds its own success flag and error.
-            var dbresult = ErpKurulumArac.Data.DLSqlLite.GetTable(
-                CommandText, sqlConnectionString);
             return new mobilException()
             {
                 result = true,
-                resultObje = dbresult,
+                resultObje = ErpKurulumArac.Data.DLSqlLite.GetTable(
+                    CommandText, sqliteConnectionString),
                 resultException = null
             };
 
