@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Windows.Forms;
 
 namespace ErpKurulumArac
@@ -13,6 +14,14 @@ namespace ErpKurulumArac
         public static Control nesneBul(Control Parent, string Name)
         {
             return Utility.nesneBul(Parent, Name);
+        }
+
+        /// <summary>Panelin kontrollerini serbest bırakıp panelden kaldırır.</summary>
+        public static void PanelBosalt(Control panel)
+        {
+            foreach (Control c in panel.Controls.Cast<Control>().ToList())
+                c.Dispose();
+            panel.Controls.Clear();
         }
     }
 }

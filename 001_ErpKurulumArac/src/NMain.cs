@@ -173,9 +173,7 @@ namespace ErpKurulumArac
             }
             splitMain.Tag = null;
             splitMain.Panel2.Tag = null;
-            foreach (Control c in splitMain.Panel2.Controls.Cast<Control>().ToList())
-                c.Dispose();
-            splitMain.Panel2.Controls.Clear();
+            AppModul.PanelBosalt(splitMain.Panel2);
         }
 
         void dbSecildi(object sender, EventArgs e)

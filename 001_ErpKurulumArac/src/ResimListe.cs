@@ -876,9 +876,7 @@ namespace ErpKurulumArac
         {
             Button btn = (Button)sender;
             SplitterPanel panel = (SplitterPanel)btn.Parent.Parent.Parent;
-            foreach (Control c in panel.Controls.Cast<Control>().ToList())
-                c.Dispose();
-            panel.Controls.Clear();
+            AppModul.PanelBosalt(panel);
         }
 
         /// <summary>

@@ -357,9 +357,7 @@ namespace ErpKurulumArac.Diger
             // Button -> panTop -> panel -> SplitterPanel; clearing the SplitterPanel removes the
             // whole screen, and its controls are disposed.
             SplitterPanel panel = (SplitterPanel)bt.Parent.Parent.Parent;
-            foreach (Control c in panel.Controls.Cast<Control>().ToList())
-                c.Dispose();
-            panel.Controls.Clear();
+            AppModul.PanelBosalt(panel);
         }
 
         private static void radioFile_CheckedChanged(object sender, EventArgs e)
