@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Globalization;
+using System.Text.RegularExpressions;
 
 namespace ErpKurulumArac
 {
@@ -254,6 +255,15 @@ namespace ErpKurulumArac
         /// <summary>
         /// Sayıyı SQL metnine noktalı ondalıkla yazar: 1,5 -> 1.5
         /// </summary>
+        /// <summary>
+        /// Prosedür metninin baştaki CREATE PROC(EDURE) sözcüğünü ALTER yapar; metindeki diğer
+        /// CREATE'ler (CREATE TABLE #X gibi) kalır.
+        /// </summary>
+        public static string ProcedureAlter(string sql)
+        {
+            return new Regex(@"CREATE(?=\s+PROC)").Replace(sql, "ALTER", 1);
+        }
+
         public static string RakamSQL(decimal sayi)
         {
             return sayi.ToString(CultureInfo.InvariantCulture);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
 using System.Linq;
-using System.Text.RegularExpressions;
 using System.Windows.Forms;
 
 namespace ErpKurulumArac
@@ -274,7 +273,7 @@ namespace ErpKurulumArac
             {
                 string[] procQSP1 = procQ.Split(new string[] { "/*EKALAN*/" }, StringSplitOptions.RemoveEmptyEntries);
                 if (procQSP1.Length >= 3)
-                    DataLayer.SQLCalistir(new Regex(@"CREATE(?=\s+PROC)").Replace(procQSP1[0] + "\r\n/*EKALAN*/\r\n" + String.Join("", procQSP1, 2, procQSP1.Length - 2), "ALTER", 1), dbi);
+                    DataLayer.SQLCalistir(DataLayer.ProcedureAlter(procQSP1[0] + "\r\n/*EKALAN*/\r\n" + String.Join("", procQSP1, 2, procQSP1.Length - 2)), dbi);
                 return;
             }
             string[] procQSP = procQ.Split(new string[] { "/*EKALAN*/" }, StringSplitOptions.RemoveEmptyEntries);
@@ -282,12 +281,12 @@ namespace ErpKurulumArac
             // is replaced by the full block (markers plus list).
             if (procQSP.Length == 2)
             {
-                DataLayer.SQLCalistir(new Regex(@"CREATE(?=\s+PROC)").Replace(procQ.Replace("/*EKALAN*/", addFields), "ALTER", 1), dbi);
+                DataLayer.SQLCalistir(DataLayer.ProcedureAlter(procQ.Replace("/*EKALAN*/", addFields)), dbi);
                 return;
             }
             if (procQSP.Length > 2)
             {
-                DataLayer.SQLCalistir(new Regex(@"CREATE(?=\s+PROC)").Replace(procQSP[0] + addFields + String.Join("", procQSP, 2, procQSP.Length - 2), "ALTER", 1), dbi);
+                DataLayer.SQLCalistir(DataLayer.ProcedureAlter(procQSP[0] + addFields + String.Join("", procQSP, 2, procQSP.Length - 2)), dbi);
             }
         }
 

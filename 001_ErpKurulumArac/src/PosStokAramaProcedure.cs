@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Text.RegularExpressions;
 
 namespace ErpKurulumArac
 {
@@ -63,13 +62,13 @@ namespace ErpKurulumArac
             {
                 // The stored CREATE PROCEDURE becomes an ALTER. The column is removed in both its
                 // line-ending and its inline form.
-                DataLayer.SQLCalistir(new Regex(@"CREATE(?=\s+PROC)").Replace(Sql, "ALTER", 1).Replace(miktarSatiri, "").Replace(miktarKolonu, ""),PosDBI, 30);
+                DataLayer.SQLCalistir(DataLayer.ProcedureAlter(Sql).Replace(miktarSatiri, "").Replace(miktarKolonu, ""),PosDBI, 30);
             }
             else
             {
                 // The column is removed first, then inserted before FROM dbo.STOK written with
                 // one, two or wider spacing.
-                DataLayer.SQLCalistir(new Regex(@"CREATE(?=\s+PROC)").Replace(Sql, "ALTER", 1).Replace(miktarSatiri, "").Replace(miktarKolonu, "")
+                DataLayer.SQLCalistir(DataLayer.ProcedureAlter(Sql).Replace(miktarSatiri, "").Replace(miktarKolonu, "")
                     .Replace("FROM dbo.STOK",miktarSatiri + "FROM dbo.STOK")
                     .Replace("FROM  dbo.STOK", miktarSatiri + "FROM  dbo.STOK")
                     .Replace("FROM            dbo.STOK", miktarSatiri + "FROM  dbo.STOK")
