@@ -24,23 +24,16 @@ namespace ErpKurulumArac
             EzLocal.ConnectionString = csLocal;
             EzServer.ConnectionString = csServer;
             // These fall back to 437809 and 1 when the queries return no value. They feed
-            // KULLANICI and KOD_PC in the change log; the second constructor reads them the same way.
+            // KULLANICI and KOD_PC in the change log.
             ErpUserId = DataLayer.SQLInt32("SELECT TOP 1 ID FROM KULLANICI_BILGILERI", 437809, EzLocal);
             ErpKodPc = DataLayer.SQLInt32("SELECT TOP 1 ID FROM PC_AD", 1, EzLocal);
             SonSeqID = DataLayer.SQLInt64("SELECT MAX(ID) FROM SEQUNCES WHERE ID < 8000000000000000000", 0, EzServer);
         }
 
-        public EsZamanlama(string csLocal, string csServer, ListBox lb)
+        public EsZamanlama(string csLocal, string csServer, ListBox lb) : this(csLocal, csServer)
         {
-            Ls = lb;
-            if (lb == null)
-                Ls = new ListBox();
-
-            EzLocal.ConnectionString = csLocal;
-            EzServer.ConnectionString = csServer;
-            ErpUserId = DataLayer.SQLInt32("SELECT TOP 1 ID FROM KULLANICI_BILGILERI", 437809, EzLocal);
-            ErpKodPc = DataLayer.SQLInt32("SELECT TOP 1 ID FROM PC_AD", 1, EzLocal);
-            SonSeqID = DataLayer.SQLInt64("SELECT MAX(ID) FROM SEQUNCES WHERE ID < 8000000000000000000", 0, EzServer);
+            if (lb != null)
+                Ls = lb;
             if (!DataLayer.BaglantiTest(EzLocal))
             {
                 Ls.Items.Add("Yerel Veritabanı Bağlantısı Sağlanamadı..!");
